@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CloseAllPopups : MonoBehaviour {
+    private void OnClick() {
+        PopupManager.CloseAllPopups();
+    }
+}

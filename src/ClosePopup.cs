@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ClosePopup : MonoBehaviour {
+    private void OnClick() {
+        PopupManager.ClosePopup();
+    }
+}
