@@ -40,7 +40,7 @@ public class AddBoosterPopup : MonoBehaviour
         useEmeraldButton.pack = pack;
         
         //hard currency
-        if (SceneManager.GetActiveScene().name.Equals("game")){
+        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name.Equals("game")){
             hardCurrencyPanel.SetActive(true);
             hardCurrencyCount.text = "" + pdc.GetCount("currency", "hardcurrency");
         } else {

@@ -9,10 +9,10 @@ public class AndroidKeyInput : MonoBehaviour {
 		// quits, other scenes ignore it.
 		if (Input.GetKeyDown(KeyCode.Escape)) 
 		{
-			if (SceneManager.GetActiveScene().name.Equals("levelSelection"))
+			if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name.Equals("levelSelection"))
 			{
-				SceneManager.LoadScene("menu");
-			} else if (SceneManager.GetActiveScene().name.Equals("menu")){
+				UnityEngine.SceneManagement.SceneManager.LoadScene("menu");
+			} else if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name.Equals("menu")){
 				Application.Quit();
 			}
 		}

@@ -7,7 +7,7 @@ public class BtnDownloadChapter : MonoBehaviour {
 		// The chosen chapter id is stored before the scene change so the download screen knows
 		// what to fetch.
 		Singleton<PlayerDataController>.Instance.SetChapterIDToDL(c.idStory);
-		SceneManager.LoadScene("download_screen");
+		UnityEngine.SceneManagement.SceneManager.LoadScene("download_screen");
 
 	}
 }

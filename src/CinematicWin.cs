@@ -119,7 +119,7 @@ public class CinematicWin : MonoBehaviour
 			int index = Mathf.CeilToInt( (float)(current / 9) ) + 1;
 			
 			m_atlasName = "resource.master.resource.atlas.collec" + index + "_atlas";
-			if ( SetAtlases.currentResolution == ResolutionTextures.SD)
+			if ( SetAtlases.currentResolution == SetAtlases.Resolution.SD)
 				m_atlasName += "_sd";
 			else
 				m_atlasName += "_hd";

@@ -69,7 +69,7 @@ public class CollectionPopup : MonoBehaviour
 		descCollection.SetActive(false);
 
 		string resolution = "hd";
-		if( SetAtlases.currentResolution == ResolutionTextures.SD )
+		if( SetAtlases.currentResolution == SetAtlases.Resolution.SD )
 			resolution = "sd";
 		atlasReward = Singleton<ResourceDataController>.Instance.Load<UIAtlas>("resource.master.resource.atlas.reward_"+resolution);
 		paging.enabled = false;
@@ -161,7 +161,7 @@ public class CollectionPopup : MonoBehaviour
 			// write atlas path
 		string atlasName = "collec" + collecIdx + "_atlas";
 		string resolution = string.Empty;
-		if( SetAtlases.currentResolution == ResolutionTextures.SD ) {
+		if( SetAtlases.currentResolution == SetAtlases.Resolution.SD ) {
 			resolution += "_sd";
 		} else {
 			resolution += "_hd";

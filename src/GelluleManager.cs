@@ -34,9 +34,9 @@ public class GelluleManager : MonoBehaviour {
 	public void InitValues()
 	{
 		m_gc = GameController.Instance;
-		m_isSortilege = m_gc.levelDesc.gameplay.IsSortilege();
+		m_isSortilege = GameplayBase.IsSortilege(m_gc.levelDesc.gameplay);
 
-		switch(m_gc.levelDesc.gameplay.BasicGameplay())
+		switch(GameplayBase.BasicGameplay(m_gc.levelDesc.gameplay))
 		{
 			case "vrac":
 			case "mutli":
@@ -341,7 +341,7 @@ public class GelluleManager : MonoBehaviour {
 	{
 		List<Gellule> _gellules = m_gellules;
 
-		if(m_gc.levelDesc.gameplay.IsPicture())
+		if(GameplayBase.IsPicture(m_gc.levelDesc.gameplay))
 		{
 			_gellules = m_gellulesPicture;
 		}
@@ -408,7 +408,7 @@ public class GelluleManager : MonoBehaviour {
 	internal void ReInit()
 	{
 		// On rebranche un autre jeu, on efface les fx des gellules
-		if (m_gc.levelDesc.gameplay.IsHO())
+		if (GameplayBase.IsHO(m_gc.levelDesc.gameplay))
 		{
 			foreach(var g in m_gellulesHO)
 			{

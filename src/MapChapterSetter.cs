@@ -154,7 +154,7 @@ public class MapChapterSetter : Singleton<MapChapterSetter>
         string path = chapter.backgroundUrl;
 
         // Editor hack for bowling is wrote in background_chap1.png and default.unity3d contains background_chap1.png_sd
-        if (SetAtlases.Instance.activateMultipleResolution && SetAtlases.currentResolution != SetAtlases.AtlasResolution.HD) {
+        if (SetAtlases.Instance.activateMultipleResolution && SetAtlases.currentResolution != SetAtlases.Resolution.HD) {
             path += "_sd";
         }
         

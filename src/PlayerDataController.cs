@@ -1069,7 +1069,7 @@ public class PlayerDataController : Singleton<PlayerDataController>
 	{
 		yield return Resources.UnloadUnusedAssets();
 
-		SceneManager.LoadSceneAsync("goToGame");
+		UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("goToGame");
 	}
 	#endregion
 

@@ -102,7 +102,7 @@ public class PopupDebug2 : MonoBehaviour {
 	{
 	    DebugExt.Log("test local notif");
 	    // Schedules a single notification with no repeat and empty extra fields.
-	    Singleton<LocalNotificationManager>.Instance.AddNotif(30, "test local notif 2", VoxelBusters.NativePlugins.eNotificationRepeatInterval.REPEAT_NONE, string.Empty, 0, string.Empty, string.Empty );
+	    Singleton<LocalNotificationManager>.Instance.AddNotif(30, "test local notif 2", VoxelBusters.NativePlugins.eNotificationRepeatInterval.NONE, string.Empty, 0, string.Empty, string.Empty );
 	}
 	
 	void OnClickTestAchievment(GameObject go)

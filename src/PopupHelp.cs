@@ -56,10 +56,10 @@ public class PopupHelp : MonoBehaviour {
             return;
         }
 
-        if (SceneManager.GetActiveScene().name != "menu")
+        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "menu")
         {
             PopupManager.CloseAllPopups();
-            SceneManager.LoadScene("menu");
+            UnityEngine.SceneManagement.SceneManager.LoadScene("menu");
             FacebookUserManager.Instance.ClickOnLogToFacebook("user_friends");
         }
         else

@@ -216,7 +216,7 @@ public class ResourceLoader : MonoBehaviour
 				DownloadResource (GRAPH_PATH_2, "preview", "png");
 				
 				_atlas = "atlas";
-				if (SetAtlases.currentResolution == SetAtlases.ResolutionName.SD)
+				if (SetAtlases.currentResolution == SetAtlases.Resolution.SD)
 				{
 					_atlas = "atlas_sd";
 				}
