@@ -55,6 +55,7 @@ public class BGCollider : MonoBehaviour {
 		}
 		// ANIMATION BAD CLICK
 		Singleton<FXManager>.Instance.ShowFXByName("feedback_bad_click", pCursor.x, pCursor.y, true);
+		BreakCombo(pCursor);
 		// COUNT BAD CLICK CLOSE IN TIME
 		
 		float time = Time.time;

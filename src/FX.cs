@@ -1,5 +1,31 @@
 using UnityEngine;
 
+// A short-lived effect that FXManager takes from the pool, starts with Init and ticks with UpdateFX
+// until it is over, then pools again and calls Callback.
+public class FX : MonoBehaviour{
+	public delegate void FXCallback();
+
+	// How long the effect lasts, in milliseconds; timer counts it down.
+	public int duration = 1000;
+	public FXCallback Callback;
+	public int timer;
+
+	// Starts the effect again: its timer and its tweens from the beginning.
+	internal virtual void Init(){
+		timer = duration;
+		foreach(UITweener tween in GetComponentsInChildren<UITweener>(true)){
+			tween.ResetToBeginning();
+			tween.PlayForward();
+		}
+	}
+
+	// True once the effect is over.
+	public virtual bool UpdateFX(){
+		timer -= Mathf.RoundToInt(Time.deltaTime * 1000f);
+		return timer <= 0;
+	}
+}
+
 public class FXWidget : FX{
 	public UIWidget widget;
 	

@@ -17,6 +17,10 @@ public class UIAtlas : MonoBehaviour {
 	public List<UISpriteData> spriteList = new List<UISpriteData>();
 	// Stands for the texture of the atlas material.
 	public Texture texture;
+	[SerializeField] float mPixelSize = 1f;
+
+	// Size of one texture pixel on screen: a sprite's pixel-perfect size is its size in the atlas times this.
+	public float pixelSize { get { return mPixelSize; } set { mPixelSize = value; } }
 
 	public UISpriteData GetSprite(string name) {
 		foreach (UISpriteData sd in spriteList)

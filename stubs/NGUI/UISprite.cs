@@ -15,8 +15,8 @@ public class UISprite : UIBasicSprite {
 	public override void MakePixelPerfect() {
 		UISpriteData sd = mAtlas != null ? mAtlas.GetSprite(mSpriteName) : null;
 		if (sd == null) return;
-		mWidth = sd.width;
-		mHeight = sd.height;
+		mWidth = Mathf.RoundToInt(sd.width * mAtlas.pixelSize);
+		mHeight = Mathf.RoundToInt(sd.height * mAtlas.pixelSize);
 		mPixelPerfect = true;
 	}
 

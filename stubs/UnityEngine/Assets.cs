@@ -7,7 +7,9 @@ namespace UnityEngine {
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 
 		public static ScriptableObject CreateInstance(Type type) {
-			return (ScriptableObject)Activator.CreateInstance(type, true);
+			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+			Cloner.InitSerialized(so, 0);
+			return so;
 		}
 	}
 

@@ -61,6 +61,7 @@ namespace UnityEngine {
 
 		public Component AddComponent(Type type) {
 			Component c = AttachComponent(type);
+			Cloner.InitSerialized(c, 0);
 			EngineHost.Added(c);
 			return c;
 		}

@@ -149,6 +149,33 @@ namespace UnityEngine {
 			}
 		}
 
+		// As Unity's serializer leaves them on a new component or asset: no serialized string, list, array or
+		// serializable object is null.
+		internal static void InitSerialized(object target, int depth) {
+			if (depth > 7) return;
+			for (Type t = target.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType) {
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					if (!IsSerialized(f) || f.GetValue(target) != null) continue;
+					Type ft = f.FieldType;
+					if (ft == typeof(string)) f.SetValue(target, "");
+					else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+					else if (IsSerializableClass(ft)) {
+						object value = Activator.CreateInstance(ft);
+						InitSerialized(value, depth + 1);
+						f.SetValue(target, value);
+					}
+				}
+			}
+		}
+
+		// A plain class of the game's that Unity would serialize field by field.
+		static bool IsSerializableClass(Type t) {
+			return t.IsClass && !t.IsAbstract && !t.IsGenericType && !typeof(Object).IsAssignableFrom(t)
+				&& t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null
+				&& (t.Namespace == null || !t.Namespace.StartsWith("System"));
+		}
+
 		internal static bool IsSerialized(FieldInfo f) {
 			if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
 			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
@@ -183,7 +210,7 @@ namespace UnityEngine {
 				foreach (object e in (IList)value) dst.Add(Element(e, map));
 				return dst;
 			}
-			if (vt.IsDefined(typeof(SerializableAttribute), false) && !(value is IEnumerable) && vt.GetConstructor(Type.EmptyTypes) != null) {
+			if (IsSerializableClass(vt)) {
 				object copy = Activator.CreateInstance(vt);
 				CopyFields(value, copy, map);
 				return copy;

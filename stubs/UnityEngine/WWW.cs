@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.WWW (the engine is not available here): fetches a file:// or http:// address. The fetch is
-// done when the object is made, so a coroutine that yields it goes on at the next frame.
+// done when the object is made, so a coroutine that yields it goes on at the next frame. WWWForm: the fields of a POST.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
@@ -14,7 +15,9 @@ namespace UnityEngine {
 		public byte[] bytes { get; private set; }
 		public bool isDone { get { return true; } }
 
-		public WWW(string url) : this(url, null) { }
+		public WWW(string url) : this(url, (byte[])null) { }
+
+		public WWW(string url, WWWForm form) : this(url, form.data) { }
 
 		public WWW(string url, byte[] postData) {
 			this.url = url;
@@ -43,5 +46,17 @@ namespace UnityEngine {
 				return t;
 			}
 		}
+	}
+
+	public class WWWForm {
+		readonly List<string> fields = new List<string>();
+
+		public void AddField(string fieldName, string value) {
+			fields.Add(Uri.EscapeDataString(fieldName) + "=" + Uri.EscapeDataString(value ?? ""));
+		}
+
+		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+
+		public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", fields)); } }
 	}
 }
