@@ -12,7 +12,7 @@ public static class AdsorbAds {
 	}
 
 	// loaded ads by filter name; each kind loads under its own filter
-	static readonly Dictionary<string, LoadedAd> s_loaded = new Dictionary<string, LoadedAd>();
+	static Dictionary<string, LoadedAd> s_loaded = new Dictionary<string, LoadedAd>();
 	static string s_screen;
 
 	public static void EnterGameScreen(string screen, bool b) {

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 
 public static class AdsorbEvents {
-	static readonly Dictionary<string, Action<string>> s_handlers = new Dictionary<string, Action<string>>();
+	static Dictionary<string, Action<string>> s_handlers = new Dictionary<string, Action<string>>();
 
 	public static event Action<string> adsorbOnNeutralRewardedAdReady { add { Add("NeutralReady", value); } remove { Remove("NeutralReady", value); } }
 	public static event Action<string> adsorbOnNeutralRewardedAdUnavailable { add { Add("NeutralUnavailable", value); } remove { Remove("NeutralUnavailable", value); } }

@@ -13,7 +13,7 @@ namespace Facebook.Unity {
 		static int s_callbackCount;
 		static long s_idCount;
 		// request id -> recipients still holding it
-		static readonly Dictionary<string, List<string>> s_requests = new Dictionary<string, List<string>>();
+		static Dictionary<string, List<string>> s_requests = new Dictionary<string, List<string>>();
 
 		public static bool IsInitialized { get; private set; }
 

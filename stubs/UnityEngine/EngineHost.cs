@@ -4,6 +4,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine {
 	public static class EngineHost {
@@ -46,6 +48,7 @@ namespace UnityEngine {
 
 		public static void Start(string firstScene) {
 			Reset();
+			ResetScriptStatics();
 			Application.isPlaying = true;
 			LoadNow(firstScene);
 		}
@@ -115,6 +118,30 @@ namespace UnityEngine {
 			Application.isPlaying = false;
 			Time.Reset();
 			Resources.ClearCache();
+		}
+
+		static Dictionary<FieldInfo, object> s_firstValues;
+
+		// A start of the player is a new process: the scripts' static fields (this assembly's, but the engine's own) go
+		// back to the values their initializers gave, taken at the first start.
+		static void ResetScriptStatics() {
+			if (s_firstValues == null) {
+				s_firstValues = new Dictionary<FieldInfo, object>();
+				foreach (Type t in typeof(EngineHost).Assembly.GetTypes()) {
+					if (t.IsGenericTypeDefinition || t.Name.Contains("<") || (t.Namespace != null && t.Namespace.StartsWith("UnityEngine"))) continue;
+					RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!f.IsLiteral && !f.IsInitOnly) s_firstValues[f] = f.GetValue(null);
+				}
+			}
+			foreach (KeyValuePair<FieldInfo, object> first in s_firstValues) first.Key.SetValue(null, Fresh(first.Value));
+		}
+
+		// A value as its initializer makes it: arrays copied, other objects (empty collections...) made anew.
+		static object Fresh(object value) {
+			if (value == null || value is string || value.GetType().IsValueType) return value;
+			if (value is Array) return ((Array)value).Clone();
+			return value.GetType().GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(value.GetType()) : value;
 		}
 
 		internal static AsyncOperation RequestScene(string name) {

@@ -8,6 +8,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.Json;
 
@@ -119,7 +120,8 @@ namespace UnityEngine {
 				foreach (JsonElement e in value.EnumerateArray()) list.Add(Convert(e, type.GetGenericArguments()[0]));
 				return list;
 			}
-			object obj = Activator.CreateInstance(type, true);
+			object obj = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
 			Populate(obj, value);
 			return obj;
 		}

@@ -12,7 +12,7 @@ namespace VoxelBusters.NativePlugins {
 		public static event RequestForBillingProductsCompletion DidFinishRequestForBillingProductsEvent;
 		public static event BuyProductCompletion DidFinishProductPurchaseEvent;
 
-		static readonly HashSet<string> s_paidForTest = new HashSet<string>();
+		static HashSet<string> s_paidForTest = new HashSet<string>();
 		static int s_transactionCount;
 
 		BillingProduct[] m_products = new BillingProduct[0];

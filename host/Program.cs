@@ -1,0 +1,54 @@
+using System;
+using System.Globalization;
+using System.Text;
+using UnityEngine;
+
+// Reads typed commands: click NAME (a tap, as NGUI delivers it), wait SECONDS (frames advance the clock), show (the
+// active objects with their texts and sprites: the screen), quit.
+static class Program {
+	static void Main() {
+		Scenes.Start();
+		string line;
+		while (!EngineHost.HasQuit && (line = Console.ReadLine()) != null) {
+			string[] words = line.Trim().Split(new char[] { ' ' }, 2);
+			switch (words[0]) {
+				case "click":
+					Console.WriteLine(Scenes.Click(words.Length > 1 ? words[1] : "") ? "tapped" : "nothing to tap there");
+					break;
+				case "wait":
+					EngineHost.Wait(float.Parse(words.Length > 1 ? words[1] : "1", CultureInfo.InvariantCulture));
+					break;
+				case "show":
+					Show();
+					break;
+				case "quit":
+					EngineHost.Quit();
+					break;
+				case "":
+					break;
+				default:
+					Console.WriteLine("commands: click NAME, wait SECONDS, show, quit");
+					break;
+			}
+		}
+		if (!EngineHost.HasQuit) EngineHost.Quit();
+		GameServer.Stop();
+	}
+
+	static void Show() {
+		Console.WriteLine("scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		foreach (GameObject go in EngineHost.AllObjects) {
+			if (!go.activeInHierarchy) continue;
+			StringBuilder line = new StringBuilder();
+			UILabel label = go.GetComponent<UILabel>();
+			UISprite sprite = go.GetComponent<UISprite>();
+			UITexture texture = go.GetComponent<UITexture>();
+			Collider collider = go.GetComponent<Collider>();
+			if (label != null) line.Append(" \"" + label.text.Replace("\n", "\\n") + "\"");
+			if (sprite != null) line.Append(" sprite=" + sprite.spriteName);
+			if (texture != null && texture.mainTexture != null) line.Append(" texture=" + texture.mainTexture.name);
+			if (collider != null && collider.enabled) line.Append(" [tap]");
+			if (line.Length > 0) Console.WriteLine("  " + NGUITools.GetHierarchy(go) + line);
+		}
+	}
+}
