@@ -3,6 +3,10 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
+using Xunit;
+
+// The engine and the game are one per process: the tests run one after the other.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 static class Harness {
 	static int s_port;

@@ -18,8 +18,6 @@ namespace UnityEngine {
 
 		public T GetComponent<T>() { return m_go.GetComponent<T>(); }
 
-		public Component GetComponent(Type type) { return m_go.GetComponent(type); }
-
 		public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
 
 		public T GetComponentInChildren<T>() { return m_go.GetComponentInChildren<T>(); }
@@ -35,10 +33,6 @@ namespace UnityEngine {
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
 			m_go.SendMessage(methodName, value, options);
 		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-			m_go.BroadcastMessage(methodName, value, options);
-		}
 	}
 
 	public class Behaviour : Component {
@@ -53,8 +47,6 @@ namespace UnityEngine {
 				if (mb != null) EngineHost.Refresh(mb);
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return m_enabled && m_go.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour {
@@ -89,8 +81,5 @@ namespace UnityEngine {
 
 		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.Key == methodName); }
 
-		public void CancelInvoke() { invokes.Clear(); }
-
-		public bool IsInvoking(string methodName) { return invokes.Exists(i => i.Key == methodName); }
 	}
 }

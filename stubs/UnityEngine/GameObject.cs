@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.GameObject (the engine is not available here): names, tags, active state, components,
-// the finders and SendMessage/BroadcastMessage by method name.
+// the finders and SendMessage by method name.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +15,6 @@ namespace UnityEngine {
 		Transform m_transform;
 
 		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject() : this("New Game Object") { }
 
@@ -24,10 +23,6 @@ namespace UnityEngine {
 			isAsset = EngineHost.buildingAsset;
 			m_transform = (Transform)AttachComponent(typeof(Transform));
 			EngineHost.Register(this);
-		}
-
-		public GameObject(string name, params Type[] components) : this(name) {
-			foreach (Type t in components) AddComponent(t);
 		}
 
 		public Transform transform { get { return m_transform; } }
@@ -141,10 +136,5 @@ namespace UnityEngine {
 				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
 		}
 
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-			if (!activeInHierarchy) return;
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in m_transform.children.ToArray()) child.gameObject.BroadcastMessage(methodName, value, options);
-		}
 	}
 }

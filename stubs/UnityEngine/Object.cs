@@ -41,11 +41,6 @@ namespace UnityEngine {
 			EngineHost.QueueDestroy(obj, Time.time + t);
 		}
 
-		public static void DestroyImmediate(Object obj) {
-			if (IsNull(obj)) return;
-			EngineHost.DestroyNow(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object target) {
 			GameObject go = target as GameObject;
 			if (go == null && target is Component) go = ((Component)target).gameObject;
@@ -123,7 +118,6 @@ namespace UnityEngine {
 			copy.SetActive(source.activeSelf);
 			if (parent != null) copy.transform.SetParent(parent, false);
 			copy.tag = source.tag;
-			copy.layer = source.layer;
 			map[source] = copy;
 			map[source.transform] = copy.transform;
 			copy.transform.localPosition = source.transform.localPosition;

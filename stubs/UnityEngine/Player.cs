@@ -9,8 +9,6 @@ namespace UnityEngine {
 
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static int frameCount { get; private set; }
 
 		public static float timeScale {
@@ -19,15 +17,13 @@ namespace UnityEngine {
 		}
 
 		internal static void Advance(float dt) {
-			unscaledDeltaTime = dt;
-			unscaledTime += dt;
 			deltaTime = dt * scale;
 			time += deltaTime;
 			frameCount++;
 		}
 
 		internal static void Reset() {
-			time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
+			time = deltaTime = 0f;
 			frameCount = 0;
 			scale = 1f;
 		}

@@ -25,8 +25,6 @@ namespace UnityEngine {
 
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
-
 		public static Object Load(string path, Type type) {
 			Object asset = EngineHost.FindAsset(path);
 			if (asset != null) {

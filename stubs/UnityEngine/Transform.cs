@@ -37,7 +37,7 @@ namespace UnityEngine {
 			}
 		}
 
-		public Vector3 lossyScale {
+		Vector3 lossyScale {
 			get {
 				Vector3 s = localScale;
 				for (Transform p = m_parent; p != null; p = p.m_parent)
