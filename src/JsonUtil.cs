@@ -53,11 +53,7 @@ public static class JsonUtil {
 	}
 
 	public static int GetInt(Dictionary<string, object> dict, string key) {
-		long value;
-		if (ToLong(GetValue(dict, key), out value)) {
-			return (int)value;
-		}
-		return 0;
+		return (int)GetLong(dict, key);
 	}
 
 	public static long GetLong(Dictionary<string, object> dict, string key) {
