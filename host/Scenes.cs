@@ -6,7 +6,7 @@ using UnityEngine;
 // and assets their serialized fields point at. No game logic lives here: once the first scene is loaded, the game's own
 // classes do the rest. Setting: GAME_SERVER_URL, the game server's address on this machine (the stand-in started here
 // listens on its port).
-public static class Scenes {
+public static partial class Scenes {
 	public static string ServerUrl() {
 		string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 		return string.IsNullOrEmpty(url) ? "http://127.0.0.1:18080/" : url;
@@ -40,6 +40,9 @@ public static class Scenes {
 			case "menu": BuildMenu(); break;
 			case "goToGame": Loader("game"); break;
 			case "returnToLevelSelection": Loader("levelSelection"); break;
+			case "levelSelection": BuildLevelSelection(); break;
+			case "download_screen": BuildDownloadScreen(); break;
+			case "game": BuildGame(); break;
 			default: UiRoot(scene); break;
 		}
 	}
@@ -158,6 +161,8 @@ public static class Scenes {
 
 	// The prefabs behind the PopupDesc assets (Resources/popups/<name>.json point at prefabs/popups/<name>).
 	static void RegisterPrefabs() {
+		RegisterMapPrefabs();
+		RegisterGamePrefabs();
 		Popup("popup_data_sync", delegate(GameObject p) {
 			DataSyncPopup sync = p.AddComponent<DataSyncPopup>();
 			sync.title = Label("title", p, null);
