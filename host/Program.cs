@@ -44,9 +44,9 @@ static class Program {
 			UISprite sprite = go.GetComponent<UISprite>();
 			UITexture texture = go.GetComponent<UITexture>();
 			Collider collider = go.GetComponent<Collider>();
-			if (label != null) line.Append(" \"" + label.text.Replace("\n", "\\n") + "\"");
-			if (sprite != null) line.Append(" sprite=" + sprite.spriteName);
-			if (texture != null && texture.mainTexture != null) line.Append(" texture=" + texture.mainTexture.name);
+			if (label != null && label.enabled) line.Append(" \"" + label.text.Replace("\n", "\\n") + "\"");
+			if (sprite != null && sprite.enabled) line.Append(" sprite=" + sprite.spriteName);
+			if (texture != null && texture.enabled && texture.mainTexture != null) line.Append(" texture=" + texture.mainTexture.name);
 			if (collider != null && collider.enabled) line.Append(" [tap]");
 			if (line.Length > 0) Console.WriteLine("  " + NGUITools.GetHierarchy(go) + line);
 		}

@@ -89,6 +89,7 @@ public static partial class Scenes {
 		PlayerDataController pdc = game.AddComponent<PlayerDataController>();
 		pdc.playerConfiguration = Resources.Load<PlayerConfigurationData>("PlayerConfigurationData");
 		pdc.version = Resources.Load<AppVersion>("AppVersion");
+		pdc.fakeLeaderboardData = Resources.Load<FakeLeaderBoardData>("FakeLeaderBoardData");
 		PlatformSetting platform = new PlatformSetting();
 		platform.name = "Prod";
 		platform.Namespace = "vtfgame";
@@ -101,7 +102,10 @@ public static partial class Scenes {
 		rdc.downloader = game.AddComponent<DownloadFile>();
 		rdc.resourceLoader = game.AddComponent<ResourceLoader>();
 		game.AddComponent<SetAtlases>();
-		game.AddComponent<ObjectPool>();
+		ObjectPool.PoolDesc levelButtons = new ObjectPool.PoolDesc();
+		levelButtons.name = "level map button";
+		levelButtons.prefab = Resources.Load<GameObject>("prefabs/level map button");
+		game.AddComponent<ObjectPool>().pools.Add(levelButtons);
 	}
 
 	static void BuildMenu() {
