@@ -66,7 +66,7 @@ public static partial class Scenes {
 	static void BuildDownloadScreen() {
 		GameObject root = UiRoot("download_screen");
 		DownloadScreenController screen = root.AddComponent<DownloadScreenController>();
-		screen.gauge = Add<UISprite>("gauge", root);
+		screen.gauge = Sprite("gauge", root, "gauge_fill");
 		screen.chapterLabel = Label("chapter", root, null);
 		screen.progressLabel = Label("progress", root, null);
 		screen.btnClose = Button("btn_close", root);

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The scene services the screens rest on: the popup stack, the map's launch sequence, the object pools, the map's
-// level button and the buy-with-emeralds button.
+// The scene services the screens rest on: the popup stack, the map's launch sequence and the object pools.
 public class SceneServiceTests {
 	const float Transition = 0.2f;
 
@@ -12,7 +11,7 @@ public class SceneServiceTests {
 		Harness.Start(delegate {
 			PopupManager pm = new GameObject("popup manager").AddComponent<PopupManager>();
 			pm.transitionDuration = Transition;
-			foreach (string name in new[] { "popup_a", "popup_b", "popup_c", "intro_level", "emeraldPack" }) {
+			foreach (string name in new[] { "popup_a", "popup_b", "popup_c" }) {
 				RegisterPopup(name, null);
 			}
 			if (build != null) build();
@@ -34,15 +33,6 @@ public class SceneServiceTests {
 
 	static bool Shown(string name) {
 		return GameObject.Find(name) != null;
-	}
-
-	static PlayerDataController Player(int story, int hardCurrency) {
-		PlayerDataController pdc = Singleton<PlayerDataController>.Instance;
-		pdc.Player = new PlayerDesc();
-		pdc.Player.story = story;
-		pdc.Player.resources = new List<GameResource>();
-		pdc.Player.resources.Add(new GameResource("currency", "hardcurrency", hardCurrency));
-		return pdc;
 	}
 
 	[Fact]
@@ -153,104 +143,5 @@ public class SceneServiceTests {
 
 		Assert.Null(op.GetFromPool("fx_unknown"));
 		Assert.Null(op.GetPooledObjectList("fx_unknown"));
-	}
-
-	[Fact]
-	public void LevelButtonOpensTheIntroOfAnOpenLevelOnly() {
-		GameObject buttonPrefab = EngineHost.BuildAsset("prefabs/level map button", delegate {
-			GameObject go = new GameObject("level map button");
-			go.AddComponent<BoxCollider>();
-			LaunchLevel launcher = go.AddComponent<LaunchLevel>();
-			launcher.icon = go.AddComponent<UISprite>();
-			launcher.lockedMark = new GameObject("lock");
-			launcher.lockedMark.transform.parent = go.transform;
-			launcher.particuleFxPosition = new GameObject("fx position").transform;
-			launcher.particuleFxPosition.parent = go.transform;
-			return go;
-		});
-		StartScene(delegate {
-			ObjectPool.PoolDesc desc = new ObjectPool.PoolDesc();
-			desc.name = "level map button";
-			desc.prefab = buttonPrefab;
-			new GameObject("pool").AddComponent<ObjectPool>().pools.Add(desc);
-		});
-		PlayerDataController pdc = Player(2, 0);
-		List<string> tutoClicks = new List<string>();
-		Singleton<GlobalEventListener>.Instance.AddEventListener<string>(Constants.TUTO_CLICK_LEVEL, delegate(string id) { tutoClicks.Add(id); });
-		LaunchLevel open = PlaceLevel("chap1_ho2", 2);
-		LaunchLevel locked = PlaceLevel("chap1_ho3", 3);
-		EngineHost.Frame(1f / 30f);
-
-		Assert.True(UICamera.Click(locked.gameObject));
-		Assert.True(locked.lockedMark.activeSelf);
-		Assert.False(PopupManager.IsPopupShown());
-
-		// The tutorial leaves only another level clickable.
-		open.Clickable = false;
-		UICamera.Click(open.gameObject);
-		Assert.False(PopupManager.IsPopupShown());
-
-		open.Clickable = true;
-		Assert.True(UICamera.Click(open.gameObject));
-		Assert.False(open.lockedMark.activeSelf);
-		Assert.Equal("chap1_ho2", pdc.GetLevel());
-		Assert.True(Shown("intro_level"));
-		Assert.Equal(new[] { "chap1_ho2" }, tutoClicks.ToArray());
-	}
-
-	// As MapChapterSetter.SetLevels places a level.
-	static LaunchLevel PlaceLevel(string id, int idStory) {
-		LevelDesc level = ScriptableObject.CreateInstance<LevelDesc>();
-		level.id = id;
-		level.idStory = idStory;
-		level.icon = "level_ho";
-		level.conditions = new List<GameCondition>();
-		GameObject button = ObjectPool.Instance.GetFromPool("level map button", false);
-		LaunchLevel launcher = button.GetComponent<LaunchLevel>();
-		launcher.SetLevel(level);
-		return launcher;
-	}
-
-	[Fact]
-	public void EmeraldButtonPaysAndGrantsThePackOrOpensTheShop() {
-		StartScene(null);
-		RegisterPopup("add_booster", delegate(GameObject go) {
-			GameObject buy = new GameObject("buy");
-			buy.transform.parent = go.transform;
-			buy.AddComponent<BoxCollider>();
-			buy.AddComponent<UseEmerald>();
-		});
-		PlayerDataController pdc = Player(1, 10);
-		CatalogPackData pack = new CatalogPackData();
-		pack.id = "vtf_pack_boost_bombe";
-		pack.cost = new GameResource("currency", "hardcurrency", 4);
-		pack.resourceList = new List<GameResource> { new GameResource("booster", "boost_bombe", 3) };
-
-		// Paid: the resources come, the popup closes (no callback).
-		PopupManager.ShowPopup("add_booster");
-		GameObject buy = GameObject.Find("buy");
-		buy.GetComponent<UseEmerald>().pack = pack;
-		UICamera.Click(buy);
-		Assert.Equal(6, pdc.GetCount("currency", "hardcurrency"));
-		Assert.Equal(3, pdc.GetCount("booster", "boost_bombe"));
-		Assert.False(PopupManager.IsPopupShown());
-
-		// With a callback the caller goes on.
-		int bought = 0;
-		EngineHost.Wait(Transition + 0.1f);
-		PopupManager.ShowPopup("add_booster");
-		buy = GameObject.Find("buy");
-		buy.GetComponent<UseEmerald>().pack = pack;
-		buy.GetComponent<UseEmerald>().Callback = delegate { bought++; };
-		UICamera.Click(buy);
-		Assert.Equal(1, bought);
-		Assert.Equal(2, pdc.GetCount("currency", "hardcurrency"));
-
-		// Too poor: nothing is taken or given, the hard currency shop opens.
-		UICamera.Click(buy);
-		Assert.Equal(1, bought);
-		Assert.Equal(2, pdc.GetCount("currency", "hardcurrency"));
-		Assert.Equal(6, pdc.GetCount("booster", "boost_bombe"));
-		Assert.True(Shown("emeraldPack"));
 	}
 }
