@@ -312,6 +312,17 @@ public class MapTests {
 
 	[Fact]
 	public void J20_ADownloadThatCannotReachTheServerShowsTheErrorAndLeavesTheChapterToDownload() {
+		// Offline, the screen says so at once.
+		Harness.StartGame(null, null, "English", true);
+		Win(Chapter(0).levels[0], 25000);
+		OpenMap(null);
+		Scenes.Click("btn_chapter");
+		EngineHost.Wait(1f);
+		Assert.True(Scenes.Click("dl_panel/btn_download"));
+		EngineHost.Wait(0.5f);
+		Assert.Equal("No internet connection", Harness.Text("popup_error_connection/desc"));
+
+		// Online, with the content server gone once the map is up.
 		string content = Harness.NewFolder();
 		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "content"), "*", SearchOption.AllDirectories)) {
 			string to = Path.Combine(content, Path.GetRelativePath(Path.Combine(AppContext.BaseDirectory, "content"), file));
@@ -332,15 +343,5 @@ public class MapTests {
 		Assert.True(Scenes.Click("btn_close"));
 		EngineHost.Wait(1f);
 		Assert.Equal("Chapter 2", Harness.Text("dl_panel/chapter"));
-
-		// Offline, the screen says so at once.
-		Harness.StartGame(null, null, "English", true);
-		Win(Chapter(0).levels[0], 25000);
-		OpenMap(null);
-		Scenes.Click("btn_chapter");
-		EngineHost.Wait(1f);
-		Assert.True(Scenes.Click("dl_panel/btn_download"));
-		EngineHost.Wait(0.5f);
-		Assert.Equal("No internet connection", Harness.Text("popup_error_connection/desc"));
 	}
 }
