@@ -3,8 +3,9 @@ using System.Globalization;
 using System.Text;
 using UnityEngine;
 
-// Reads typed commands: click NAME (a tap, as NGUI delivers it), wait SECONDS (frames advance the clock), show (the
-// active objects with their texts and sprites: the screen), quit.
+// Reads typed commands: click NAME (a tap, as NGUI delivers it), wait SECONDS (frames advance the clock), pinch PIXELS
+// (a pinch at the screen centre, fingers moving apart by that many pixels), show (the active objects with their texts
+// and sprites: the screen), quit.
 static class Program {
 	static void Main() {
 		Scenes.Start();
@@ -18,6 +19,10 @@ static class Program {
 				case "wait":
 					EngineHost.Wait(float.Parse(words.Length > 1 ? words[1] : "1", CultureInfo.InvariantCulture));
 					break;
+				case "pinch":
+					PinchGesture.Pinch(float.Parse(words.Length > 1 ? words[1] : "0", CultureInfo.InvariantCulture), new Vector2(Screen.width / 2f, Screen.height / 2f));
+					EngineHost.Frame(1f / 30f);
+					break;
 				case "show":
 					Show();
 					break;
@@ -27,7 +32,7 @@ static class Program {
 				case "":
 					break;
 				default:
-					Console.WriteLine("commands: click NAME, wait SECONDS, show, quit");
+					Console.WriteLine("commands: click NAME, wait SECONDS, pinch PIXELS, show, quit");
 					break;
 			}
 		}
@@ -44,10 +49,11 @@ static class Program {
 			UISprite sprite = go.GetComponent<UISprite>();
 			UITexture texture = go.GetComponent<UITexture>();
 			Collider collider = go.GetComponent<Collider>();
-			if (label != null) line.Append(" \"" + label.text.Replace("\n", "\\n") + "\"");
-			if (sprite != null) line.Append(" sprite=" + sprite.spriteName);
-			if (texture != null && texture.mainTexture != null) line.Append(" texture=" + texture.mainTexture.name);
+			if (label != null && label.enabled) line.Append(" \"" + label.text.Replace("\n", "\\n") + "\"");
+			if (sprite != null && sprite.enabled) line.Append(" sprite=" + sprite.spriteName);
+			if (texture != null && texture.enabled && texture.mainTexture != null) line.Append(" texture=" + texture.mainTexture.name);
 			if (collider != null && collider.enabled) line.Append(" [tap]");
+			if (line.Length > 0 && go.transform.localScale.x != 1f) line.Append(" scale=" + go.transform.localScale.x.ToString(CultureInfo.InvariantCulture));
 			if (line.Length > 0) Console.WriteLine("  " + NGUITools.GetHierarchy(go) + line);
 		}
 	}

@@ -102,6 +102,7 @@ public static partial class Scenes {
 		rdc.resourceLoader = game.AddComponent<ResourceLoader>();
 		game.AddComponent<SetAtlases>();
 		game.AddComponent<ObjectPool>();
+		InitGame(game);
 	}
 
 	static void BuildMenu() {

@@ -128,7 +128,7 @@ public class ScoreDetail : MonoBehaviour {
 			}
 			// For timed levels the remaining time is shown, e.g. a 90 s limit after 70 s shows 20
 			// s, and overruns are held at 0.
-			time = (int)m_ld.blitzTime-time;
+			time = (int)(m_ld.GetAchievement("time") != null ? float.Parse(m_ld.GetAchievement("time").value) : m_ld.blitzTime)-time;
 			if (time < 0) time = 0;
 		}
 		labelTime.text = string.Format("{0} s",time);

@@ -1,7 +1,7 @@
 using UnityEngine;
 /// <summary>
-/// Inactivity warning: after durationWarning seconds without a reset, a gauge counts down
-/// timeBeforeWarning and then broadcasts END_GAME_WARNING.
+/// Inactivity warning: after timeBeforeWarning seconds without a reset, a gauge counts down
+/// durationWarning and then broadcasts END_GAME_WARNING.
 /// </summary>
 public class Warning : MonoBehaviour
 {
@@ -28,8 +28,8 @@ public class Warning : MonoBehaviour
 		m_gc = Singleton<GameController>.Instance;
 		m_timeLastFound = 0f;
 
-		TIME_WARNING = Singleton<PlayerDataController>.Instance.playerConfiguration.timeBeforeWarning;
-		TIME_WARNING_APPARITION = Singleton<PlayerDataController>.Instance.playerConfiguration.durationWarning;
+		TIME_WARNING = Singleton<PlayerDataController>.Instance.playerConfiguration.durationWarning;
+		TIME_WARNING_APPARITION = Singleton<PlayerDataController>.Instance.playerConfiguration.timeBeforeWarning;
 	}
 	void Update()
 	{

@@ -161,7 +161,14 @@ namespace UnityEngine {
 			} finally {
 				EndDefer();
 			}
+			// OnLevelWasLoaded(build index) to the scripts kept across the load; scenes are numbered in the order they
+			// are first loaded.
+			if (!sceneOrder.Contains(name)) sceneOrder.Add(name);
+			foreach (MonoBehaviour mb in Behaviours())
+				if (mb.transform.root.gameObject.keepOnLoad && mb.enabledState && !mb.destroyed) Messages.Send(mb, "OnLevelWasLoaded", sceneOrder.IndexOf(name));
 		}
+
+		static readonly List<string> sceneOrder = new List<string>();
 
 		static IEnumerable<MonoBehaviour> Behaviours() {
 			return objects.ToArray().SelectMany(go => go.components.OfType<MonoBehaviour>()).ToArray();
