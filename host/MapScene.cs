@@ -77,12 +77,6 @@ public static partial class Scenes {
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 	}
 
-	static AudioClip Clip(string name) {
-		AudioClip clip = new AudioClip();
-		clip.name = name;
-		return clip;
-	}
-
 	static UISprite Sprite(string name, GameObject parent, string spriteName, bool enabled = true) {
 		UISprite sprite = Add<UISprite>(name, parent);
 		sprite.spriteName = spriteName;
@@ -240,6 +234,7 @@ public static partial class Scenes {
 			LeaderboardFriend row = Obj("row_" + i, go).AddComponent<LeaderboardFriend>();
 			row.fbPicture = Add<LoadingFBPic>("picture", row.gameObject);
 			row.fbPicture.texturePic = row.fbPicture.gameObject.AddComponent<UITexture>();
+			row.fbPicture.m_loading = Obj("loading", row.fbPicture.gameObject);
 			row.avatarDefault = Add<UISprite>("avatar", row.gameObject);
 			row.rank = Label("rank", row.gameObject, null);
 			row.name = Label("name", row.gameObject, null);
@@ -249,7 +244,7 @@ public static partial class Scenes {
 			board.leaderboardFriends.Add(row);
 			if (i < 6) board.separtors.Add(Sprite("separator_" + i, go, "separator").gameObject);
 		}
-		board.incitation = Obj("incitation", go);
+		board.incitation = Label("incitation", go, "LEADERBOARD_INVITE").gameObject;
 		board.btnInvite = Button("btn_invite", board.incitation);
 		board.btnConnection = Button("btn_connection", board.incitation);
 		board.loading = Obj("loading", go);

@@ -69,6 +69,12 @@ public static partial class Scenes {
 		return label;
 	}
 
+	static AudioClip Clip(string name) {
+		AudioClip clip = new AudioClip();
+		clip.name = name;
+		return clip;
+	}
+
 	// The scene's interface root: popups open under it.
 	static GameObject UiRoot(string scene) {
 		GameObject root = Obj("UI Root " + scene, null);
@@ -106,6 +112,7 @@ public static partial class Scenes {
 		levelButtons.name = "level map button";
 		levelButtons.prefab = Resources.Load<GameObject>("prefabs/level map button");
 		game.AddComponent<ObjectPool>().pools.Add(levelButtons);
+		InitGame(game);
 	}
 
 	static void BuildMenu() {
