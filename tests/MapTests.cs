@@ -76,6 +76,21 @@ public class MapTests {
 	}
 
 	[Fact]
+	public void J17_TheMapTutorialPointsAtTheNextLevelAndLeavesOnlyItToTapUntilItIsTapped() {
+		StartOnMap();
+		LevelDesc won = Chapter(0).levels[0], next = Chapter(0).levels[1];
+		Assert.Equal("Tap the next level to play it", Harness.Text("tutorial_panel/eden_left/text"));
+		Assert.NotNull(Harness.Find("level_" + next.idStory + "/tuto_pulse"));
+		Assert.True(Tap(Button(won)));
+		Assert.False(Shown("intro_level"));
+		Assert.True(Tap(Button(next)));
+		EngineHost.Wait(0.5f);
+		Assert.True(Shown("intro_level"));
+		Assert.False(Shown("eden_left"));
+		Assert.False(Singleton<TutorialManager>.Instance.IsInTuto);
+	}
+
+	[Fact]
 	public void J7_ALevelOpensItsIntroWhereBoostersAreBoughtAndPlaySpendsEnergyAndOpensTheGame() {
 		StartOnMap();
 		LevelDesc level = Chapter(0).levels[1];
