@@ -36,7 +36,9 @@ public static partial class Scenes {
 		GameObject origin = Obj("offset_origin", root);
 		GameObject offset = Obj("offset_bg", origin);
 		GameObject picture = Obj("background", offset);
-		picture.AddComponent<UITexture>();
+		UITexture full = picture.AddComponent<UITexture>();
+		full.width = 2048;
+		full.height = 1536;
 		picture.AddComponent<BoxCollider>().size = new Vector3(2048, 1536, 1);
 		Background bg = picture.AddComponent<Background>();
 		bg.offsetOrigin = origin.transform;
@@ -52,8 +54,13 @@ public static partial class Scenes {
 		sm.puzzlePrefab = Prefab("piece_puzzle");
 		sm.picturePrefab = Prefab("piece_picture");
 		sm.propsParent = Obj("props", sm.gameObject).transform;
+		// Diff levels: the second copy of the picture and of its props, which the level moves (half a screen below).
 		sm.propsParentDiff = Obj("props_diff", sm.gameObject).transform;
+		sm.propsParentDiff.localPosition = new Vector3(0, -768, 0);
 		sm.bgDiff = Add<UITexture>("background_diff", offset);
+		sm.bgDiff.width = 2048;
+		sm.bgDiff.height = 1536;
+		sm.bgDiff.enabled = false;
 		sm.darkScreen = Add<UISprite>("dark_screen", sm.gameObject);
 		sm.darkScreen.enabled = false;
 
@@ -154,6 +161,7 @@ public static partial class Scenes {
 		g.m_bonusSprite = Add<UISprite>("bonus", g.gameObject);
 		g.m_bonusSprite.gameObject.SetActive(false);
 		g.m_bombeSprite = Add<UISprite>("bomb", g.gameObject);
+		g.m_bombeSprite.enabled = false;
 		g.m_bombeLabel = Label("label", g.m_bombeSprite.gameObject, null);
 		g.m_animLightning = Add<UISprite>("lightning", g.gameObject).gameObject.AddComponent<UISpriteAnimation>();
 		g.m_animLightning.loop = false;
@@ -209,16 +217,25 @@ public static partial class Scenes {
 			p.AddComponent<UISprite>();
 			p.AddComponent<AnimInGame>();
 		});
+		// A puzzle piece: its frame when selected or idle, and the move to its new cell, which ends by telling the piece.
 		GameAsset("piece_puzzle", delegate(GameObject p) {
 			p.AddComponent<UITexture>();
 			p.AddComponent<BoxCollider>();
 			p.AddComponent<UIDragObject>();
-			p.AddComponent<PuzzlePiece>();
+			PuzzlePiece piece = p.AddComponent<PuzzlePiece>();
+			piece.m_selectedSprite = Add<UISprite>("selected", p);
+			piece.m_idleSprite = Add<UISprite>("idle", p);
+			piece.m_tweener = p.AddComponent<TweenPosition>();
+			piece.m_tweener.enabled = false;
+			piece.m_tweener.duration = 0.3f;
+			piece.m_tweener.onFinished.Add(new EventDelegate(piece, "OnTweenFinished"));
 		});
 		GameAsset("piece_picture", delegate(GameObject p) {
 			p.AddComponent<UITexture>();
 			p.AddComponent<BoxCollider>();
-			p.AddComponent<PicturePiece>();
+			PicturePiece piece = p.AddComponent<PicturePiece>();
+			piece.m_selectedSprite = Add<UISprite>("selected", p);
+			piece.m_anim = p.AddComponent<Animation>();
 		});
 		foreach (string name in new[] { "fx_particle_object_found", "fx_end_game", "feedback_bad_click", "feedback_shield", "fx_boost_easy_combo",
 			"fx_boost_shield", "fx_boost_super_sablier", "fx_boost_magnifying_glass", "fx_boost_magnifying_puzzle" })
