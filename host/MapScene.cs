@@ -40,6 +40,7 @@ public static partial class Scenes {
 		map.MailCount = Obj("mail_counter", map.botGUI).AddComponent<MailCounter>();
 		map.MailCount.counter = Obj("count", map.MailCount.gameObject);
 		map.MailCount.qtyLabel = Label("qty", map.MailCount.counter, null);
+		MapSocialButtons(map);
 		map.FXDailyBonus = Obj("fx_daily_bonus", map.botGUI);
 		map.FXDailyBonus.SetActive(false);
 		map.FXPromo = Obj("fx_promo", map.botGUI);
@@ -175,6 +176,7 @@ public static partial class Scenes {
 			pack.priceLabel = Label("price", p, null);
 			pack.useButton = Button("btn_buy", p).AddComponent<UseEmerald>();
 			buy.energyPackList = new BuyEnergyPopup.EnergyPack[] { pack };
+			EnergyFriendButtons(p);
 			Button("btn_close", p).AddComponent<ClosePopup>();
 		});
 		Popup("popup_booster_earned", delegate(GameObject p) {
@@ -200,6 +202,7 @@ public static partial class Scenes {
 			unlock.btnOk = Button("btn_ok", p);
 			unlock.btnAsk = Button("btn_ask", p);
 			unlock.pictoVideo = Sprite("video", unlock.btnAsk, "picto_video");
+			FBButton(Button("btn_ask_friends", p), "popup_help_friends");
 			unlock.btnBuy = Button("btn_buy", p);
 			unlock.priceChapter = Label("price", unlock.btnBuy, null);
 			unlock.priceChapterFull = Label("full_price", unlock.btnBuy, null);
@@ -251,7 +254,8 @@ public static partial class Scenes {
 		}
 		board.incitation = Obj("incitation", go);
 		board.btnInvite = Button("btn_invite", board.incitation);
-		board.btnConnection = Button("btn_connection", board.incitation);
+		board.btnInvite.AddComponent<InviteBtn>();
+		board.btnConnection = PopupButton(Button("btn_connection", board.incitation), "popup_help");
 		board.loading = Obj("loading", go);
 		board.loading.SetActive(false);
 		return board;

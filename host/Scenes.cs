@@ -102,6 +102,7 @@ public static partial class Scenes {
 		rdc.downloader = game.AddComponent<DownloadFile>();
 		rdc.resourceLoader = game.AddComponent<ResourceLoader>();
 		game.AddComponent<SetAtlases>();
+		game.AddComponent<LeaderboardDataManager>();
 		ObjectPool.PoolDesc levelButtons = new ObjectPool.PoolDesc();
 		levelButtons.name = "level map button";
 		levelButtons.prefab = Resources.Load<GameObject>("prefabs/level map button");
@@ -165,8 +166,6 @@ public static partial class Scenes {
 
 	// The prefabs behind the PopupDesc assets (Resources/popups/<name>.json point at prefabs/popups/<name>).
 	static void RegisterPrefabs() {
-		RegisterMapPrefabs();
-		RegisterGamePrefabs();
 		Popup("popup_data_sync", delegate(GameObject p) {
 			DataSyncPopup sync = p.AddComponent<DataSyncPopup>();
 			sync.title = Label("title", p, null);
@@ -215,6 +214,10 @@ public static partial class Scenes {
 			like.btnConnection = Button("btn_like_page", p);
 			Button("btn_close", p).AddComponent<ClosePopup>();
 		});
+		// After the popups their buttons open.
+		RegisterSocialPopups();
+		RegisterMapPrefabs();
+		RegisterGamePrefabs();
 	}
 
 	static void Popup(string name, Action<GameObject> build) {

@@ -211,6 +211,9 @@ public class Leaderboard : MonoBehaviour
 		// populate
 		for(int i=0; i<6 ; i++)
 		{
+			// Fewer entries than rows: the rest stay hidden.
+			if(!saveScoreDone && friendScoreIndex >= m_values.Count && fakeScore == 0)
+				break;
 			leaderboardFriends[i].gameObject.SetActive(true);
 			if(i<5)
 			{

@@ -1,5 +1,6 @@
 // Stand-in for the Facebook SDK's FB.API (outside code, not available here): answers Graph calls from the signed-in
-// test user: /me, /me/friends, /<id>/picture, Open Graph action posts and deletion of the requests AppRequest made.
+// test user: /me, /me/friends, /<id>/picture, Open Graph action posts (kept: GET /me/<namespace>:<action> lists
+// them) and deletion of the requests AppRequest made.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -37,6 +38,12 @@ namespace Facebook.Unity {
 				return Picture(node, args);
 			if (method == HttpMethod.POST && parts.Length == 2 && node == userId && parts[1].IndexOf(':') > 0 && !parts[1].EndsWith(":"))
 				return PostAction(parts[1], formData);
+			if (method == HttpMethod.GET && parts.Length == 2 && node == userId && parts[1].IndexOf(':') > 0) {
+				List<object> posted = new List<object>(s_store.posts.FindAll(p => p["from"] == userId && p["action"] == parts[1]));
+				Dictionary<string, object> list = new Dictionary<string, object>();
+				list["data"] = posted;
+				return Answer(list);
+			}
 			if (method == HttpMethod.DELETE && parts.Length == 1 && DeleteRequest(parts[0])) {
 				Dictionary<string, object> body = new Dictionary<string, object>();
 				body["success"] = true;
@@ -108,6 +115,12 @@ namespace Facebook.Unity {
 			if (!HasPermission("publish_actions"))
 				return Answer(ErrorBody("(#200) Requires extended permission: publish_actions"));
 			string id = NewId();
+			Dictionary<string, string> post = formData != null ? new Dictionary<string, string>(formData) : new Dictionary<string, string>();
+			post["id"] = id;
+			post["from"] = AccessToken.CurrentAccessToken.UserId;
+			post["action"] = action;
+			s_store.posts.Add(post);
+			Save();
 			Debug.Log("FB: posted " + action + " " + id + (formData != null ? " " + string.Join(",", formData) : ""));
 			Dictionary<string, object> body = new Dictionary<string, object>();
 			body["id"] = id;
@@ -116,14 +129,15 @@ namespace Facebook.Unity {
 
 		// A request is deleted whole ("<request id>") or for one recipient ("<request id>_<user id>").
 		static bool DeleteRequest(string id) {
-			if (s_requests.Remove(id))
-				return true;
 			int cut = id.IndexOf('_');
 			List<string> recipients;
-			if (cut <= 0 || !s_requests.TryGetValue(id.Substring(0, cut), out recipients) || !recipients.Remove(id.Substring(cut + 1)))
+			if (s_store.requests.Remove(id)) {
+			} else if (cut <= 0 || !s_store.requests.TryGetValue(id.Substring(0, cut), out recipients) || !recipients.Remove(id.Substring(cut + 1))) {
 				return false;
-			if (recipients.Count == 0)
-				s_requests.Remove(id.Substring(0, cut));
+			} else if (recipients.Count == 0) {
+				s_store.requests.Remove(id.Substring(0, cut));
+			}
+			Save();
 			return true;
 		}
 

@@ -1,5 +1,8 @@
 // Stand-in for the Facebook SDK's FB class (outside code, not available here): signs in a local test user read from
 // a JSON file (FB_TEST_USER_FILE, else test_user.json beside the assembly) and answers at once from that user.
+// What Facebook itself keeps (the app requests and their recipients, each user's granted permissions and posted
+// actions) lasts one start, or is kept in SERVICES_DATA_PATH/facebook.json so that a second start (another player)
+// finds it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,9 +14,18 @@ namespace Facebook.Unity {
 		static Dictionary<string, object> s_user;
 		static HideUnityDelegate s_onHideUnity;
 		static int s_callbackCount;
-		static long s_idCount;
-		// request id -> recipients still holding it
-		static Dictionary<string, List<string>> s_requests = new Dictionary<string, List<string>>();
+		static Store s_store = new Store();
+		static readonly JsonSerializerOptions s_options = new JsonSerializerOptions { IncludeFields = true };
+
+		class Store {
+			public long ids;
+			// request id -> recipients still holding it
+			public Dictionary<string, List<string>> requests = new Dictionary<string, List<string>>();
+			// user id -> permissions granted
+			public Dictionary<string, List<string>> grants = new Dictionary<string, List<string>>();
+			// id, from, action and the posted fields
+			public List<Dictionary<string, string>> posts = new List<Dictionary<string, string>>();
+		}
 
 		public static bool IsInitialized { get; private set; }
 
@@ -58,7 +70,8 @@ namespace Facebook.Unity {
 					body["cancelled"] = true;
 				} else {
 					string requestId = NewId();
-					s_requests[requestId] = ids;
+					s_store.requests[requestId] = ids;
+					Save();
 					body["request"] = requestId;
 					body["to"] = new List<object>(ids);
 				}
@@ -90,18 +103,19 @@ namespace Facebook.Unity {
 				result = new LoginResult(Container(ErrorBody(error)), null);
 			} else {
 				string userId = (string)user["id"];
-				List<string> granted = new List<string>();
-				AccessToken current = AccessToken.CurrentAccessToken;
-				if (current != null && current.UserId == userId)
-					granted.AddRange(current.Permissions);
+				Load();
+				List<string> granted;
+				if (!s_store.grants.TryGetValue(userId, out granted))
+					s_store.grants[userId] = granted = new List<string>();
 				if (permissions != null) {
 					foreach (string permission in permissions) {
 						if (!granted.Contains(permission))
 							granted.Add(permission);
 					}
 				}
+				Save();
 				HideUnity(false);
-				AccessToken token = new AccessToken("standin-token-" + NewId(), userId, DateTime.UtcNow.AddDays(60), granted.AsReadOnly());
+				AccessToken token = new AccessToken("standin-token-" + NewId(), userId, DateTime.UtcNow.AddDays(60), new List<string>(granted).AsReadOnly());
 				AccessToken.CurrentAccessToken = token;
 				s_user = user;
 				HideUnity(true);
@@ -178,7 +192,26 @@ namespace Facebook.Unity {
 		}
 
 		static string NewId() {
-			return (700000000000000L + (++s_idCount)).ToString();
+			return (700000000000000L + (++s_store.ids)).ToString();
+		}
+
+		static string StoreFile() {
+			string folder = Environment.GetEnvironmentVariable("SERVICES_DATA_PATH");
+			return string.IsNullOrEmpty(folder) ? null : Path.Combine(folder, "facebook.json");
+		}
+
+		static void Load() {
+			string file = StoreFile();
+			if (file != null && File.Exists(file))
+				s_store = JsonSerializer.Deserialize<Store>(File.ReadAllText(file), s_options);
+		}
+
+		static void Save() {
+			string file = StoreFile();
+			if (file == null)
+				return;
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
+			File.WriteAllText(file, JsonSerializer.Serialize(s_store, s_options));
 		}
 
 		static Dictionary<string, object> ErrorBody(string error) {

@@ -1,5 +1,5 @@
 // Stands in for the game's server (outside code, not available here): a small HTTP server on 127.0.0.1 that answers
-// ServerLink's calls (POST <base><call> with form fields) from the state ServerState keeps in memory. The host and the
+// ServerLink's calls (POST <base><call> with form fields) from the state ServerState keeps. The host and the
 // tests start it on a port and stop it.
 using System;
 using System.Collections.Generic;
@@ -12,10 +12,10 @@ public static class GameServer {
 	static HttpListener s_listener;
 	static ServerState s_state;
 
-	// A fresh state each time: the installed friends of the Facebook stand-in's test user are its first players.
+	// The kept state, or a fresh one: the installed friends of the Facebook stand-in's test user are its first players.
 	public static void Start(int port) {
 		Stop();
-		s_state = new ServerState();
+		s_state = ServerState.Load();
 		s_state.AddFriendsOf(ServerState.TestUser());
 		HttpListener listener = new HttpListener();
 		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -53,8 +53,10 @@ public static class GameServer {
 		string reply;
 		int status = 200;
 		try {
-			lock (s_state)
+			lock (s_state) {
 				reply = s_state.Handle(call, ParseForm(body));
+				s_state.Save();
+			}
 			if (reply == null) {
 				status = 404;
 				reply = ServerState.Error("unknown call " + call);

@@ -1,6 +1,7 @@
 // Stands in for the game's server (outside code, not available here): the players, their profiles, scores and
 // resources, and the requests between them, kept in memory; each call is answered from them in the JSON the game
-// reads. A player's friends are the ones its channel lists plus the players that list it.
+// reads. A player's friends are the ones its channel lists plus the players that list it. They last while the server
+// runs, or are kept in SERVICES_DATA_PATH/server.json, so that a second start (another player's host) finds them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,8 +30,33 @@ class ServerRequest {
 }
 
 class ServerState {
-	readonly List<ServerPlayer> players = new List<ServerPlayer>();
-	readonly List<ServerRequest> requests = new List<ServerRequest>();
+	public List<ServerPlayer> players = new List<ServerPlayer>();
+	public List<ServerRequest> requests = new List<ServerRequest>();
+	static readonly JsonSerializerOptions Options = new JsonSerializerOptions { IncludeFields = true };
+
+	static string StateFile() {
+		string folder = Environment.GetEnvironmentVariable("SERVICES_DATA_PATH");
+		return string.IsNullOrEmpty(folder) ? null : Path.Combine(folder, "server.json");
+	}
+
+	// The kept state, else an empty one. Channels are read back as the game's JSON parser gives them.
+	public static ServerState Load() {
+		string file = StateFile();
+		if (file == null || !File.Exists(file))
+			return new ServerState();
+		ServerState state = JsonSerializer.Deserialize<ServerState>(File.ReadAllText(file), Options);
+		foreach (ServerPlayer player in state.players)
+			player.channel = Parse(JsonSerializer.Serialize(player.channel)) ?? new Dictionary<string, object>();
+		return state;
+	}
+
+	public void Save() {
+		string file = StateFile();
+		if (file == null)
+			return;
+		Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
+		File.WriteAllText(file, JsonSerializer.Serialize(this, Options));
+	}
 
 	// The Facebook stand-in's test user (FB_TEST_USER_FILE, else test_user.json beside the assembly), or null.
 	public static Dictionary<string, object> TestUser() {
@@ -42,7 +68,7 @@ class ServerState {
 		return MiniJSON.Json.Deserialize(File.ReadAllText(path)) as Dictionary<string, object>;
 	}
 
-	// Each friend of user who installed the game is a player listing user as its friend.
+	// Each friend of user who installed the game is a player listing user as its friend (unless the server has it).
 	public void AddFriendsOf(Dictionary<string, object> user) {
 		if (user == null || !(user.GetValueOrDefault("friends") is List<object>))
 			return;
@@ -50,7 +76,7 @@ class ServerState {
 		userEntry["uid"] = Text(user, "id");
 		foreach (object item in (List<object>)user["friends"]) {
 			Dictionary<string, object> friend = item as Dictionary<string, object>;
-			if (friend == null || !true.Equals(friend.GetValueOrDefault("installed")))
+			if (friend == null || !true.Equals(friend.GetValueOrDefault("installed")) || players.Exists(p => p.uid == Text(friend, "id")))
 				continue;
 			ServerPlayer player = NewPlayer(Text(friend, "id"), "");
 			player.channel = Names(friend);
