@@ -148,7 +148,7 @@ public class HelpPopup : MonoBehaviour
 		
 		string reqId = appRes.RequestID;
 		string[] ids = appRes.To.ToArray();
-		string chapId = Singleton<MapDataController>.Instance.GetCurrentChapter().id;
+		string chapId = Singleton<MapChapterSetter>.Instance.CurrentChapter.id;
 
 		// The server request type is built from the chapter id in upper case, e.g. "FRIEND_" plus
 		// "CH1" gives "FRIEND_CH1".

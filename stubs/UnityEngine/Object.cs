@@ -164,9 +164,9 @@ namespace UnityEngine {
 		}
 
 		// A plain class of the game's that Unity would serialize field by field.
-		static bool IsSerializableClass(Type t) {
+		static bool IsSerializableClass(Type t, bool withConstructor = true) {
 			return t.IsClass && !t.IsAbstract && !t.IsGenericType && !typeof(Object).IsAssignableFrom(t)
-				&& t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null
+				&& t.IsDefined(typeof(SerializableAttribute), false) && (!withConstructor || t.GetConstructor(Type.EmptyTypes) != null)
 				&& (t.Namespace == null || !t.Namespace.StartsWith("System"));
 		}
 
@@ -204,8 +204,9 @@ namespace UnityEngine {
 				foreach (object e in (IList)value) dst.Add(Element(e, map));
 				return dst;
 			}
-			if (IsSerializableClass(vt)) {
-				object copy = Activator.CreateInstance(vt);
+			// A copied object is made without its constructor when it has none without arguments, as Unity does.
+			if (IsSerializableClass(vt, false)) {
+				object copy = vt.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(vt) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(vt);
 				CopyFields(value, copy, map);
 				return copy;
 			}
