@@ -113,9 +113,9 @@ namespace Facebook.Unity {
 							granted.Add(permission);
 					}
 				}
-				Save();
 				HideUnity(false);
 				AccessToken token = new AccessToken("standin-token-" + NewId(), userId, DateTime.UtcNow.AddDays(60), new List<string>(granted).AsReadOnly());
+				Save();
 				AccessToken.CurrentAccessToken = token;
 				s_user = user;
 				HideUnity(true);
