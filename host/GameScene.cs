@@ -110,6 +110,7 @@ public static partial class Scenes {
 		gellules.m_gelluleCentrale = GelluleOn("gellule_central", gellules.gameObject, false);
 		haut.gelluleManager = gellules;
 		haut.btnQuit = Button("btn_quit", haut.gameObject);
+		PopupButton(Button("btn_debug_game", haut.gameObject), "popup_debug_game");
 		gc.guiHaut = haut;
 
 		FXManager fx = Obj("fx", root).AddComponent<FXManager>();

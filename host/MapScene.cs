@@ -40,10 +40,7 @@ public static partial class Scenes {
 		map.MailCount = Obj("mail_counter", map.botGUI).AddComponent<MailCounter>();
 		map.MailCount.counter = Obj("count", map.MailCount.gameObject);
 		map.MailCount.qtyLabel = Label("qty", map.MailCount.counter, null);
-		map.FXDailyBonus = Obj("fx_daily_bonus", map.botGUI);
-		map.FXDailyBonus.SetActive(false);
-		map.FXPromo = Obj("fx_promo", map.botGUI);
-		map.FXPromo.SetActive(false);
+		MapShopButtons(map);
 		map.DLPanel = Obj("dl_panel", root).AddComponent<DLPopup>();
 		map.DLPanel.chapterLabel = Label("chapter", map.DLPanel.gameObject, null);
 		Button("btn_download", map.DLPanel.gameObject).AddComponent<BtnDownloadChapter>();

@@ -96,12 +96,15 @@ public static partial class Scenes {
 		pdc.playerConfiguration = Resources.Load<PlayerConfigurationData>("PlayerConfigurationData");
 		pdc.version = Resources.Load<AppVersion>("AppVersion");
 		pdc.fakeLeaderboardData = Resources.Load<FakeLeaderBoardData>("FakeLeaderBoardData");
-		PlatformSetting platform = new PlatformSetting();
-		platform.name = "Prod";
-		platform.Namespace = "vtfgame";
-		platform.OGBaseURL = ServerUrl();
-		pdc.settings = new List<PlatformSetting> { platform };
-		pdc.MyPlateformSettings = platform;
+		pdc.settings = new List<PlatformSetting>();
+		foreach (string name in new[] { "Prod", "Beta", "Dev" }) {
+			PlatformSetting platform = new PlatformSetting();
+			platform.name = name;
+			platform.Namespace = "vtfgame";
+			platform.OGBaseURL = ServerUrl();
+			pdc.settings.Add(platform);
+		}
+		pdc.MyPlateformSettings = pdc.settings[0];
 		ResourceDataController rdc = game.AddComponent<ResourceDataController>();
 		rdc.applicationResources = Resources.Load<ResourcesData>("ApplicationResources");
 		rdc.resourceNotNeed = Resources.Load<ResourcesData>("ResourceNotNeed");
@@ -154,6 +157,7 @@ public static partial class Scenes {
 		menu.displayUserNameScript = Obj("username", root).AddComponent<DisplayUsername>();
 		menu.displayUserNameScript.label = menu.displayUserNameScript.gameObject.AddComponent<UILabel>();
 		menu.txtUID = Label("uid", root, null);
+		DebugButtons(root);
 	}
 
 	// The option panel's buttons take taps only while the panel is open.
@@ -174,6 +178,7 @@ public static partial class Scenes {
 	static void RegisterPrefabs() {
 		RegisterMapPrefabs();
 		RegisterGamePrefabs();
+		RegisterShopPopups();
 		Popup("popup_data_sync", delegate(GameObject p) {
 			DataSyncPopup sync = p.AddComponent<DataSyncPopup>();
 			sync.title = Label("title", p, null);
