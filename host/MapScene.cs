@@ -166,6 +166,7 @@ public static partial class Scenes {
 			pack.priceLabel = Label("price", p, null);
 			pack.useButton = Button("btn_buy", p).AddComponent<UseEmerald>();
 			buy.energyPackList = new BuyEnergyPopup.EnergyPack[] { pack };
+			Button("btn_video", p).AddComponent<UIButton>().onClick.Add(new EventDelegate(buy, "OnCancel"));
 			Button("btn_close", p).AddComponent<ClosePopup>();
 		});
 		Popup("popup_booster_earned", delegate(GameObject p) {

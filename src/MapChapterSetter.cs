@@ -636,7 +636,12 @@ public class MapChapterSetter : Singleton<MapChapterSetter>
             return;
         }
 
-        sequenceAfterLoad.Next();
+        SalesEventDataController.Instance.CheckSalesEvent();
+        if (PopupManager.IsPopupShown()) {
+            sequenceAfterLoad.AddEventWhenPopupClose();
+        } else {
+            sequenceAfterLoad.Next();
+        }
 
     }
     #endregion
