@@ -384,6 +384,10 @@ public class PlayerDataController : Singleton<PlayerDataController>
 		{
 			playerResource.qty = qty;
 		}
+		else
+		{
+			playerDesc.resources.Add(new GameResource(type, value, qty));
+		}
 
 		if(type.Equals("hardcurrency"))
 			Singleton<GlobalEventListener>.Instance.BroadcastEvent(Constants.UPDATE_CURRENCY, value);
@@ -646,7 +650,12 @@ public class PlayerDataController : Singleton<PlayerDataController>
 		if(bNewLevel)
 			Singleton<AchievmentManager>.Instance.CheckAchievmentLevels();
 		if(bNewReward)
+		{
+			// The chapter's star count takes this level's new stars before the star milestones are checked.
+			string chapId = Singleton<MapDataController>.Instance.GetChapter(levelDesc.id).id;
+			SetResourceQty("star", chapId, GetChapterStarCount(chapId));
 			Singleton<AchievmentManager>.Instance.CheckAchievmentStars();
+		}
 	}
 
 	internal bool CheckFirstThirdStars(LevelDesc _ld, int _score)
