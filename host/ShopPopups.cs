@@ -63,6 +63,19 @@ public static partial class Scenes {
 	}
 
 	static void RegisterShopPopups() {
+		// First the popups that the buttons of the later ones point at.
+		Popup("popup_payment_feedback", delegate(GameObject p) {
+			PaymentFeedbackPopup feedback = p.AddComponent<PaymentFeedbackPopup>();
+			feedback.packIcon = Add<UISprite>("icon", p);
+			feedback.packTitleLabel = Label("title", p, null);
+			feedback.packDescriptionLabel = Label("desc", p, null);
+			Close(p);
+		});
+		Popup("popup_confirmation", delegate(GameObject p) {
+			p.AddComponent<ConfirmationPopup>().img = Add<UITexture>("image", p);
+			Label("title", p, "POPUP_CONFIRMATION_TITLE");
+			Close(p);
+		});
 		Popup("emeraldPack", delegate(GameObject p) {
 			BuyEmeraldPackPopup shop = p.AddComponent<BuyEmeraldPackPopup>();
 			Wire(shop, "itemPerProfileNameList", new List<string> { "hardcurrency" });
@@ -77,18 +90,6 @@ public static partial class Scenes {
 				pack.iapButton.purchaseCompletedPopup = Desc("popup_payment_feedback");
 				shop.emeraldPackList[i] = pack;
 			}
-			Close(p);
-		});
-		Popup("popup_payment_feedback", delegate(GameObject p) {
-			PaymentFeedbackPopup feedback = p.AddComponent<PaymentFeedbackPopup>();
-			feedback.packIcon = Add<UISprite>("icon", p);
-			feedback.packTitleLabel = Label("title", p, null);
-			feedback.packDescriptionLabel = Label("desc", p, null);
-			Close(p);
-		});
-		Popup("popup_confirmation", delegate(GameObject p) {
-			p.AddComponent<ConfirmationPopup>().img = Add<UITexture>("image", p);
-			Label("title", p, "POPUP_CONFIRMATION_TITLE");
 			Close(p);
 		});
 		Popup("popup_promo", delegate(GameObject p) {

@@ -1004,6 +1004,8 @@ public class PlayerDataController : Singleton<PlayerDataController>
 		
 		if(playerDesc.transactionData==null)
 			playerDesc.transactionData=new PlayerDesc.TransactionData();
+		if(playerDesc.transactionData.history==null)
+			playerDesc.transactionData.history=new List<CData>();
 		
 		if(amount<=0)
 			return;
