@@ -294,6 +294,7 @@ public class CinematicWin : MonoBehaviour
 		DebugExt.Log("report callback state:"+ state +", error:"+ error +", reward qty : "+ 
 		             (reward != null ? reward.qty + "" : " null "));
 		if( state == AdsManager.STATE_SUCCESS ) {
+			Singleton<PlayerDataController>.Instance.AddResource( reward );
 			// The reward is handed to the ads popup through a static field before that popup
 			// opens.
 			RewardAdsPopup.reward = new GameResource( reward.type, reward.value, reward.qty );

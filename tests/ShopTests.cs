@@ -190,4 +190,83 @@ public class ShopTests {
 		PromoShownHoursAgo(26);
 		Assert.Equal(0, sales.CheckPromoAvailable(false));
 	}
+
+	// Finds each object the gellules name, in turn.
+	static void FindAll() {
+		for (Gellule g = Next(); g != null; g = Next()) Tap("props/" + ((PropsData)g.Object).id, 0.1f);
+	}
+
+	static Gellule Next() {
+		return Singleton<GameController>.Instance.GelluleManager.m_gellulesHO.Find(g => g.Object != null);
+	}
+
+	[Fact]
+	public void J22_TheFreeVideoTheHelperAdsTheSuccessAdAndTheInterstitialWhereTheGameOffersThem() {
+		// Chapter 1 won, chapter 2 open; its first level, story level 9 (past the shipped ones), plays on chap1_ho1's data.
+		Harness.StartGame();
+		foreach (LevelDesc l in Singleton<MapDataController>.Instance.map.chapters[0].levels) Win(l.id, 2);
+		Pdc.AddResource(new GameResource("chapter", "chap2", 1));
+		LevelDesc far = Level("chap2_picture1"), ho = Level("chap1_ho1");
+		far.idStory = Pdc.Player.story = 9;
+		far.gameplay = ho.gameplay;
+		far.path = ho.path;
+		far.preview = ho.preview;
+		far.objectToFound = ho.objectToFound;
+		far.achievements = ho.achievements;
+		far.boostsInGame = ho.boostsInGame;
+		far.boostsEndGame = ho.boostsEndGame;
+		far.scoreSteps = new List<int> { 1000, 2000, 3000 };
+		OpenMap();
+		int currency = Currency;
+		Tap("btn_free_emerald");
+		Tap("popup_free_emerald/btn_video");
+		Assert.Equal(currency + 2, Currency);
+		Assert.Equal("x2", Harness.Text("popup_rewards_ads/reward/qty"));
+		Tap("popup_rewards_ads/btn_close");
+
+		// At a loss past story level 8 the helper ad (loaded at this first intro 120 s into the game) gives the time
+		// booster: the level goes on.
+		EngineHost.Wait(120f);
+		PlayFromMap(far);
+		EngineHost.Wait(185f);
+		Assert.Equal(GameController.eStateGame.game, Singleton<GameController>.Instance.State);
+		Assert.False(Singleton<GameController>.Instance.GameplayBase.IsEndGame);
+		QuitLevel();
+		Tap("lose/btn_quit", 1f);
+
+		// A new third star past story level 8: the success ad gives 5 (the level's rewards 4).
+		currency = Currency;
+		PlayFromMap(far);
+		FindAll();
+		for (int i = 0; i < 30 && !Shown("popup_rewards_ads"); i++) EngineHost.Wait(1f);
+		Assert.Equal("x5", Harness.Text("popup_rewards_ads/reward/qty"));
+		Assert.Equal(currency + 4 + 5, Currency);
+		Tap("popup_rewards_ads/btn_close");
+		Tap("win/btn_share", 1f);
+
+		// The energy popup's video: none is loaded after the last show; an intro 120 s later loads one, worth an energy.
+		int energy = Pdc.GetCount("energy", "energy");
+		Tap("btn_energy");
+		Tap("livesPack/btn_video");
+		Assert.Equal(energy, Pdc.GetCount("energy", "energy"));
+		Assert.False(Shown("livesPack"));
+		EngineHost.Wait(120f);
+		PlayFromMap(far);
+		QuitLevel();
+		Tap("lose/btn_quit", 1f);
+		Tap("btn_energy");
+		Tap("livesPack/btn_video");
+		Assert.Equal(energy, Pdc.GetCount("energy", "energy"));
+		Assert.Equal("x1", Harness.Text("popup_rewards_ads/reward/qty"));
+		Tap("popup_rewards_ads/btn_close");
+
+		// The interstitial comes at every fifth intro outside chapter 1.
+		for (int intro = 4; intro <= 5; intro++) {
+			Tap(intro == 4 ? "levels/level_9" : "lose/btn_retry");
+			string log = Logged(delegate { Tap("intro_level/btn_play", 1f); });
+			Tap("intro_extro/btn_continue", 1f);
+			Assert.Equal(intro == 5, log.Contains("Adsorb: interstitial shown"));
+			QuitLevel();
+		}
+	}
 }
