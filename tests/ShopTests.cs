@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using VoxelBusters.NativePlugins;
@@ -22,10 +23,12 @@ public class ShopTests {
 		EngineHost.Wait(wait);
 	}
 
-	// As the game scene ends a won level: its rewards, then a score worth the stars given.
+	// As the game scene ends a won level: its rewards and those of the stars given, then a score worth these stars.
 	static void Win(string id, int stars) {
-		Pdc.AddResource(Level(id).rewardsWin);
-		Pdc.SaveScore(Level(id), true, Level(id).scoreSteps[stars - 1]);
+		LevelDesc level = Level(id);
+		Pdc.AddResource(level.rewardsWin);
+		foreach (List<GameResource> step in new[] { level.rewardsStep1, level.rewardsStep2, level.rewardsStep3 }.Take(stars)) Pdc.AddResource(step);
+		Pdc.SaveScore(level, true, level.scoreSteps[stars - 1]);
 	}
 
 	static void OpenMap() {
@@ -191,6 +194,21 @@ public class ShopTests {
 		Assert.Equal(0, sales.CheckPromoAvailable(false));
 	}
 
+	// The level plays on chap1_ho1's data (the gameplays of the other levels are not these jobs'), any win worth three
+	// stars.
+	static LevelDesc AsHo(string id) {
+		LevelDesc level = Level(id), ho = Level("chap1_ho1");
+		level.gameplay = ho.gameplay;
+		level.path = ho.path;
+		level.preview = ho.preview;
+		level.objectToFound = ho.objectToFound;
+		level.achievements = ho.achievements;
+		level.boostsInGame = ho.boostsInGame;
+		level.boostsEndGame = ho.boostsEndGame;
+		level.scoreSteps = new List<int> { 1000, 2000, 3000 };
+		return level;
+	}
+
 	// Finds each object the gellules name, in turn.
 	static void FindAll() {
 		for (Gellule g = Next(); g != null; g = Next()) Tap("props/" + ((PropsData)g.Object).id, 0.1f);
@@ -206,16 +224,8 @@ public class ShopTests {
 		Harness.StartGame();
 		foreach (LevelDesc l in Singleton<MapDataController>.Instance.map.chapters[0].levels) Win(l.id, 2);
 		Pdc.AddResource(new GameResource("chapter", "chap2", 1));
-		LevelDesc far = Level("chap2_picture1"), ho = Level("chap1_ho1");
+		LevelDesc far = AsHo("chap2_picture1");
 		far.idStory = Pdc.Player.story = 9;
-		far.gameplay = ho.gameplay;
-		far.path = ho.path;
-		far.preview = ho.preview;
-		far.objectToFound = ho.objectToFound;
-		far.achievements = ho.achievements;
-		far.boostsInGame = ho.boostsInGame;
-		far.boostsEndGame = ho.boostsEndGame;
-		far.scoreSteps = new List<int> { 1000, 2000, 3000 };
 		OpenMap();
 		int currency = Currency;
 		Tap("btn_free_emerald");
@@ -268,5 +278,210 @@ public class ShopTests {
 			Assert.Equal(intro == 5, log.Contains("Adsorb: interstitial shown"));
 			QuitLevel();
 		}
+	}
+
+	static void WaitFor(string path) {
+		for (int i = 0; i < 30 && !Shown(path); i++) EngineHost.Wait(1f);
+	}
+
+	static string SpriteOf(string path) { return Harness.Find(path).GetComponent<UISprite>().spriteName; }
+
+	[Fact]
+	public void J27_AWinAwardsTheCollectionsObjectsThenItsRewardIsClaimedOnce() {
+		Harness.StartGame();
+		AsHo("chap1_ho1");
+		Tap("btn_play", 1f);
+		Tap("popup_dial/btn_skip", 1f);
+		Tap("intro_extro/btn_continue", 1f);
+		Tap("btn_tuto_ok");
+		Tap("props/apple", 0.1f);
+		FindAll();
+		WaitFor("win/btn_share");
+		for (int i = 1; i <= 3; i++) Assert.Equal("collec1_obj" + i + "_on", SpriteOf("win/collectible" + i));
+		Tap("win/btn_share", 1f);
+
+		Assert.True(Shown("btn_collection/fx_new_collection"));
+		Tap("btn_collection");
+		for (int i = 1; i <= 3; i++) Assert.Equal("collec1_obj" + i + "_on", SpriteOf("collection_0000/collec1_obj" + i));
+		Assert.Equal("+5", Harness.Text("collection_0000/reward_count"));
+		int currency = Currency;
+		Tap("btn_claim");
+		Assert.Equal(currency + 5, Currency);
+		Assert.False(Shown("btn_claim") || Shown("fx_new_collection"));
+		Assert.True(Shown("collection_0000/reward_obtained"));
+		Tap("popup_collection/btn_close");
+		Tap("btn_collection");
+		Assert.False(Shown("btn_claim"));
+	}
+
+	[Fact]
+	public void ACollectionIsClaimableOnlyWithAllItsObjectsAndAMissingOneLeadsToTheLevelThatAwardsIt() {
+		Harness.StartGame();
+		Win("chap1_ho1", 2);
+		OpenMap();
+		Assert.False(Shown("fx_new_collection"));
+		Tap("btn_collection");
+		Assert.False(Shown("btn_claim"));
+		Assert.Equal("collec1_obj3_off", SpriteOf("collection_0000/collec1_obj3"));
+		Tap("collec1_obj3");
+		Assert.Equal(new[] { "Locket", "Win it in level 1", "Play level 1" }, Texts("description", "name", "mission", "btn_play/label"));
+		Assert.True(Shown("description/star3"));
+		Tap("description/btn_play");
+		Assert.Equal("Level 1", Harness.Text("intro_level/title"));
+
+		Pdc.AddResource(new GameResource("collectionObject", "collec1_obj3", 1));
+		PopupManager.CloseAllPopups();
+		EngineHost.Wait(0.5f);
+		Tap("btn_collection");
+		Assert.True(Shown("btn_claim"));
+	}
+
+	static void LastClaim(int day, double daysAgo) {
+		Pdc.SetDailyBonusData(day, DateTime.Now.AddDays(-daysAgo).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
+	}
+
+	[Fact]
+	public void J28_ADayAfterTheLastClaimTheMapOffersTheDailyBonusWhoseHarvestGivesThatDaysReward() {
+		string data = Harness.StartGame();
+		Win("chap1_ho1", 2);
+		LastClaim(1, 1.01);
+		Restart(data);
+		OpenMap();
+		Assert.True(Shown("popup_daily_bonus/day_1/check"));
+		Assert.Equal("vignette_daily_bonus_03", SpriteOf("popup_daily_bonus/day_2"));
+		Assert.Equal("Collect", Harness.Text("btn_collect/label"));
+		int currency = Currency;
+		Tap("btn_collect");
+		Assert.Equal(currency + 5, Currency);
+		Assert.False(Shown("popup_daily_bonus"));
+
+		// Started again the same day: no popup; its button waits for tomorrow.
+		Restart(data);
+		OpenMap();
+		Assert.False(Shown("popup_daily_bonus"));
+		Tap("btn_daily_bonus");
+		Assert.Equal("Come back tomorrow", Harness.Text("btn_collect/label"));
+		Tap("btn_collect");
+		Assert.Equal(currency + 5, Currency);
+	}
+
+	[Fact]
+	public void TheDailyBonusGoesDayByDayWrapsAfterTheFifthStartsOverAfterAMissedDayAndClosingClaims() {
+		Harness.StartGame();
+		Win("chap1_ho1", 2);
+		OpenMap();
+		int currency = Currency, hints = Pdc.GetCount("booster", "boost_hint_ho");
+		LastClaim(4, 1.5);
+		Tap("btn_daily_bonus");
+		Tap("btn_collect");
+		Assert.Equal(currency + 7, Currency);
+		Assert.Equal(5, Pdc.Player.dailyBonus[0].counter);
+		LastClaim(5, 1.5);
+		Tap("btn_daily_bonus");
+		Assert.Equal("vignette_daily_bonus_03", SpriteOf("popup_daily_bonus/day_1"));
+		Tap("popup_daily_bonus/btn_close");
+		Assert.Equal(hints + 1, Pdc.GetCount("booster", "boost_hint_ho"));
+		LastClaim(3, 3);
+		Tap("btn_daily_bonus");
+		Assert.False(Shown("popup_daily_bonus/day_1/check"));
+		Tap("btn_collect");
+		Assert.Equal(hints + 2, Pdc.GetCount("booster", "boost_hint_ho"));
+		Assert.Equal(1, Pdc.Player.dailyBonus[0].counter);
+	}
+
+	[Fact]
+	public void J29_WinsPassingTheLevelAndStarMilestonesReportTheirAchievementOnceAndEachEventReachesGameAnalytics() {
+		string data = Harness.StartGame();
+		foreach (string id in new[] { "chap1_ho1", "chap1_vrac1", "chap1_mutli1" }) Win(id, 3);
+		Assert.Empty(Achievements());
+		OpenMap();
+		string log = Logged(delegate {
+			PlayFromMap(AsHo("chap1_diff1"));
+			FindAll();
+			WaitFor("win/btn_share");
+		});
+		foreach (string e in new[] { "LEVEL:LEVEL_4:START:", "LEVEL:LEVEL_4:WIN:", "LEVEL:LEVEL_4:STAR_1:" })
+			Assert.Contains("GameAnalytics design event: " + e, log);
+		// Level 5 reached and 10 stars: one achievement each.
+		IAchievement[] reported = Achievements();
+		Assert.Equal(new[] { "VTF_ACH_1", "VTF_ACH_8" }, Array.ConvertAll(reported, a => a.id).OrderBy(id => id));
+		Assert.True(Array.TrueForAll(reported, a => a.completed));
+		IAchievementDescription[] described = null;
+		Social.LoadAchievementDescriptions(delegate(IAchievementDescription[] d) { described = d; });
+		Assert.Equal(2, described.Length);
+
+		// Started again, a win of the next level passes the same milestones: nothing is reported again.
+		Restart(data);
+		OpenMap();
+		PlayFromMap(AsHo("chap1_ho2"));
+		FindAll();
+		WaitFor("win/btn_share");
+		Assert.Equal(6, Pdc.GetLastUnlockedLevelIdStory());
+		Assert.Equal(Array.ConvertAll(reported, a => a.lastReportedDate), Array.ConvertAll(Achievements(), a => a.lastReportedDate));
+	}
+
+	[Fact]
+	public void J32_TheDebugPopupsToggleFlagsRefillRunTheSalesChecksSwitchThePlatformAndForceAnEnd() {
+		string data = PromoPlayer();
+		Tap("btn_debug");
+		Tap("modeDebug", 0f);
+		Assert.True(Pdc.DEBUG_MODE);
+		Assert.True(Shown("modeDebug/check"));
+		Tap("ableAllPromo", 0f);
+		Tap("ableAllSales", 0f);
+		Assert.True(SalesEventDataController.ENABLE_ALL_SALES);
+		Assert.False(SalesEventDataController.ENABLE_ALL_PROMO || Shown("ableAllPromo/check"));
+		Tap("ableAllSales", 0f);
+		int combo = BGCollider.NB_CLICK_BREAK_COMBO;
+		Tap("nbClicksBreakCombo/plus", 0f);
+		Assert.Equal(combo + 1, BGCollider.NB_CLICK_BREAK_COMBO);
+		Assert.Equal((combo + 1).ToString(), Harness.Text("nbClicksBreakCombo/value"));
+		Tap("btnResetMoney", 0f);
+		Tap("btnResetLife", 0f);
+		Assert.Equal(0, Currency + Pdc.GetCount("energy", "energy"));
+		Tap("btnRefillMoney", 0f);
+		Tap("btnRefillLife", 0f);
+		Assert.Equal(100, Currency);
+		Assert.Equal(Pdc.playerConfiguration.energyMaximum, Pdc.GetCount("energy", "energy"));
+		Tap("popup_debug/btn_close");
+
+		// The sales popup shows the player's story and runs the promo and sales checks.
+		Tap("btn_debug_sales");
+		Assert.Equal("3", Harness.Text("engagementLevel/value"));
+		Tap("engagementLevel/plus", 0f);
+		Assert.Equal(4, Pdc.Player.story);
+		Tap("btnCheckPromos");
+		Assert.Equal("Emerald offer", Harness.Text("popup_promo/title"));
+		Tap("popup_promo/btn_close");
+		Tap("btn_debug_sales");
+		Tap("btnCheckSales");
+		Assert.Equal("Chest of emeralds", Harness.Text("popup_sales_event/title"));
+		Tap("popup_sales_event/btn_close");
+
+		Tap("btn_debug2");
+		Tap("btnTestAchievment");
+		Assert.Equal("VTF_ACH_1", Achievements()[0].id);
+		Tap("popup_debug2/btn_close");
+
+		// The platform chosen is saved, with the debug mode, for the next start.
+		Tap("btn_debug_settings");
+		Tap("dev", 0f);
+		Assert.Equal(new[] { "etoile_03_holder", "etoile_03" }, new[] { SpriteOf("prod"), SpriteOf("dev") });
+		Restart(data);
+		Assert.Equal("Dev", Pdc.MyPlateformSettings.name);
+		Assert.True(Pdc.DEBUG_MODE);
+
+		// In a level: a forced loss, then a forced win with the stars chosen.
+		OpenMap();
+		PlayFromMap(Level("chap1_ho1"));
+		ForceEnd(false);
+		Tap("intro_extro/btn_continue", 1f);
+		Assert.Equal("Level failed", Harness.Text("lose/title"));
+		Tap("lose/btn_retry");
+		Tap("intro_level/btn_play", 1f);
+		Tap("intro_extro/btn_continue", 1f);
+		ForceEnd(true, 3);
+		Assert.True(Shown("win/star3"));
+		Assert.Equal(3, Pdc.GetLevelStarCount("chap1_ho1"));
 	}
 }
