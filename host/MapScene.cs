@@ -41,10 +41,7 @@ public static partial class Scenes {
 		map.MailCount.counter = Obj("count", map.MailCount.gameObject);
 		map.MailCount.qtyLabel = Label("qty", map.MailCount.counter, null);
 		MapSocialButtons(map);
-		map.FXDailyBonus = Obj("fx_daily_bonus", map.botGUI);
-		map.FXDailyBonus.SetActive(false);
-		map.FXPromo = Obj("fx_promo", map.botGUI);
-		map.FXPromo.SetActive(false);
+		MapShopButtons(map);
 		map.DLPanel = Obj("dl_panel", root).AddComponent<DLPopup>();
 		map.DLPanel.chapterLabel = Label("chapter", map.DLPanel.gameObject, null);
 		Button("btn_download", map.DLPanel.gameObject).AddComponent<BtnDownloadChapter>();
@@ -171,6 +168,7 @@ public static partial class Scenes {
 			pack.useButton = Button("btn_buy", p).AddComponent<UseEmerald>();
 			buy.energyPackList = new BuyEnergyPopup.EnergyPack[] { pack };
 			EnergyFriendButtons(p);
+			Button("btn_video", p).AddComponent<UIButton>().onClick.Add(new EventDelegate(buy, "OnCancel"));
 			Button("btn_close", p).AddComponent<ClosePopup>();
 		});
 		Popup("popup_booster_earned", delegate(GameObject p) {

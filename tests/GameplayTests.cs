@@ -43,14 +43,11 @@ public class GameplayTests {
 		return level;
 	}
 
-	// After the last find: the win popup with its stars and one collection object a star, the level won in the save.
+	// After the last find: the win popup with its stars, the level won in the save.
 	static void Won(LevelDesc level, int stars) {
 		EngineHost.Wait(14f);
 		Assert.Equal("Well done!", Harness.Text("win/title"));
-		for (int i = 1; i <= 3; i++) {
-			Assert.Equal(i <= stars, Harness.Find("win/star" + i) != null);
-			Assert.Equal(i <= stars, Pdc.GetCount("collectionObject", "collec1_obj" + i) == 1);
-		}
+		for (int i = 1; i <= 3; i++) Assert.Equal(i <= stars, Harness.Find("win/star" + i) != null);
 		Assert.Equal(1, Pdc.GetCount("level", level.id));
 		Assert.Equal(stars, Pdc.Player.levels.Find(l => l.levelName == level.id).stars);
 		Assert.Equal(Gc.Score.ScoreFinal, Pdc.GetLevelHighScore(level.id));

@@ -160,14 +160,16 @@ public class SocialTests : IDisposable {
 		Harness.StartGame();
 		SignIn();
 		OpenMap();
-		// The first visit's sequence waits at the promo step until a popup closes, then offers the gift.
-		Assert.True(Scenes.Click("btn_invite"));
-		EngineHost.Wait(0.5f);
-		Assert.True(Scenes.Click("popup_invite/btn_close"));
+		// The first visit's sequence: the promo, then the gift to send.
+		Assert.True(Scenes.Click("popup_promo/btn_close"));
 		EngineHost.Wait(1f);
 		Assert.Equal(new[] { "Alice", "Carol", "Hugo", "Julie" }, Array.ConvertAll(Harness.Find("popup_send_gift/friends").GetComponentsInChildren<FriendView>(), f => f.labelName.text));
 		Assert.True(Scenes.Click("all_fb_friends"));
 		Assert.True(Scenes.Click("popup_send_gift/btn_ok"));
+		EngineHost.Wait(1f);
+		Assert.True(Scenes.Click("btn_invite"));
+		EngineHost.Wait(0.5f);
+		Assert.True(Scenes.Click("popup_invite/btn_close"));
 		EngineHost.Wait(1f);
 
 		Assert.True(Scenes.Click("barrier_01"));
@@ -181,12 +183,12 @@ public class SocialTests : IDisposable {
 		Assert.True(Scenes.Click("btn_energy"));
 		Assert.True(Scenes.Click("livesPack/btn_ask_energy"));
 
-		// Facebook holds the invitation to the friends who do not play, and the gift, help and energy requests to all.
+		// Facebook holds the gift to all, the invitation to the friends who do not play, and the help and energy requests to all.
 		List<string> sent = new List<string>();
 		foreach (object to in ((Dictionary<string, object>)Facebook()["requests"]).Values)
 			sent.Add(string.Join(",", (List<object>)to));
 		string all = ALICE + "," + CAROL + ",100000000000104,100000000000105";
-		Assert.Equal(new[] { "100000000000104,100000000000105", all, all, all }, sent.ToArray());
+		Assert.Equal(new[] { all, "100000000000104,100000000000105", all, all }, sent.ToArray());
 		// Alice's mail on the server: the gift, and the help for the chapter whose barrier Sam reached.
 		Dictionary<string, List<RequestData>> mail = WSRequest.ParseRequestDataResponse(
 			Call(delegate(ServerLink.SetAnswer ok) { ServerLink.Instance.GetRequests("1", ok, null); }));
