@@ -94,9 +94,9 @@ public class RequestView : MonoBehaviour {
 		switch(_req.type){
 		case "GIFT":
 			if (_req.back)
-				descTxtID = "REQUEST_DIALOG_GIFT_MESSAGE";
+				descTxtID = "REQUEST_DIALOG_HELP_MESSAGE";
 			else
-				descTxtID = "REQUEST_DIALOG_GIFT_MESSAGE_BACK";
+				descTxtID = "REQUEST_DIALOG_HELP_MESSAGE_BACK";
 			break;
 		case "HELP":
 			if (_req.back)

@@ -211,7 +211,7 @@ public class SocialTests : IDisposable {
 		for (int i = 0; i < 3; i++) Assert.Equal(-205 * i, Harness.Find("popup_mailbox/with_mail/scroll/requests/" + rows[i]).transform.localPosition.y);
 		Assert.Equal("Help me open the next chapter!", Harness.Text("FRIEND_CHAP0/gift"));
 		Assert.Equal("Sam Tester", Harness.Text("GIFT0/sender"));
-		Assert.Equal("Here is a gift for you", Harness.Text("GIFT0/gift"));
+		Assert.Equal("Here is some help for you", Harness.Text("GIFT0/gift"));
 
 		Pdc.Spend(new GameResource("energy", "energy", 2));
 		int energy = Pdc.GetCount("energy", "energy");
