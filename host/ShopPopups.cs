@@ -30,12 +30,6 @@ public static partial class Scenes {
 			PopupButton(Button("btn_" + name.Substring(6), debug), name);
 	}
 
-	static CheckBox Box(string name, GameObject parent) {
-		CheckBox box = Button(name, parent).AddComponent<CheckBox>();
-		box.checkMark = Sprite("check", box.gameObject, "check").gameObject;
-		return box;
-	}
-
 	// A ValueAdjuster or ValueSetter: the value and its minus and plus buttons.
 	static T Stepper<T>(string name, GameObject parent) where T : Component {
 		T stepper = Obj(name, parent).AddComponent<T>();
@@ -188,7 +182,7 @@ public static partial class Scenes {
 		Popup("popup_debug", delegate(GameObject p) {
 			PopupDebug debug = p.AddComponent<PopupDebug>();
 			foreach (string box in new[] { "modeDebug", "popupSequence", "disableTuto", "disableWarning", "disabeChillMsg", "ableAllPromo", "ableAllSales", "forceDial", "showFX" })
-				Wire(debug, box, Box(box, p));
+				Wire(debug, box, CheckBox(box, p));
 			debug.nbClicksBreakCombo = Stepper<ValueAdjuster>("nbClicksBreakCombo", p);
 			debug.nbClicksChillMsg = Stepper<ValueAdjuster>("nbClicksChillMsg", p);
 			foreach (string button in new[] { "btnResetDB", "btnRefillLife", "btnRefillMoney", "btnResetLife", "btnResetMoney", "btnResetLog", "btnSendLog" })
@@ -210,7 +204,7 @@ public static partial class Scenes {
 			debug.ObjectiveLabels = new List<UILabel>();
 			for (int i = 1; i <= 3; i++) {
 				debug.Stars.Add(Button("star" + i, p).AddComponent<UISprite>());
-				debug.Objectives.Add(Box("objective" + i, p));
+				debug.Objectives.Add(CheckBox("objective" + i, p));
 				debug.ObjectiveLabels.Add(Label("label", debug.Objectives[i - 1].gameObject, null));
 			}
 			debug.btnWin = Button("btn_win", p);
@@ -227,7 +221,7 @@ public static partial class Scenes {
 		});
 		Popup("popup_debug_settings", delegate(GameObject p) {
 			PopupDebugSettings debug = p.AddComponent<PopupDebugSettings>();
-			debug.cbDebug = Box("debug_mode", p);
+			debug.cbDebug = CheckBox("debug_mode", p);
 			debug.settingIcons = new List<UISprite>();
 			foreach (string setting in new[] { "prod", "beta", "dev" }) debug.settingIcons.Add(Button(setting, p).AddComponent<UISprite>());
 			Close(p);

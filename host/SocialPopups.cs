@@ -169,7 +169,7 @@ public static partial class Scenes {
 
 	static CheckBox CheckBox(string name, GameObject parent) {
 		CheckBox box = Button(name, parent).AddComponent<CheckBox>();
-		box.checkMark = Sprite("mark", box.gameObject, "check").gameObject;
+		box.checkMark = Sprite("check", box.gameObject, "check").gameObject;
 		box.checkMark.SetActive(false);
 		return box;
 	}
