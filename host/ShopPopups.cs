@@ -138,6 +138,22 @@ public static partial class Scenes {
 			block.claimRewardButton.AddComponent<GetRewardForCollection>();
 			return go;
 		});
+		// The rewards atlas of each resolution: its texture (a blank placeholder) cut into each reward's sprite, owned
+		// (_on) or not (_off).
+		string[] rewards = { "hardcurrency", "boost_hint_ho", "boost_bombe", "boost_easy_combo", "boost_shield", "boost_hint_puzzle",
+			"boost_bombe_puzzle", "boost_cigale", "boost_add_time_ingame", "boost_add_time_endgame", "boost_add_combo_endgame",
+			"boost_add_hits_endgame" };
+		foreach (string res in new[] { "sd", "hd" }) {
+			string path = "resource/master/resource/atlas/reward_" + res;
+			EngineHost.BuildAsset(path, delegate {
+				UIAtlas atlas = new GameObject("reward_" + res).AddComponent<UIAtlas>();
+				atlas.texture = Resources.Load<Texture>(path);
+				foreach (string reward in rewards)
+					foreach (string state in new[] { "_on", "_off" })
+						atlas.spriteList.Add(new UISpriteData { name = "reward_" + reward + state, x = 64 * atlas.spriteList.Count, width = 64, height = 64 });
+				return atlas.gameObject;
+			});
+		}
 		Popup("popup_collection", delegate(GameObject p) {
 			CollectionPopup collection = p.AddComponent<CollectionPopup>();
 			collection.oneCollectionPrefab = Resources.Load<GameObject>("prefabs/collection_block");

@@ -2,7 +2,7 @@
 // prefabs first, then from the Resources folder (setting GAME_RESOURCES, default Resources/ beside the assembly):
 // text assets from .txt/.json/.bytes files, textures from .png files, audio clips from .wav/.ogg files, and
 // ScriptableObject assets from .json files holding their serialized field values (an Object-typed field holds the
-// Resources path of the asset it points at).
+// Resources path of the asset it points at). A prefab and a file of the same name are told apart by the type asked.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,11 +27,9 @@ namespace UnityEngine {
 
 		public static Object Load(string path, Type type) {
 			Object asset = EngineHost.FindAsset(path);
-			if (asset != null) {
-				GameObject go = asset as GameObject;
-				if (go != null && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
-				return type.IsInstanceOfType(asset) ? asset : null;
-			}
+			GameObject go = asset as GameObject;
+			if (go != null && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+			if (type.IsInstanceOfType(asset)) return asset;
 			string key = type.FullName + ":" + path;
 			if (cache.TryGetValue(key, out asset) && asset) return asset;
 			asset = LoadFile(path, type);
