@@ -376,6 +376,13 @@ public class GameTests {
 	}
 
 	[Fact]
+	public void J16_TheInGameBuyPopupNamesTheBoosterByItsText() {
+		Play("chap1_ho3", true, ld => Pdc.AddResource(new GameResource("level", "chap1_ho1", 1)));
+		Assert.True(Scenes.Click("boost_time/booster(Clone)"));
+		Assert.Equal("Hourglass", Harness.Text("add_booster/title"));
+	}
+
+	[Fact]
 	public void ALevelWhoseFilesAreAbsentSendsThePlayerToTheDownloadScreen() {
 		Harness.StartGame();
 		Singleton<MapDataController>.Instance.GetLevelDesc("chap1_ho1").preview = "chap1_ho9";

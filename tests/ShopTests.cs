@@ -151,6 +151,23 @@ public class ShopTests {
 		Assert.False(Shown("popup_sales_event"));
 	}
 
+	// The images these popups load ship and are listed: each loads, and the log names none as missing.
+	[Fact]
+	public void J21_J27_ThePromoSalesEventAndCollectionPopupsLoadTheirShippedImages() {
+		string log = Logged(delegate {
+			PromoPlayer();
+			OpenMap();
+			Assert.Equal("pack_hc_promo_1", Harness.Find("popup_promo/image").GetComponent<UITexture>().mainTexture.name);
+			Tap("popup_promo/btn_close");
+			Tap("btn_chapter", 1f);
+			Assert.Equal("pack_hc_3", Harness.Find("popup_sales_event/image").GetComponent<UITexture>().mainTexture.name);
+			Tap("popup_sales_event/btn_close");
+			Tap("btn_collection");
+			Assert.NotNull(Harness.Find("collection_0000/reward").GetComponent<UISprite>().atlas.GetSprite("reward_hardcurrency_off"));
+		});
+		Assert.DoesNotContain("does not exists on listing", log);
+	}
+
 	static void PromoShownHoursAgo(double hours) {
 		foreach (PlayerDesc.PromotionData p in Pdc.Player.promotions)
 			p.date = DateTime.Now.AddHours(-hours).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
