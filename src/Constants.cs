@@ -142,6 +142,7 @@ public class Constants{
 	public const string TUTO_CLICK_BOOSTER = "tuto_click_booster";
 	public const string TUTO_CLICK_LEVEL = "tuto_click_level";
 	public const string TUTO_CLICK_BTN_MAP = "tuto_click_btn_map";
+	public const string TUTO_END = "tuto_end";
 
 	//request
 	public const string REQUEST_GIFT = "GIFT";

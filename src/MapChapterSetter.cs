@@ -828,11 +828,12 @@ public class MapChapterSetter : Singleton<MapChapterSetter>
     private void CheckTuto() {
         string id = pdc.GetNextLevel();
         // Looks for a tutorial only on an untouched next level (no fails, no score) that is in
-        // this chapter. When CheckTuto returns true, the tutorial is expected to advance the
-        // sequence itself.
+        // this chapter. When CheckTuto returns true, the sequence goes on at the tutorial's end.
         if (pdc.GetLevelNbFails(id) == 0 && pdc.GetLevelHighScore(id) == 0 && chapter.levels.Find(e=>e.id == id) != null) {
             if ( !Singleton<TutorialManager>.Instance.CheckTuto("map", id) ) {
                 sequenceAfterLoad.Next();
+            } else {
+                GlobalEventListener.Instance.AddEventListener<string>(Constants.TUTO_END, this.CallbackTutoEnd);
             }
         }
         else if (sequenceAfterLoad != null) {
@@ -840,6 +841,14 @@ public class MapChapterSetter : Singleton<MapChapterSetter>
             sequenceAfterLoad.Next();
         } else {
             DebugExt.Log("kjhkjkjh");
+        }
+    }
+
+    private void CallbackTutoEnd(string _id)
+    {
+        GlobalEventListener.Instance.RemoveEventListener<string>(Constants.TUTO_END, this.CallbackTutoEnd);
+        if (sequenceAfterLoad != null) {
+            sequenceAfterLoad.Next();
         }
     }
 

@@ -63,6 +63,8 @@ public class ResourceLoader : MonoBehaviour
 		if (!string.IsNullOrEmpty(request.error))
 		{
 			DebugExt.LogError("Resource file could not be retrieved " + request.error + ", url = " + request.url);
+			nextTryTime = Time.time + resourceDownloadTryDelay;
+			downloadLaunched = false;
 			if (m_callbackError != null)
 				m_callbackError();
 			yield break;

@@ -273,6 +273,7 @@ public class TutorialManager : Singleton<TutorialManager> {
     void EndOfTuto() {
         m_isInTuto = false;
         DebugExt.Log("End of Tuto");
+        Singleton<GlobalEventListener>.Instance.BroadcastEvent<string>(Constants.TUTO_END, string.Empty);
     }
     
 

@@ -309,7 +309,7 @@ public class UnlockChapterPopup : MonoBehaviour
 	public void OnClickVideo(GameObject o = null)
 	{
 		PopupManager.ClosePopup();
-		PopupManager.ShowPopup ("popup_free_emarald");
+		PopupManager.ShowPopup ("popup_free_emerald");
 	}
 
 	public void OnClickBuy(GameObject o = null)

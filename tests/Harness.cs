@@ -17,6 +17,16 @@ static class Harness {
 		return folder;
 	}
 
+	// Copies the shipped content server's files (content/) into the folder given.
+	public static void CopyContent(string folder) {
+		string content = Path.Combine(AppContext.BaseDirectory, "content");
+		foreach (string file in Directory.GetFiles(content, "*", SearchOption.AllDirectories)) {
+			string to = Path.Combine(folder, Path.GetRelativePath(content, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(file, to);
+		}
+	}
+
 	// Starts the engine stand-in for a test, with a fresh data folder, on a scene that build() fills.
 	public static string Start(Action build) {
 		string data = NewFolder();

@@ -35,7 +35,12 @@ public class JobTests {
 
 	[Fact]
 	public void J2_TheDataSyncDownloadsChangedFilesAndMergesTheConfiguration() {
-		string data = Harness.StartGame();
+		// The content server's folder empty at the start: the sync waits, and asks again once the files are there.
+		string content = Harness.NewFolder();
+		string data = Harness.StartGame(null, content);
+		Assert.NotNull(Harness.Find("popups/popup_data_sync"));
+		Harness.CopyContent(content);
+		EngineHost.Wait(6f);
 		Assert.True(File.Exists(Path.Combine(data, "resource/master/resource/i18n/English.txt")));
 		Assert.Equal(6, Pdc.playerConfiguration.energyMaximum);
 		Assert.Null(Harness.Find("popups/popup_data_sync"));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -76,7 +77,7 @@ public class MapTests {
 	}
 
 	[Fact]
-	public void J17_TheMapTutorialPointsAtTheNextLevelAndLeavesOnlyItToTapUntilItIsTapped() {
+	public void J17_J16_TheMapTutorialLeavesOnlyTheNextLevelToTapThenTheMapGoesOnAndThatLevelWonAnnouncesItsBooster() {
 		StartOnMap();
 		LevelDesc won = Chapter(0).levels[0], next = Chapter(0).levels[1];
 		Assert.Equal("Tap the next level to play it", Harness.Text("tutorial_panel/eden_left/text"));
@@ -88,6 +89,22 @@ public class MapTests {
 		Assert.True(Shown("intro_level"));
 		Assert.False(Shown("eden_left"));
 		Assert.False(Singleton<TutorialManager>.Instance.IsInTuto);
+		// The tutorial's end ends the map's start sequence.
+		Assert.False(Pdc.FirstTime);
+
+		// Played and won in the same start: back on the map, the booster that win unlocks is announced.
+		Scenes.Click("intro_level/btn_play");
+		EngineHost.Wait(1f);
+		Scenes.Click("intro_extro/btn_continue");
+		EngineHost.Wait(1f);
+		foreach (PropsData p in new List<PropsData>(Singleton<GameController>.Instance.GameplayBase.ListObjectToFind)) Scenes.Click("props/" + p.id);
+		EngineHost.Wait(14f);
+		Assert.True(Scenes.Click("win/btn_share"));
+		EngineHost.Wait(2f);
+		BoosterData booster = Singleton<EntitiesDataController>.Instance.GetBoostData("boost_add_hits_endgame");
+		Assert.Equal(Localization.Get(booster.title), Harness.Text("popup_booster_earned/title"));
+		Assert.Equal(booster.icon + "_off", Harness.Find("popup_booster_earned/icon").GetComponent<UISprite>().spriteName);
+		Assert.True(Scenes.Click("popup_booster_earned/btn_close"));
 	}
 
 	[Fact]
@@ -234,8 +251,14 @@ public class MapTests {
 	[Fact]
 	public void J19_TheBarrierWithEnoughStarsOpensChapter2() {
 		string data = Harness.StartGame();
-		foreach (LevelDesc level in Chapter(0).levels) Win(level, level.scoreSteps[2]);
+		List<LevelDesc> levels = Chapter(0).levels;
+		foreach (LevelDesc level in levels) if (level != levels[levels.Count - 1]) Win(level, level.scoreSteps[2]);
 		OpenMap(data);
+		// Enough stars, but the chapter's last level not won: the barrier is not reached yet.
+		Assert.Equal("barrier_01", Harness.Find("barriers/barrier_01").GetComponent<UISprite>().spriteName);
+		Win(levels[levels.Count - 1], levels[levels.Count - 1].scoreSteps[2]);
+		EngineHost.Quit();
+		OpenMap(Harness.StartGame(data));
 		Assert.Equal("barrier_02", Harness.Find("barriers/barrier_01").GetComponent<UISprite>().spriteName);
 		Assert.True(Scenes.Click("barrier_01"));
 		Assert.Equal("Chapter unlocked", Harness.Text("popup_unlock_chapter/title"));
@@ -248,6 +271,11 @@ public class MapTests {
 		Assert.Equal("The garden waits", Harness.Text("popup_state_chapter/desc"));
 		Assert.Equal("boss_dial_02", Harness.Find("popup_state_chapter/boss").GetComponent<UITexture>().mainTexture.name);
 		Assert.False(Shown("popup_unlock_chapter"));
+		// Chapter 2's first level is open.
+		Scenes.Click("popup_state_chapter/btn_close");
+		EngineHost.Wait(0.5f);
+		Assert.True(Tap(Button(Chapter(1).levels[0])));
+		Assert.Equal("Level 7", Harness.Text("intro_level/title"));
 
 		// Saved: the next start shows chapter 2 and, on chapter 1, the opened barrier.
 		EngineHost.Quit();
@@ -275,7 +303,14 @@ public class MapTests {
 		Assert.Equal("Collect 4 more stars to open the next chapter", Harness.Text("popup_unlock_chapter/star_desc"));
 		Assert.Equal("30", Harness.Text("popup_unlock_chapter/btn_buy/price"));
 		Assert.False(Shown("popup_unlock_chapter/btn_ok"));
+		// Its video button opens the free currency popup, whose video adds currency.
 		int currency = Count("currency");
+		Assert.True(Scenes.Click("popup_unlock_chapter/btn_ask"));
+		Assert.True(Scenes.Click("popup_free_emerald/btn_video"));
+		Assert.Equal(currency + 2, Count("currency"));
+		Scenes.Click("popup_rewards_ads/btn_close");
+		Assert.True(Scenes.Click("barrier_01"));
+		currency = Count("currency");
 		Assert.True(Scenes.Click("popup_unlock_chapter/btn_buy"));
 		Assert.Equal(currency, Count("currency"));
 		Assert.Equal(0, Pdc.GetCount("chapter", "chap2"));
@@ -339,11 +374,7 @@ public class MapTests {
 
 		// Online, with the content server gone once the map is up.
 		string content = Harness.NewFolder();
-		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "content"), "*", SearchOption.AllDirectories)) {
-			string to = Path.Combine(content, Path.GetRelativePath(Path.Combine(AppContext.BaseDirectory, "content"), file));
-			Directory.CreateDirectory(Path.GetDirectoryName(to));
-			File.Copy(file, to);
-		}
+		Harness.CopyContent(content);
 		StartOnMap(null, content);
 		Scenes.Click("btn_chapter");
 		EngineHost.Wait(1f);
