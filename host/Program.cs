@@ -3,9 +3,9 @@ using System.Globalization;
 using System.Text;
 using UnityEngine;
 
-// Reads typed commands: click NAME (a tap, as NGUI delivers it), wait SECONDS (frames advance the clock), pinch PIXELS
-// (a pinch at the screen centre, fingers moving apart by that many pixels), show (the active objects with their texts
-// and sprites: the screen), quit.
+// Reads typed commands: click NAME [N] (a tap, as NGUI delivers it; N: the N-th of the same-named objects), wait
+// SECONDS (frames advance the clock), pinch PIXELS (a pinch at the screen centre, fingers moving apart by that many
+// pixels), show (the active objects with their texts and sprites: the screen), quit.
 static class Program {
 	static void Main() {
 		Scenes.Start();
@@ -14,7 +14,11 @@ static class Program {
 			string[] words = line.Trim().Split(new char[] { ' ' }, 2);
 			switch (words[0]) {
 				case "click":
-					Console.WriteLine(Scenes.Click(words.Length > 1 ? words[1] : "") ? "tapped" : "nothing to tap there");
+					string name = words.Length > 1 ? words[1] : "";
+					int which, space = name.LastIndexOf(' ');
+					if (space > 0 && int.TryParse(name.Substring(space + 1), out which)) name = name.Substring(0, space);
+					else which = 0;
+					Console.WriteLine(Scenes.Click(name, which) ? "tapped" : "nothing to tap there");
 					break;
 				case "wait":
 					EngineHost.Wait(float.Parse(words.Length > 1 ? words[1] : "1", CultureInfo.InvariantCulture));
@@ -32,7 +36,7 @@ static class Program {
 				case "":
 					break;
 				default:
-					Console.WriteLine("commands: click NAME, wait SECONDS, pinch PIXELS, show, quit");
+					Console.WriteLine("commands: click NAME [N], wait SECONDS, pinch PIXELS, show, quit");
 					break;
 			}
 		}

@@ -21,12 +21,14 @@ public static partial class Scenes {
 		EngineHost.Wait(0.5f);
 	}
 
-	// A tap on the newest active object of that name (or path end) that has an enabled collider, then one frame.
-	public static bool Click(string name) {
+	// A tap on the newest active object of that name (or path end) that has an enabled collider (or the which-th of them
+	// in the order show lists them, from 1), then one frame.
+	public static bool Click(string name, int which = 0) {
 		GameObject target = null;
+		int seen = 0;
 		foreach (GameObject go in EngineHost.AllObjects) {
 			Collider c = go.GetComponent<Collider>();
-			if (go.activeInHierarchy && c != null && c.enabled && (go.name == name || NGUITools.GetHierarchy(go).EndsWith("/" + name)))
+			if (go.activeInHierarchy && c != null && c.enabled && (go.name == name || NGUITools.GetHierarchy(go).EndsWith("/" + name)) && (which == 0 || ++seen == which))
 				target = go;
 		}
 		if (target == null || !UICamera.Click(target)) return false;
