@@ -34,6 +34,28 @@ public class GameTests {
 		return data;
 	}
 
+	// A player whose save has every level before that story level won and their chapters opened plays the shipped
+	// level of that story level from the map.
+	static LevelDesc PlayFromMap(int story) {
+		Harness.StartGame();
+		MapDataController map = Singleton<MapDataController>.Instance;
+		foreach (ChapterData chapter in map.map.chapters) {
+			if (chapter.levels[0].idStory <= story) Pdc.AddResource(new GameResource("chapter", chapter.id, 1));
+			foreach (LevelDesc l in chapter.levels) {
+				if (l.idStory >= story) continue;
+				Pdc.AddResource(l.rewardsWin);
+				Pdc.SaveScore(l, true, l.scoreSteps[1]);
+			}
+		}
+		Assert.True(Scenes.Click("btn_play"));
+		EngineHost.Wait(1f);
+		Assert.True(Scenes.Click("levels/level_" + story));
+		Assert.True(Scenes.Click("intro_level/btn_play"));
+		EngineHost.Wait(1f);
+		Continue();
+		return map.GetLevelDesc(story);
+	}
+
 	// The first level through its dialog, intro and in-game tutorial, which has the apple found.
 	static string PlayFirstLevel() {
 		string data = Play();
@@ -247,7 +269,8 @@ public class GameTests {
 
 	[Fact]
 	public void J15_QuittingMidLevelAsksFirstAndTheIdleWarningEndsTheLevel() {
-		Play(null, true, ld => ld.idStory = Gameplay.LEVEL_START_WARNING);
+		LevelDesc level = PlayFromMap(Gameplay.LEVEL_START_WARNING);
+		Assert.Equal("ho", level.gameplay);
 		Assert.True(Scenes.Click("guiHaut/btn_quit"));
 		EngineHost.Wait(0.5f);
 		Assert.Equal("Leave the level?", Harness.Text("extro_quit/title"));
@@ -275,7 +298,7 @@ public class GameTests {
 		Assert.True(Scenes.Click("extro_quit/btn_quit"));
 		EngineHost.Wait(1f);
 		Assert.Equal("Level failed", Harness.Text("lose/title"));
-		Assert.Equal(2, Pdc.GetLevelNbFails("chap1_ho1"));
+		Assert.Equal(1, Pdc.GetLevelNbFails(level.id));
 	}
 
 	[Fact]
@@ -373,6 +396,28 @@ public class GameTests {
 		EngineHost.Wait(1f);
 		Assert.Equal(elapsed, Score.Elapsed);
 		Assert.Equal(1, Score.nbObjectsFound);
+	}
+
+	[Fact]
+	public void J16_PastStoryLevel8TheFourthLossOfALevelInOneStartOffersABoosterBeforeTheLosePopup() {
+		PlayFromMap(9);
+		for (int fail = 1; fail <= 4; fail++) {
+			if (fail > 1) {
+				Assert.True(Scenes.Click("lose/btn_retry"));
+				Assert.True(Scenes.Click("intro_level/btn_play"));
+				EngineHost.Wait(1f);
+				Continue();
+			}
+			Assert.True(Scenes.Click("guiHaut/btn_quit"));
+			EngineHost.Wait(0.5f);
+			Assert.True(Scenes.Click("extro_quit/btn_quit"));
+			EngineHost.Wait(1f);
+			Assert.Equal(fail == 4, Harness.Find("popup_incentive") != null);
+		}
+		Assert.Equal("x3", Harness.Text("popup_incentive/qty"));
+		Assert.True(Scenes.Click("popup_incentive/btn_close"));
+		EngineHost.Wait(0.5f);
+		Assert.Equal("Level failed", Harness.Text("lose/title"));
 	}
 
 	[Fact]

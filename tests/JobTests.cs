@@ -19,7 +19,7 @@ public class JobTests {
 	public void J1_FirstStartMakesANewPlayerWithTheDefaultsAndTheNextStartLoadsIt() {
 		string data = Harness.StartGame();
 		Assert.Equal("menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-		Assert.Equal(2, Singleton<MapDataController>.Instance.map.chapters.Count);
+		Assert.Equal(6, Singleton<MapDataController>.Instance.map.chapters.Count);
 		Assert.NotNull(Singleton<CatalogDataController>.Instance.GetPackData("pack_hc_1"));
 		Assert.Equal(5, Pdc.GetCount("energy", "energy"));
 		Assert.Equal(10, Pdc.GetCount("currency", "hardcurrency"));

@@ -45,6 +45,17 @@ public class MapTests {
 
 	static bool Child(GameObject go, string name) { return go.transform.Find(name).gameObject.activeSelf; }
 
+	static ChapterData Last { get { return Chapter(Singleton<MapDataController>.Instance.GetNumberChapter() - 1); } }
+
+	// The chapter list's button of that chapter (each one is named btn_chapter).
+	static GameObject ChapterButton(ChapterData chapter) {
+		foreach (GameObject go in EngineHost.AllObjects) {
+			SelectChapter button = go.GetComponent<SelectChapter>();
+			if (button != null && button.Chapter == chapter && go.activeInHierarchy) return go;
+		}
+		return null;
+	}
+
 	[Fact]
 	public void J6_TheMapShowsTheChaptersLevelsWithStarsMarkerBoostAndBarrierAndTheListSwitchesChapters() {
 		StartOnMap();
@@ -65,14 +76,14 @@ public class MapTests {
 		Assert.True(Tap(next));
 		Assert.False(Shown("intro_level"));
 
-		// The chapter list: one button per chapter; the last one shows chapter 2, not downloaded yet.
+		// The chapter list: one button per chapter; the last one shows the last chapter, not downloaded yet.
 		Assert.True(Scenes.Click("btn_chapter"));
 		EngineHost.Wait(1f);
-		Assert.Same(Chapter(1), Map.CurrentChapter);
-		Assert.Equal("background_chap2", Harness.Find("map/background").GetComponent<UITexture>().mainTexture.name);
+		Assert.Same(Last, Map.CurrentChapter);
+		Assert.Equal("background_chap6", Harness.Find("map/background").GetComponent<UITexture>().mainTexture.name);
 		Assert.Null(Button(chap1.levels[1]));
-		Assert.NotNull(Button(Chapter(1).levels[0]));
-		Assert.Equal("Chapter 2", Harness.Text("dl_panel/chapter"));
+		Assert.NotNull(Button(Last.levels[0]));
+		Assert.Equal("Chapter 6", Harness.Text("dl_panel/chapter"));
 	}
 
 	[Fact]
@@ -286,10 +297,16 @@ public class MapTests {
 		Assert.Equal(1, Pdc.GetCount("chapter", "chap2"));
 		Assert.Same(Chapter(1), Map.CurrentChapter);
 
-		// The last chapter's barrier, once reached, leads to the end of the game.
+		// Chapter 2's barrier opens the next chapter; the last chapter's, once reached, leads to the end of the game.
 		Scenes.Click("popup_state_chapter/btn_close");
 		Pdc.AddResource(Chapter(1).barrier.conditions[0].resource);
 		EngineHost.Wait(0.5f);
+		Assert.True(Scenes.Click("barrier_01"));
+		Assert.Equal("Chapter unlocked", Harness.Text("popup_unlock_chapter/title"));
+		Scenes.Click("popup_unlock_chapter/btn_close");
+		Assert.True(Scenes.Click("btn_chapter"));
+		EngineHost.Wait(1f);
+		Pdc.AddResource(Last.barrier.conditions[0].resource);
 		Assert.True(Scenes.Click("barrier_01"));
 		Assert.True(Shown("popup_end_game"));
 	}
@@ -297,7 +314,7 @@ public class MapTests {
 	[Fact]
 	public void J20_Chapter2IsDownloadedFromTheContentServerWithProgressThenMarkedDownloaded() {
 		string data = StartOnMap();
-		Assert.True(Scenes.Click("btn_chapter"));
+		Assert.True(Tap(ChapterButton(Chapter(1))));
 		EngineHost.Wait(1f);
 		Assert.True(Scenes.Click("dl_panel/btn_download"));
 		EngineHost.Frame(1f / 30f);
@@ -331,7 +348,7 @@ public class MapTests {
 		Harness.StartGame(null, null, "English", true);
 		Win(Chapter(0).levels[0], 25000);
 		OpenMap(null);
-		Scenes.Click("btn_chapter");
+		Tap(ChapterButton(Chapter(1)));
 		EngineHost.Wait(1f);
 		Assert.True(Scenes.Click("dl_panel/btn_download"));
 		EngineHost.Wait(0.5f);
@@ -345,7 +362,7 @@ public class MapTests {
 			File.Copy(file, to);
 		}
 		StartOnMap(null, content);
-		Scenes.Click("btn_chapter");
+		Tap(ChapterButton(Chapter(1)));
 		EngineHost.Wait(1f);
 		Directory.Delete(content, true);
 		Assert.True(Scenes.Click("dl_panel/btn_download"));

@@ -134,7 +134,7 @@ public class ShopTests {
 		Tap("popup_promo/btn_close");
 		Assert.False(Shown("popup_promo"));
 
-		// Another visit of the map (chapter 2): the sales event, once.
+		// Another visit of the map (the last chapter): the sales event, once.
 		Tap("btn_chapter", 1f);
 		Assert.Equal(new[] { "Chest of emeralds", "Buy for 4.99" }, Texts("popup_sales_event", "title", "btn_buy/label"));
 		Tap("popup_sales_event/btn_close");
@@ -194,6 +194,25 @@ public class ShopTests {
 		Assert.Equal(0, sales.CheckPromoAvailable(false));
 	}
 
+	[Fact]
+	public void J21_AtTheBarrierOfChapter5WithTooFewStarsTheNextChapterIsOfferedAtHalfPriceAtRandom() {
+		Harness.StartGame();
+		Reach("chap5_ho3", 1);
+		Win("chap5_ho3", 1);
+		OpenMap();
+		// The offer starts at random: the popup is closed and opened again until it shows.
+		Tap("barrier_01");
+		for (int i = 0; i < 40 && Pdc.GetPromotionData("PROMO_CHAPTER_6") == null; i++) {
+			Tap("popup_unlock_chapter/btn_close");
+			Tap("barrier_01");
+		}
+		Assert.Equal(new[] { "15", "30" }, Texts("popup_unlock_chapter/btn_buy", "price", "full_price"));
+		int currency = Currency;
+		Tap("popup_unlock_chapter/btn_buy", 2f);
+		Assert.Equal(currency - 15, Currency);
+		Assert.Equal(1, Pdc.GetCount("chapter", "chap6"));
+	}
+
 	// The level plays on chap1_ho1's data (the gameplays of the other levels are not these jobs'), any win worth three
 	// stars.
 	static LevelDesc AsHo(string id) {
@@ -209,6 +228,17 @@ public class ShopTests {
 		return level;
 	}
 
+	// The save of a player who has won every level before that one, with these stars, and opened their chapters.
+	static LevelDesc Reach(string id, int stars = 2) {
+		LevelDesc level = Level(id);
+		foreach (ChapterData chapter in Singleton<MapDataController>.Instance.map.chapters) {
+			if (chapter.levels[0].idStory > level.idStory) break;
+			Pdc.AddResource(new GameResource("chapter", chapter.id, 1));
+			foreach (LevelDesc l in chapter.levels) if (l.idStory < level.idStory) Win(l.id, stars);
+		}
+		return level;
+	}
+
 	// Finds each object the gellules name, in turn.
 	static void FindAll() {
 		for (Gellule g = Next(); g != null; g = Next()) Tap("props/" + ((PropsData)g.Object).id, 0.1f);
@@ -220,12 +250,9 @@ public class ShopTests {
 
 	[Fact]
 	public void J22_TheFreeVideoTheHelperAdsTheSuccessAdAndTheInterstitialWhereTheGameOffersThem() {
-		// Chapter 1 won, chapter 2 open; its first level, story level 9 (past the shipped ones), plays on chap1_ho1's data.
+		// Chapters 1 and 2 won, chapter 3 open: its first level is story level 9.
 		Harness.StartGame();
-		foreach (LevelDesc l in Singleton<MapDataController>.Instance.map.chapters[0].levels) Win(l.id, 2);
-		Pdc.AddResource(new GameResource("chapter", "chap2", 1));
-		LevelDesc far = AsHo("chap2_picture1");
-		far.idStory = Pdc.Player.story = 9;
+		LevelDesc far = Reach("chap3_ho1");
 		OpenMap();
 		int currency = Currency;
 		Tap("btn_free_emerald");
@@ -244,11 +271,12 @@ public class ShopTests {
 		QuitLevel();
 		Tap("lose/btn_quit", 1f);
 
-		// A new third star past story level 8: the success ad gives 5 (the level's rewards 4).
+		// A new third star past story level 8 (a win forced by the debug popup): the success ad gives 5 (the level's
+		// rewards 4).
 		currency = Currency;
 		PlayFromMap(far);
-		FindAll();
-		for (int i = 0; i < 30 && !Shown("popup_rewards_ads"); i++) EngineHost.Wait(1f);
+		ForceEnd(true);
+		WaitFor("popup_rewards_ads");
 		Assert.Equal("x5", Harness.Text("popup_rewards_ads/reward/qty"));
 		Assert.Equal(currency + 4 + 5, Currency);
 		Tap("popup_rewards_ads/btn_close");

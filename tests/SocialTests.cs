@@ -39,7 +39,7 @@ public class SocialTests : IDisposable {
 			+ "\",\"friends\":[{\"uid\":\"" + SAM + "\"}]},\"levels\":{" + played + "},\"resources\":{\"chapter\":{\"chap1\":1},\"level\":{" + unlocked + "}}}";
 	}
 
-	const string BARRIER = "chap1_ho1:30000:3,chap1_vrac1:10000:1,chap1_mutli1:10000:1,chap1_diff1:5000:0";
+	const string BARRIER = "chap1_ho1:30000:3,chap1_vrac1:10000:1,chap1_mutli1:10000:1,chap1_diff1:5000:0,chap1_ho2:5000:0,chap1_ho3:5000:0";
 
 	Dictionary<string, object> Facebook() {
 		return (Dictionary<string, object>)MiniJSON.Json.Deserialize(File.ReadAllText(Path.Combine(services, "facebook.json")));
