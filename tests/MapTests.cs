@@ -48,15 +48,6 @@ public class MapTests {
 
 	static ChapterData Last { get { return Chapter(Singleton<MapDataController>.Instance.GetNumberChapter() - 1); } }
 
-	// The chapter list's button of that chapter (each one is named btn_chapter).
-	static GameObject ChapterButton(ChapterData chapter) {
-		foreach (GameObject go in EngineHost.AllObjects) {
-			SelectChapter button = go.GetComponent<SelectChapter>();
-			if (button != null && button.Chapter == chapter && go.activeInHierarchy) return go;
-		}
-		return null;
-	}
-
 	[Fact]
 	public void J6_TheMapShowsTheChaptersLevelsWithStarsMarkerBoostAndBarrierAndTheListSwitchesChapters() {
 		StartOnMap();
@@ -349,7 +340,7 @@ public class MapTests {
 	[Fact]
 	public void J20_Chapter2IsDownloadedFromTheContentServerWithProgressThenMarkedDownloaded() {
 		string data = StartOnMap();
-		Assert.True(Tap(ChapterButton(Chapter(1))));
+		Assert.True(Scenes.Click("btn_chapter", 2));
 		EngineHost.Wait(1f);
 		Assert.True(Scenes.Click("dl_panel/btn_download"));
 		EngineHost.Frame(1f / 30f);
@@ -383,7 +374,7 @@ public class MapTests {
 		Harness.StartGame(null, null, "English", true);
 		Win(Chapter(0).levels[0], 25000);
 		OpenMap(null);
-		Tap(ChapterButton(Chapter(1)));
+		Scenes.Click("btn_chapter", 2);
 		EngineHost.Wait(1f);
 		Assert.True(Scenes.Click("dl_panel/btn_download"));
 		EngineHost.Wait(0.5f);
@@ -393,7 +384,7 @@ public class MapTests {
 		string content = Harness.NewFolder();
 		Harness.CopyContent(content);
 		StartOnMap(null, content);
-		Tap(ChapterButton(Chapter(1)));
+		Scenes.Click("btn_chapter", 2);
 		EngineHost.Wait(1f);
 		Directory.Delete(content, true);
 		Assert.True(Scenes.Click("dl_panel/btn_download"));

@@ -230,21 +230,6 @@ public class ShopTests {
 		Assert.Equal(1, Pdc.GetCount("chapter", "chap6"));
 	}
 
-	// The level plays on chap1_ho1's data (the gameplays of the other levels are not these jobs'), any win worth three
-	// stars.
-	static LevelDesc AsHo(string id) {
-		LevelDesc level = Level(id), ho = Level("chap1_ho1");
-		level.gameplay = ho.gameplay;
-		level.path = ho.path;
-		level.preview = ho.preview;
-		level.objectToFound = ho.objectToFound;
-		level.achievements = ho.achievements;
-		level.boostsInGame = ho.boostsInGame;
-		level.boostsEndGame = ho.boostsEndGame;
-		level.scoreSteps = new List<int> { 1000, 2000, 3000 };
-		return level;
-	}
-
 	// The save of a player who has won every level before that one, with these stars, and opened their chapters.
 	static LevelDesc Reach(string id, int stars = 2) {
 		LevelDesc level = Level(id);
@@ -254,15 +239,6 @@ public class ShopTests {
 			foreach (LevelDesc l in chapter.levels) if (l.idStory < level.idStory) Win(l.id, stars);
 		}
 		return level;
-	}
-
-	// Finds each object the gellules name, in turn.
-	static void FindAll() {
-		for (Gellule g = Next(); g != null; g = Next()) Tap("props/" + ((PropsData)g.Object).id, 0.1f);
-	}
-
-	static Gellule Next() {
-		return Singleton<GameController>.Instance.GelluleManager.m_gellulesHO.Find(g => g.Object != null);
 	}
 
 	[Fact]
@@ -334,13 +310,12 @@ public class ShopTests {
 	[Fact]
 	public void J27_AWinAwardsTheCollectionsObjectsThenItsRewardIsClaimedOnce() {
 		Harness.StartGame();
-		AsHo("chap1_ho1");
 		Tap("btn_play", 1f);
 		Tap("popup_dial/btn_skip", 1f);
 		Tap("intro_extro/btn_continue", 1f);
 		Tap("btn_tuto_ok");
 		Tap("props/apple", 0.1f);
-		FindAll();
+		ForceEnd(true);
 		WaitFor("win/btn_share");
 		for (int i = 1; i <= 3; i++) Assert.Equal("collec1_obj" + i + "_on", SpriteOf("win/collectible" + i));
 		Tap("win/btn_share", 1f);
@@ -441,8 +416,8 @@ public class ShopTests {
 		Assert.Empty(Achievements());
 		OpenMap();
 		string log = Logged(delegate {
-			PlayFromMap(AsHo("chap1_diff1"));
-			FindAll();
+			PlayFromMap(Level("chap1_diff1"));
+			ForceEnd(true);
 			WaitFor("win/btn_share");
 		});
 		foreach (string e in new[] { "LEVEL:LEVEL_4:START:", "LEVEL:LEVEL_4:WIN:", "LEVEL:LEVEL_4:STAR_1:" })
@@ -458,8 +433,8 @@ public class ShopTests {
 		// Started again, a win of the next level passes the same milestones: nothing is reported again.
 		Restart(data);
 		OpenMap();
-		PlayFromMap(AsHo("chap1_ho2"));
-		FindAll();
+		PlayFromMap(Level("chap1_ho2"));
+		ForceEnd(true);
 		WaitFor("win/btn_share");
 		Assert.Equal(6, Pdc.GetLastUnlockedLevelIdStory());
 		Assert.Equal(Array.ConvertAll(reported, a => a.lastReportedDate), Array.ConvertAll(Achievements(), a => a.lastReportedDate));
