@@ -17,15 +17,6 @@ static class Harness {
 		return folder;
 	}
 
-	// Starts the engine stand-in for a test, with a fresh data folder, on a scene that build() fills.
-	public static string Start(Action build) {
-		string data = NewFolder();
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
-		EngineHost.SceneBuilder = delegate(string scene) { build(); };
-		EngineHost.Start("test");
-		return data;
-	}
-
 	// Starts the game as the host does, on the data folder given (a new one when null), with the shipped content
 	// server (content/) unless another folder is given, until the menu is up.
 	public static string StartGame(string data = null, string content = null, string language = "English", bool offline = false) {

@@ -1,8 +1,11 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using VoxelBusters.NativePlugins;
 using Xunit;
 
-// Jobs J1-J5, each started as the host starts the game and acted through taps.
+// Jobs J1-J5 and J30, each started as the host starts the game and acted through taps.
 public class JobTests {
 	static PlayerDataController Pdc { get { return Singleton<PlayerDataController>.Instance; } }
 
@@ -147,6 +150,24 @@ public class JobTests {
 
 		Harness.StartGame(data, null, "English", true);
 		Assert.Equal("Connect", Harness.Text("btn_connect/label"));
+	}
+
+	[Fact]
+	public void J30_EachMenuVisitReplacesTheRemindersADayAndAWeekAheadTheWeeklyOneRepeating() {
+		Harness.StartGame();
+		DateTime before = DateTime.Now;
+		// Reset player loads the menu again: a second visit.
+		Assert.True(Scenes.Click("btn_reset_player"));
+		EngineHost.Wait(0.5f);
+		DateTime after = DateTime.Now;
+		IList<CrossPlatformNotification> scheduled = NPBinding.NotificationService.ScheduledNotifications;
+		Assert.Equal(2, scheduled.Count);
+		Assert.Equal("Your energy is full, come back and play!", scheduled[0].AlertBody);
+		Assert.InRange(scheduled[0].FireDate, before.AddDays(1), after.AddDays(1));
+		Assert.Equal(eNotificationRepeatInterval.NONE, scheduled[0].RepeatInterval);
+		Assert.Equal("The mysteries are waiting for you!", scheduled[1].AlertBody);
+		Assert.InRange(scheduled[1].FireDate, before.AddDays(7), after.AddDays(7));
+		Assert.Equal(eNotificationRepeatInterval.WEEK, scheduled[1].RepeatInterval);
 	}
 
 	[Fact]
