@@ -579,6 +579,8 @@ public class GameController : Singleton<GameController>
 			var chap = m_mdc.GetChapter(levelDesc.idStory);
 			var chapID = chap.id;
 			m_pdc.SetResourceQty("star", chapID, m_pdc.GetChapterStarCount(chapID));
+			if(m_pdc.GetLevelHighScore(levelDesc.id) == 0 && chap.levels[chap.levels.Count-1].id == levelDesc.id)
+				m_mdc.StateChapter = Constants.CHAPTER_FINISH;
 		}
 
 		if(GameplayBase.Score.scoreDebug!=-1)

@@ -472,7 +472,7 @@ public class MapChapterSetter : Singleton<MapChapterSetter>
         // Read before the sequence starts, because AfterStartSequence clears FirstTime at the end.
         bool firstLaunch = pdc.FirstTime;
 		bool newLevelUnlokedAndNotFirstTime = false;
-		if (pdc.NewLevelUnlocked() || pdc.Player.replay)
+		if (pdc.NewLevelUnlocked() || pdc.Player.replay || MapDataController.Instance.StateChapter == Constants.CHAPTER_FINISH)
         {
 			newLevelUnlokedAndNotFirstTime = true;
         }

@@ -290,6 +290,38 @@ public class MapTests {
 		Assert.False(Shown("popup_unlock_chapter"));
 	}
 
+	// The level played from the map, its win forced by the game scene's debug popup, then back on the map.
+	static void PlayAndWin(LevelDesc level) {
+		Assert.True(Tap(Button(level)));
+		foreach (string name in new[] { "intro_level/btn_play", "intro_extro/btn_continue", "btn_debug_game", "popup_debug_game/star3" }) {
+			Assert.True(Scenes.Click(name), name);
+			EngineHost.Wait(1f);
+		}
+		Assert.True(Scenes.Click("btn_win"));
+		EngineHost.Wait(12f);
+		Assert.True(Scenes.Click("win/btn_share"));
+		EngineHost.Wait(3f);
+	}
+
+	[Fact]
+	public void J19_TheFirstWinOfAChaptersLastLevelShowsTheChapterCompleteThenItsBarrierAndASecondWinNeither() {
+		string data = Harness.StartGame();
+		List<LevelDesc> levels = Chapter(0).levels;
+		LevelDesc last = levels[levels.Count - 1];
+		foreach (LevelDesc level in levels) if (level != last) Win(level, level.scoreSteps[2]);
+		OpenMap(data);
+		Assert.True(Scenes.Click("popup_promo/btn_close"));
+		EngineHost.Wait(1f);
+		PlayAndWin(last);
+		Assert.Equal("Chapter complete", Harness.Text("popup_state_chapter/title"));
+		Assert.Equal("The manor has no more secrets", Harness.Text("popup_state_chapter/desc"));
+		Assert.True(Scenes.Click("popup_state_chapter/btn_ok"));
+		Assert.Equal("Chapter unlocked", Harness.Text("popup_unlock_chapter/title"));
+		Assert.True(Scenes.Click("popup_unlock_chapter/btn_close"));
+		PlayAndWin(last);
+		Assert.False(Shown("popup_state_chapter") || Shown("popup_unlock_chapter"));
+	}
+
 	[Fact]
 	public void TheBarrierIsClosedUntilReachedThenAsksForStarsOrCurrencyAndTheLastOneEndsTheGame() {
 		string data = StartOnMap();
