@@ -202,6 +202,17 @@ public class MailBox: MonoBehaviour {
 		var data       = string.Empty;
 
 		var sendTo     = new string[]{requestData.friend.facebookId};
+		Singleton<FacebookUserManager>.Instance.CreateRequest(sendTo, message, data, title, CallbackSentBack);
+	}
+
+	// As a sent gift, once Facebook returns the request id, but with back unset: a gift sent back is not sent back again.
+	void CallbackSentBack(Facebook.Unity.IAppRequestResult res){
+		Facebook.Unity.AppRequestResult result = res as Facebook.Unity.AppRequestResult;
+		if(!string.IsNullOrEmpty(res.Error) || result == null){
+			DebugExt.LogWarning("FB create request error : " + res.Error);
+			return;
+		}
+		Singleton<ServerLink>.Instance.CreateRequest(Singleton<PlayerDataController>.Instance.AppId, REQUEST_GIFT, false, result.RequestID, new List<string>(result.To).ToArray(), CallbackAccepted, CallbackError);
 	}
 
 	void CallbackAccepted (string message){

@@ -197,7 +197,7 @@ public class SocialTests : IDisposable {
 	}
 
 	[Fact]
-	public void J25_AlicesMailboxListsHelpBeforeGiftsAcceptGrantsAndSavesIgnoreRemovesAndSamGetsTheHelp() {
+	public void J25_AlicesMailboxListsHelpBeforeGiftsAcceptGrantsAndSavesIgnoreRemovesAndSamGetsTheHelpAndTheGiftSentBack() {
 		Server(BARRIER, "chap1_ho1:20000:2", Request("700000000000001", "GIFT") + "," + Request("700000000000002", "GIFT") + ","
 			+ Request("700000000000003", "FRIEND_CHAP1"));
 		File.WriteAllText(Path.Combine(services, "facebook.json"), "{\"ids\":3,\"requests\":{\"700000000000001\":[\"" + ALICE
@@ -226,7 +226,8 @@ public class SocialTests : IDisposable {
 		Assert.Null(Harness.Find("mail_counter/count"));
 		Assert.NotNull(Harness.Find("popup_mailbox/no_mail"));
 		Assert.Equal("{\"data\":[]}", Call(delegate(ServerLink.SetAnswer ok) { ServerLink.Instance.GetRequests("1", ok, null); }));
-		Assert.Empty((Dictionary<string, object>)Facebook()["requests"]);
+		// The gift accepted with "send" goes back to Sam.
+		Assert.Single((Dictionary<string, object>)Facebook()["requests"]);
 
 		EngineHost.Quit();
 		Harness.StartGame(data);
@@ -237,6 +238,18 @@ public class SocialTests : IDisposable {
 		SignIn();
 		Assert.Equal(1, Pdc.GetCount("friend", "chap1"));
 		Assert.Equal(new List<string>() { ALICE }, Pdc.GetRequestAccepted("chap1"));
+		// His mailbox lists Alice's gift with Accept only and the thank-you text; accepted, nothing goes back again.
+		OpenMap();
+		Assert.Equal("1", Harness.Text("mail_counter/count/qty"));
+		Assert.True(Scenes.Click("mail_counter"));
+		Assert.Equal("Thank you for your help: here is a gift", Harness.Text("GIFT0/gift"));
+		Assert.Null(Harness.Find("GIFT0/btn_accept_send"));
+		Pdc.Spend(new GameResource("energy", "energy", 2));
+		energy = Pdc.GetCount("energy", "energy");
+		Assert.True(Scenes.Click("GIFT0/btn_accept"));
+		EngineHost.Wait(0.5f);
+		Assert.Equal(energy + 1, Pdc.GetCount("energy", "energy"));
+		Assert.Empty((Dictionary<string, object>)Facebook()["requests"]);
 	}
 
 	static string Request(string id, string name) {
