@@ -72,14 +72,14 @@ public class DataSyncPopup : MonoBehaviour
         if (!bDownloadingFiles)
             return;
 
-        // A lost connection cancels downloads and reports -1; the status checks below still run
-        // this frame on the cancelled downloader.
+        // A lost connection cancels downloads and reports -1, and ends this frame's checks.
         if (!Singleton<ConnectionManager>.Instance.Connected)
         {
             bDownloadingFiles = false;
             rdc.downloader.CancelDownloads();
             Singleton<GlobalEventListener>.Instance.BroadcastEvent<int>("CHECK_UPDATE_DONE", -1);
             ShowPopupNotConnected();
+            return;
         }
 
         int missingCount = rdc.downloader.fileToDownloadLeft;

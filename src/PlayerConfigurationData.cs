@@ -64,8 +64,7 @@ public class PlayerConfigurationData : ScriptableObject
 		result.durationWarning = JsonUtil.GetInt(data, "durationWarning");
 		result.minMajorVersion = JsonUtil.GetInt(data, "minMajorVersion");
 		result.minMinorVersion = JsonUtil.GetInt(data, "minMinorVersion");
-		// timeSablier is a float but is read through GetInt.
-		result.timeSablier = JsonUtil.GetInt(data, "timeSablier");
+		result.timeSablier = JsonUtil.GetFloat(data, "timeSablier");
 		result.zoomMax = JsonUtil.GetFloat(data, "zoomMax");
 		result.zoomFactor = JsonUtil.GetFloat(data, "zoomFactor");
 		result.urlSupport = JsonUtil.GetString(data, "urlSupport");

@@ -184,7 +184,7 @@ public class PlayerDataController : Singleton<PlayerDataController>
 				return false;
 			}	
 			BinaryFormatter bf = new BinaryFormatter();
-			FileStream file = File.Open(sFile, FileMode.Open);
+			using FileStream file = File.Open(sFile, FileMode.Open);
 			playerDesc = (PlayerDesc)bf.Deserialize(file);
 			file.Close();
 			DebugExt.Log("Player loaded");
@@ -814,6 +814,7 @@ public class PlayerDataController : Singleton<PlayerDataController>
 			Dictionary<string, object> jsonFriend = jsonfriends[i] as Dictionary<string, object>;
 			
 			FriendData friend = JsonUtil.GetFriendData(jsonFriend);
+			friends.Add(friend);
 		}
 		profile.channelProfile.SetFriends(friends);
 		
@@ -971,7 +972,7 @@ public class PlayerDataController : Singleton<PlayerDataController>
 		switch (resource.type)
 		{
 			case "energy":
-				CheckEnergySpent(resource);
+				CheckEnergySpent(resource, qty);
 				break;
 			case "currency":
 				CheckCurrencySpent(resource);
@@ -979,9 +980,9 @@ public class PlayerDataController : Singleton<PlayerDataController>
 		}
 	}
 
-	protected void CheckEnergySpent(GameResource resource)
+	protected void CheckEnergySpent(GameResource resource, int qty)
 	{
-		if(resource.qty == (playerConfiguration.energyMaximum-1))
+		if(resource.qty < playerConfiguration.energyMaximum && resource.qty + qty >= playerConfiguration.energyMaximum)
 			Singleton<PlayerDataController>.Instance.Player.lastEnergyLossTime = DateTime.Now.Ticks;
 	}
 
@@ -1582,7 +1583,7 @@ public class PlayerDataController : Singleton<PlayerDataController>
 				return;
 			}	
 			BinaryFormatter bf = new BinaryFormatter();
-			FileStream file = File.Open(sFile, FileMode.Open);
+			using FileStream file = File.Open(sFile, FileMode.Open);
 			SettingDesc ps = (SettingDesc)bf.Deserialize(file);
 			file.Close();
 			DebugExt.Log("set plateform settings : "+ps.settingProfileName);

@@ -109,7 +109,7 @@ public class PlayerDesc {
 		public DateTime dateValue
 		{
 			get{ return DateTime.ParseExact(date, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
-			set { date = value.ToString("yyyy-MM-dd HH:mm:ss"); }
+			set { date = value.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
 		}
 	}
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.IO;
 using System.Collections.Generic;
 using System;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 
@@ -75,6 +76,8 @@ public class ResourceDataController
 			resourcesNoDL = new ResourceList();
 		}
 
+		localResources.resourceList.Clear();
+		resourcesNoDL.resourceList.Clear();
 		BuildLocalResourceList();
 	}
 
@@ -580,7 +583,8 @@ public class ResourceDataController
 		try
 		{
 			var formatter = new BinaryFormatter();
-			var stream = File.Open(path, FileMode.Open);
+			formatter.Binder = new AssetBinder();
+			using var stream = File.Open(path, FileMode.Open);
 			T bg = (T)formatter.Deserialize(stream);
 			stream.Close();
 			return bg;
@@ -591,6 +595,28 @@ public class ResourceDataController
 		}
 		
 		return default(T);
+	}
+
+	// A downloaded asset is one of the game's own types: the formatter builds those, with their numbers, strings
+	// and lists, and no other type the file names.
+	private class AssetBinder : SerializationBinder
+	{
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			Type type = Type.GetType(typeName + ", " + assemblyName);
+			if (type == null || !Allowed(type))
+				throw new SerializationException("type not allowed in a resource file: " + typeName);
+			return type;
+		}
+
+		private static bool Allowed(Type type)
+		{
+			if (type.IsArray)
+				return Allowed(type.GetElementType());
+			if (type.IsGenericType)
+				return type.GetGenericTypeDefinition() == typeof(List<>) && Allowed(type.GetGenericArguments()[0]);
+			return type.IsPrimitive || type.IsEnum || type == typeof(string) || type.Assembly == typeof(AssetBinder).Assembly;
+		}
 	}
 
 	public void Unload<T>(T assetToUnload, string id, bool forced = true) where T: UnityEngine.Object

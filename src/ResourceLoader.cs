@@ -175,7 +175,7 @@ public class ResourceLoader : MonoBehaviour
 	}
 	public void PreloadChapterGraph(ChapterData chapter)
 	{
-		if (chapter == null)
+		if (chapter == null || chapter.levels == null)
 		{
 			return;
 		}

@@ -128,7 +128,12 @@ public class ShopTests {
 	[Fact]
 	public void J21_TheMapShowsThePromoOnceThenOnlyFromItsFxAndASalesEventOnALaterVisit() {
 		string data = PromoPlayer();
+		// Shown on a device whose time separator is a dot: the date it was shown still reads back at the next start.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		CultureInfo.CurrentCulture.DateTimeFormat.TimeSeparator = ".";
 		OpenMap();
+		CultureInfo.CurrentCulture = culture;
 		Assert.Equal(new[] { "Emerald offer", "3.99 USD", "1.99" }, Texts("popup_promo", "title", "old_price", "price"));
 		Assert.Equal("sales_event_macaron_50", Harness.Find("popup_promo/discount").GetComponent<UISprite>().spriteName);
 		Tap("popup_promo/btn_close");

@@ -95,6 +95,7 @@ public class SocialTests : IDisposable {
 		// The server holds the merged progress.
 		PlayerDesc remote = Pdc.GetPlayerDescFromServerProfile(Call(delegate(ServerLink.SetAnswer ok) { ServerLink.Instance.GetProfile("3", ok, null); }));
 		Assert.Equal(12000, remote.levels.Find(l => l.levelName == "chap1_vrac1").highscore);
+		Assert.Contains(remote.channelProfile.GetFriends(), f => f.facebookId == ALICE);
 
 		Assert.True(Scenes.Click("btn_connect"));
 		EngineHost.Wait(0.5f);
