@@ -147,6 +147,11 @@ public class HelpPopup : MonoBehaviour
 		}
 		
 		string reqId = appRes.RequestID;
+		// A dialog closed without recipients has no request to record.
+		if(appRes.To == null)
+		{
+			return;
+		}
 		string[] ids = appRes.To.ToArray();
 		string chapId = Singleton<MapChapterSetter>.Instance.CurrentChapter.id;
 

@@ -55,6 +55,7 @@ public class InvitePopup : MonoBehaviour
 	
 	private void CallbackUserGet(Facebook.Unity.IAppRequestResult res)
 	{
+		m_loading.SetActive(false);
 		// Only a non-null error is treated as failure; an empty error string passes on to logging.
 		if (res.Error != null)
 		{

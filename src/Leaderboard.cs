@@ -161,6 +161,9 @@ public class Leaderboard : MonoBehaviour
 	
 	void PopulateOnline(List<LeaderboardData> _values)
 	{
+		if(loading!=null)
+			loading.SetActive(false);
+		
 		// A null response falls back to the offline ranking, which subscribes again for a later
 		// synchro.
 		if(_values == null)
@@ -169,9 +172,6 @@ public class Leaderboard : MonoBehaviour
 			PopulateOffline();
 			return;
 		}
-		
-		if(loading!=null)
-			loading.SetActive(false);
 		
 		// get save score
 		int saveScore = PlayerDataController.Instance.GetLevelHighScore(m_levelDesc.id);
@@ -203,7 +203,7 @@ public class Leaderboard : MonoBehaviour
 		List<FakeInfo> fakesScore = GetFakesScores(fakeCount);
 		
 		// save first friend
-		int friendScore = m_values[friendScoreIndex].score;
+		int friendScore = (m_values.Count > friendScoreIndex) ? m_values[friendScoreIndex].score : 0;
 
 		// save first fake
 		int fakeScore = (fakesScore != null && fakesScore.Count > 0) ? fakesScore[fakeScoreIndex].scoreFake : 0;

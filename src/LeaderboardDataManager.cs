@@ -58,6 +58,11 @@ public class LeaderboardDataManager: Singleton<LeaderboardDataManager> {
 	// callback with data recover from server
 	public void CallbackGetRank(string res){
 		LBInfo tmp = ParseLBDataResponse(res);
+		// An empty response is a failed fetch.
+		if(tmp == null){
+			CallbackErrorGetRank(res);
+			return;
+		}
 		LBInfo lb = m_values.Find((LBInfo e) => {return e.idLevel == tmp.idLevel;});
 		if(lb == null){
 			DebugExt.Log("impossible to get level from data");

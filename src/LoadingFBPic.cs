@@ -43,8 +43,9 @@ public class LoadingFBPic : MonoBehaviour {
 		WWW www = new WWW(url);
 		yield return www;
 		
-		// Runs even when the download failed.
-		callback(www.texture);
+		// Runs even when the download failed, with no texture then.
+		callback(string.IsNullOrEmpty(www.error) ? www.texture : null);
+		www.Dispose();
 	}
 	
 	private void LoadPicture(string url, LoadingFBPic.LoadPictureCallback callback)

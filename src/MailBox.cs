@@ -50,6 +50,8 @@ public class MailBox: MonoBehaviour {
 
 	void responseFromWSError(string _res){
 		DebugExt.LogError("pb loading requests " + _res);
+		m_loading.SetActive(false);
+		ShowNoMail();
 	}
 
 	void responseFromWS(string _res){

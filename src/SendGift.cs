@@ -225,6 +225,11 @@ public class SendGift : MonoBehaviour
 
 
 		string requestId = result.RequestID;
+		// A cancelled dialog gives no recipients and no request to record.
+		if (result.To == null)
+		{
+			return;
+		}
 		string[] userIds = result.To.ToArray();
 		
 		// The server is told only after Facebook returns a request id, with recipients taken from

@@ -129,6 +129,7 @@ public class SynchronisationManager :  Singleton<SynchronisationManager>
     /// <param name="errorReport">Error report.</param>
     public void SynchronizedError(string errorReport) {
         DebugExt.Log("synchro error " +errorReport);
+        dataSynchronized = false;
 		Singleton<GlobalEventListener>.Instance.BroadcastEvent<string>("sychroPlayerError", "synchro error");
 	}
 }

@@ -61,15 +61,15 @@ public class WSAuth {
 		data += "\"channel\" : {";
 
 		data += "\"uid\":\""+_pd.facebookId+"\",";
-		data += "\"name\":\""+_pd.name+"\",";
-		data += "\"first_name\":\""+_pd.first_name+"\",";
-		data += "\"last_name\":\""+_pd.last_name+"\",";
+		data += "\"name\":\""+Escape(_pd.name)+"\",";
+		data += "\"first_name\":\""+Escape(_pd.first_name)+"\",";
+		data += "\"last_name\":\""+Escape(_pd.last_name)+"\",";
 		data += "\"gender\":\""+_pd.gender+"\",";
 		// timezone goes out unquoted as a number; every other channel field is a quoted string.
 		data += "\"timezone\":"+_pd.timezone+",";
 		data += "\"locale\":\""+_pd.locale+"\",";
 		data += "\"third_party_id\":\""+_pd.third_party_id+"\",";
-		data += "\"pic_square\":\""+_pd.pic_large+"\",";
+		data += "\"pic_square\":\""+_pd.pic_square+"\",";
 		data += "\"query_string\":\""+_pd.queryString+"\",";
 		data += "\"context\":\""+_pd.context+"\",";
 		data += "\"permissions\" : {";
@@ -116,9 +116,9 @@ public class WSAuth {
 				}
 				data += "{";
 				data += "\"uid\":\""+fd.facebookId+"\",";
-				data += "\"name\":\""+fd.name+"\",";
-				data += "\"first_name\":\""+fd.firstname+"\",";
-				data += "\"last_name\":\""+fd.lastname+"\"";
+				data += "\"name\":\""+Escape(fd.name)+"\",";
+				data += "\"first_name\":\""+Escape(fd.firstname)+"\",";
+				data += "\"last_name\":\""+Escape(fd.lastname)+"\"";
 				data += "}";
 			}
 		}
@@ -193,6 +193,25 @@ public class WSAuth {
 			}
 		}
 		return listTemp;
+	}
+
+	/// <summary>
+	/// Social-network text as the inside of a JSON string: quotes, backslashes and control
+	/// characters escaped, e.g. Jo "J" becomes Jo \"J\". Null stays null.
+	/// </summary>
+	static string Escape(string text){
+		if(text == null)
+			return text;
+		System.Text.StringBuilder res = new System.Text.StringBuilder();
+		foreach(char c in text){
+			if(c == '"' || c == '\\')
+				res.Append('\\').Append(c);
+			else if(c < ' ')
+				res.Append("\\u").Append(((int)c).ToString("x4"));
+			else
+				res.Append(c);
+		}
+		return res.ToString();
 	}
 
 	/// <summary>

@@ -112,6 +112,20 @@ public class SocialTests : IDisposable {
 	}
 
 	[Fact]
+	public void NamesWithQuotesAndABackslashSyncAsWritten() {
+		string user = Path.Combine(services, "user.json");
+		File.WriteAllText(user, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "test_user.json"))
+			.Replace("\"Sam Tester\"", "\"Sam \\\"Q\\\" Tester\"").Replace("\"Hugo Bernard\"", "\"Hugo \\\"H\\\" Bernard\\\\\""));
+		Environment.SetEnvironmentVariable("FB_TEST_USER_FILE", user);
+		Harness.StartGame();
+		SignIn();
+		Dictionary<string, object> data = JsonUtil.GetDictionary((Dictionary<string, object>)MiniJSON.Json.Deserialize(
+			Call(delegate(ServerLink.SetAnswer ok) { ServerLink.Instance.GetProfile(Pdc.AppId, ok, null); })), "data");
+		Assert.Equal("Sam \"Q\" Tester", JsonUtil.GetString(JsonUtil.GetDictionary(data, "profile"), "name"));
+		Assert.Equal("Hugo \"H\" Bernard\\", JsonUtil.GetString((Dictionary<string, object>)JsonUtil.GetList(JsonUtil.GetDictionary(data, "channel"), "friends")[2], "name"));
+	}
+
+	[Fact]
 	public void ASyncWithoutTheServerShowsTheErrorAndSignsOut() {
 		Harness.StartGame();
 		GameServer.Stop();
@@ -169,6 +183,7 @@ public class SocialTests : IDisposable {
 		EngineHost.Wait(1f);
 		Assert.True(Scenes.Click("btn_invite"));
 		EngineHost.Wait(0.5f);
+		Assert.Null(Harness.Find("popup_invite/loading"));
 		Assert.True(Scenes.Click("popup_invite/btn_close"));
 		EngineHost.Wait(1f);
 
@@ -279,6 +294,21 @@ public class SocialTests : IDisposable {
 		Assert.True(Scenes.Click("level_1"));
 		EngineHost.Wait(1f);
 		Assert.Equal("Sam 25,000 Eden 12,000", Ranking());
+
+		// Online with no friend who plays: the player and the rival.
+		string lone = Path.Combine(services, "lone_user.json");
+		File.WriteAllText(lone, "{\"id\":\"100000000000109\",\"first_name\":\"Lou\",\"name\":\"Lou Lone\",\"friends\":[]}");
+		Environment.SetEnvironmentVariable("FB_TEST_USER_FILE", lone);
+		Harness.StartGame();
+		Win(0, 25000);
+		SignIn();
+		OpenMap();
+		Assert.True(Scenes.Click("popup_send_gift/btn_close"));
+		EngineHost.Wait(1f);
+		FollowTheMapTutorial();
+		Assert.True(Scenes.Click("level_1"));
+		EngineHost.Wait(1f);
+		Assert.Equal("Lou 25,000 Eden 12,000", Ranking());
 	}
 
 	// The map tutorial leaves only the next level to tap until it is tapped.

@@ -7,7 +7,7 @@ using System.Net.Http;
 using System.Text;
 
 namespace UnityEngine {
-	public class WWW {
+	public class WWW : IDisposable {
 		static readonly HttpClient client = new HttpClient();
 
 		public string url { get; private set; }
@@ -46,6 +46,9 @@ namespace UnityEngine {
 				return t;
 			}
 		}
+
+		// Unity releases the download's native resources; here there are none.
+		public void Dispose() { }
 	}
 
 	public class WWWForm {
