@@ -193,8 +193,9 @@ public class FXManager : Singleton<FXManager> {
 		GameObject o2 = Singleton<ObjectPool>.Instance.GetFromPool(_name);
 		if (o2 == null) {
 			DebugExt.LogWarning("FX <" + _name + "> not pooled");
-			// If the pool is empty and prefab is null, as when SHOW_FX was off at Start, this adds
-			// an empty child and the FX lookup below finds nothing.
+			// With the pool empty and no prefab, as when SHOW_FX was off at Start, no effect is shown.
+			if (prefab == null)
+				return null;
 			o2 = NGUITools.AddChild(m_scene, prefab);
 		}
 
@@ -277,7 +278,8 @@ public class FXManager : Singleton<FXManager> {
 	{
 		GameObject prefab = GetFxPrefab("fx_boost_magnifying_glass");
 		FX f = AddFx(prefab, findObject.cachedTransform.localPosition.x, findObject.cachedTransform.localPosition.y, "fx_boost_magnifying_glass");
-		f.Init();
+		if (f != null)
+			f.Init();
 		// A non-zero forcedDuration overrides the timer that Init set.
 		if (forcedDuration != 0 && f != null) {
 			f.timer = forcedDuration;

@@ -43,6 +43,9 @@ public class HOBombe : MonoBehaviour
 		
 		if(maxFromPercents<minFromPercents)
 			maxFromPercents = minFromPercents;
+
+		numObjMin = minFromPercents;
+		numObjMax = maxFromPercents;
 	}
 	
 	public void StartGame()
@@ -52,9 +55,9 @@ public class HOBombe : MonoBehaviour
 		int i =0;
 		int nb = 0;
 		
-		// Random.Range with int bounds excludes the max, so with min and max both 3 nb is always
-		// 3.
-		nb = Random.Range(numObjMin, numObjMax);
+		// Random.Range with int bounds excludes the max, hence the + 1: with min and max both 3 nb
+		// is always 3.
+		nb = Random.Range(numObjMin, numObjMax + 1);
 		
 		string s = string.Empty;
 		List<int> lstGelluleToBomb = new List<int>();
@@ -95,8 +98,8 @@ public class HOBombe : MonoBehaviour
 		Bomb b = new Bomb();
 		b.gellule = g;
 		
-		// The upper bound is exclusive, and equal bounds return that value.
-		int c = Random.Range(minHit, maxHit);
+		// The upper bound is exclusive, hence the + 1, so maxHit can be drawn too.
+		int c = Random.Range(minHit, maxHit + 1);
 		DebugExt.Log("activate bomb random hit = "+c+" / " + minHit+", "+ maxHit);
 		
 		b.hitLeft = c;

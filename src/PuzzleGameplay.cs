@@ -433,12 +433,12 @@ public class PuzzleGameplay : Gameplay
 	public PuzzlePiece GetPieceUnderPosition(Vector3 pos)
 	{
 		float fTempX = ((pos.x - m_template.offsetLeft) / m_template.widthPiece);
-		float fTempY = ((-pos.y + m_template.offsetTop) / m_template.heightPiece);
+		float fTempY = ((-pos.y - m_template.offsetTop) / m_template.heightPiece);
 
 		int x = Mathf.RoundToInt(fTempX);
 		int y = Mathf.RoundToInt(fTempY);
 		
-		return GetPieceAt(x, y-1);
+		return GetPieceAt(x, y);
 	}
 	public PuzzlePiece GetPieceAt(int _x, int _y)
 	{

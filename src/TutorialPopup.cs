@@ -29,9 +29,9 @@ public class TutorialPopup : MonoBehaviour {
             txtPopup.text = tmp;
         }
 
-        // The position is applied only when both coordinates are non-zero, so (0, 250) keeps the
-        // prefab's own position.
-        if (_x != 0 && _y != 0) {
+        // The position is applied unless both coordinates are zero, so (0, 0) keeps the prefab's
+        // own position and (0, 250) moves the popup.
+        if (_x != 0 || _y != 0) {
             transform.localPosition = new Vector3(_x, _y);
         }
     }

@@ -81,12 +81,7 @@ public class VracGameplay : Gameplay
 		// if necesssary : suffle the array
 		if (m_levelDesc.vracRandIndex)
 		{
-			// The comparer returns a random +1 or -1; the result is only a rough shuffle and is
-			// not uniform.
-			m_gameplayBase.RandomList.Sort(delegate(PropsData p1, PropsData p2)
-			{
-				return 1 - 2 * UnityEngine.Random.Range(0, 2);
-			});
+			m_gameplayBase.RandomList = GameplayBase.Randomize(m_gameplayBase.RandomList);
 		}
 
 		// give a linear stack to each graph
@@ -107,8 +102,8 @@ public class VracGameplay : Gameplay
 		});
 		
 		// Reduce than number of object in the scene based on the objInBg value
-		if ((m_levelDesc.objInBg + (m_gameplayBase.RandomList.Count - m_levelDesc.objectToFound)) > m_levelDesc.objInBg)
-			m_gameplayBase.RandomList.RemoveRange(m_levelDesc.objectToFound, m_gameplayBase.RandomList.Count - m_levelDesc.objectToFound);
+		if ((m_gameplayBase.RandomList.Count - m_levelDesc.objectToFound) > m_levelDesc.objInBg)
+			m_gameplayBase.RandomList.RemoveRange(m_levelDesc.objectToFound + m_levelDesc.objInBg, m_gameplayBase.RandomList.Count - m_levelDesc.objectToFound - m_levelDesc.objInBg);
 	}
 
 	public override object GetRandomObject()

@@ -111,7 +111,9 @@ public class GameTests {
 
 	[Fact]
 	public void J17_TheFirstLevelsReminderAndInGameTutorialAdvanceOnTheTapsTheyWaitFor() {
-		Play();
+		// The in-game popup placed at x 0: it moves there all the same.
+		Play(change: ld => ((TutorialData.PopupData)Singleton<TutorialDataController>.Instance.GetTutorialData("tuto_ingame_1")
+			.phases[0].steps[1]).position = new Vector2(0, 250));
 		Scenes.Click("popup_dial/btn_skip");
 		EngineHost.Wait(1f);
 		Assert.True(Singleton<TutorialManager>.Instance.IsInTuto);
@@ -123,6 +125,7 @@ public class GameTests {
 
 		// The in-game tutorial: time stands still until its popup's OK, then only the apple can be tapped.
 		Assert.Equal("The names below are the objects to find: tap the apple in the picture", Harness.Text("eden_left/text"));
+		Assert.Equal(new Vector3(0, 250, 0), Harness.Find("eden_left").transform.localPosition);
 		float elapsed = Score.Elapsed;
 		EngineHost.Wait(2f);
 		Assert.Equal(elapsed, Score.Elapsed);
@@ -396,6 +399,21 @@ public class GameTests {
 		EngineHost.Wait(1f);
 		Assert.Equal(elapsed, Score.Elapsed);
 		Assert.Equal(1, Score.nbObjectsFound);
+	}
+
+	[Fact]
+	public void J16_WithTheEffectsOffTheHintIsSpentWithoutItsGlass() {
+		Play(tried: true, change: ld => Pdc.SHOW_FX = false);
+		Assert.True(Scenes.Click("boost_hint/booster(Clone)"));
+		Assert.Equal("2", Harness.Text("boost_hint/booster(Clone)/qty"));
+		Assert.Null(Harness.Find("scene/fx_boost_magnifying_glass"));
+	}
+
+	[Fact]
+	public void J16_ABombLevelPutsAsManyBombsAsItsPercentsAsk() {
+		// 100% of the six gellules: a bomb on each, of 5 hits (the level's default).
+		Play(tried: true, change: ld => { ld.gameplay = "ho_bombe"; ld.bombePercentMin = 100; ld.bombePercentMax = 100; });
+		Assert.Equal(6, Gc.GelluleManager.m_gellulesHO.FindAll(g => g.m_bombeLabel.text == "5").Count);
 	}
 
 	[Fact]

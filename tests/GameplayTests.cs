@@ -85,15 +85,24 @@ public class GameplayTests {
 		Assert.Null(Harness.Find("props/p01"));
 		FindObject vase = Sm.GetObjectById("p05");
 		Assert.Equal(new Vector3(1600 + 50, -300 - 50, 0), vase.transform.localPosition);
+		// One more kept in the picture, not asked for.
+		Gc.levelDesc.objInBg = 1;
+		Gc.Gameplay.CreateScene();
+		Assert.Equal(new[] { "p05", "p04", "p03" }, Asked.ConvertAll(p => p.id));
+		Assert.NotNull(Harness.Find("props/p02"));
+		Assert.Null(Harness.Find("props/p01"));
 
-		// Moved and shuffled: the props trade the level's places, in another order from one game to the next.
+		// Moved and shuffled: the props trade the level's places, in another order from one game to the next, each
+		// one first about as often (1 in 5).
 		Gc.levelDesc.vracStaticPos = false;
 		Gc.levelDesc.vracRandIndex = true;
 		Gc.levelDesc.objectToFound = 5;
 		HashSet<string> orders = new HashSet<string>(), places = new HashSet<string>();
-		for (int i = 0; i < 8; i++) {
+		int vaseFirst = 0;
+		for (int i = 0; i < 200; i++) {
 			Gc.Gameplay.CreateScene();
 			orders.Add(string.Join(",", Asked.ConvertAll(p => p.id)));
+			if (Asked[0].id == "p05") vaseFirst++;
 			places.Add(Asked.Find(p => p.id == "p01").hiddenLayer.position.ToString());
 			List<string> all = Asked.ConvertAll(p => p.hiddenLayer.position.x + ":" + p.hiddenLayer.position.y);
 			all.Sort();
@@ -101,6 +110,7 @@ public class GameplayTests {
 		}
 		Assert.True(orders.Count > 1);
 		Assert.True(places.Count > 1);
+		Assert.InRange(vaseFirst, 10, 70);
 	}
 
 	[Fact]
@@ -222,6 +232,9 @@ public class GameplayTests {
 		Assert.Equal(5, mixed.Count);
 		Assert.True(mixed.TrueForAll(p => !p.IsAtGoodPlace && p.m_idleSprite.enabled));
 		Assert.Equal("Pieces placed: 0 / 5", Center());
+		// A piece dropped 0.4 of a piece below a cell's place lands on that cell.
+		PuzzleGameplay puzzle = (PuzzleGameplay)Gc.Gameplay;
+		foreach (PuzzlePiece p in Pieces()) Assert.Same(p, puzzle.GetPieceUnderPosition(p.transform.localPosition + new Vector3(0, -120)));
 
 		// Each piece not placed yet, swapped with the one on its cell.
 		int swaps = 0;
