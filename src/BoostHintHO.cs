@@ -62,8 +62,6 @@ public class BoostHintHO : Boost {
 					Singleton<FXManager>.Instance.AddFXMagnifyingGlass(findObject, radius);
 				}
 			}
-
-			Singleton<BoostManager>.Instance.PlaySFXBoostSound("SFX_BoostLoupe");
 		}	
 	}
 }

@@ -468,7 +468,7 @@ public class CinematicIntroExtro : MonoBehaviour
 					otherAch = false;
 				}
 			}
-			if (otherAch)
+			if (otherAch && boosters.IndexOf("boost_add_combo_endgame") != -1)
 			{
 				BoosterData boostData = EntitiesDataController.Instance.GetBoostData("boost_add_combo_endgame");
 				return boostData;

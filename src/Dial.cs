@@ -167,6 +167,10 @@ public class Dial : MonoBehaviour
 		m_perso.gameObject.SetActive(true);
 		if(m_tweenPerso != null)
 		{
+			// Sets the fade-in range again, as HidePerso overwrote it.
+			m_tweenPerso.from = 0f;
+			m_tweenPerso.to = 1f;
+			m_tweenPerso.ResetToBeginning();
 			m_tweenPerso.PlayForward();
 		}
 		else

@@ -610,7 +610,7 @@ public class GameController : Singleton<GameController>
 		
 		public override string ToString()
 		{
-			return "{\"success\":"+(success?"true":"false")+ (value==string.Empty ? string.Empty : ",\"value\":\""+value) +"\"}";
+			return "{\"success\":"+(success?"true":"false")+ (value==string.Empty ? string.Empty : ",\"value\":\""+value+"\"") +"}";
 		}
 	}
 

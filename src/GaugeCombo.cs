@@ -97,7 +97,7 @@ public class GaugeCombo : MonoBehaviour
     // Update time out combo
     public void UpdateTimeComboOut(float _bonusTime)
     {
-        m_timeCombo = m_gc.scoreData.combo_timeOut / 1000.0f + _bonusTime;
+        m_timeCombo += _bonusTime;
     }
 
     public void FreezeCombo()

@@ -122,6 +122,8 @@ public class ObjectiveManager : Singleton<ObjectiveManager>
             m_objectives[i] = null;
         }
         m_objectives.Clear();
+        m_obj1 = null;
+        m_obj2 = null;
     }
 
     private GameObject GetPrefab( string _type)

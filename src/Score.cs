@@ -196,8 +196,8 @@ public class Score
 
     public void UpdateTimeComboOut(float _bonusTime)
     {
-        // Replaces the window outright, dropping the fail-based factor applied in Start.
-        m_timeOutCombo = scoreData.combo_timeOut / 1000f + _bonusTime;
+        // Adds to the window, keeping the fail-based factor applied in Start.
+        m_timeOutCombo += _bonusTime;
     }
 
     //Called if the player hit on BG

@@ -118,8 +118,8 @@ public class TutorialManager : Singleton<TutorialManager> {
     }
 
     /// <summary>
-    /// IsInTuto is set before the null and empty checks, so an empty tutorial or first phase leaves
-    /// it true with nothing playing.
+    /// IsInTuto is set before the null and empty checks, so an empty tutorial or first phase ends
+    /// the tutorial at once.
     /// </summary>
     public void ShowTuto(TutorialData _tutoData) {
         DebugExt.Log("show tuto");
@@ -129,12 +129,14 @@ public class TutorialManager : Singleton<TutorialManager> {
         m_currentTuto = _tutoData;
 
         if (m_currentTuto == null || m_currentTuto.phases.Count == 0) {
+            EndOfTuto();
             return;
         }
 
         m_currentPhase = m_currentTuto.phases[0];
 
         if (m_currentPhase == null || m_currentPhase.steps.Count == 0) {
+            EndOfTuto();
             return;
         }
 
