@@ -165,12 +165,17 @@ public class AdsManager : Singleton<AdsManager>
 	}
 
 	/// <summary>
-	/// Clears state after a neutral or success ad event so late SDK events find no callback to
-	/// call.
+	/// Clears state after a neutral or reward ad event so late SDK events find no callback to
+	/// call, and drops the reward ad's handlers that ShowReward added.
 	/// </summary>
 	void QuitVideo()
 	{
 		m_callback = null;
+		AdsorbEvents.adsorbOnSuccessRewardedAdReady -= adsorbOnSuccessRewardedAdReady;
+		AdsorbEvents.adsorbOnSuccessRewardedAdUnavailable -= adsorbOnSuccessRewardedAdUnavailable;
+		AdsorbEvents.adsorbOnSuccessRewardedAdDismissed -= adsorbOnSuccessRewardedAdDismissed;
+		AdsorbEvents.adsorbOnSuccessRewardedAdFailed -= adsorbOnSuccessRewardedAdFailed;
+		AdsorbEvents.adsorbOnSuccessRewardGranted -= adsorbOnSuccessRewardGranted;
 
 		// Throws if Init has not run, since m_reward is still null then.
 		m_reward.qty = 0;
@@ -416,7 +421,7 @@ public class AdsManager : Singleton<AdsManager>
 		// skip video in case of editor
 		if (Application.isEditor)
 		{
-			m_callback.Invoke(STATE_SUCCESS, NO_ERROR, null);
+			m_callback.Invoke(STATE_SUCCESS, NO_ERROR, m_reward);
 			m_numVideoIncentive--;
 			return;
 		}
@@ -426,6 +431,7 @@ public class AdsManager : Singleton<AdsManager>
 			case AdAPI.Adsorb:
 				AddHelperEvents();
 				AdsorbAds.ShowHelperAd(null, null);
+				m_helperAvailable = false;
 				break;
 		}
 
@@ -437,9 +443,10 @@ public class AdsManager : Singleton<AdsManager>
 
 	#region Success
 	/// <summary>
-	/// Both timestamps start at 0, so the first check in the first 120 seconds of play is skipped.
+	/// The helper's starts 120 s back, so that Init loads the helper ad at once; the success's starts
+	/// at 0, so a success check in the first 120 seconds of play is skipped.
 	/// </summary>
-	private float lastTimeChecked;
+	private float lastTimeChecked = -120f;
 	private float lastTimeSucessChecked;
 
 	/// <summary>
@@ -529,7 +536,8 @@ public class AdsManager : Singleton<AdsManager>
 	}
 
 	/// <summary>
-	/// Unlike ShowHelper, this has no count cap and leaves m_successAvailable set after showing.
+	/// Unlike ShowHelper, this has no count cap; in a build the ad shown is spent, so CheckSuccess
+	/// loads another.
 	/// </summary>
 	public void ShowSuccess(callbackVideo callback, GameResource _reward)
 	{
@@ -556,6 +564,7 @@ public class AdsManager : Singleton<AdsManager>
 				case AdAPI.Adsorb:
 					AddSuccessEvents();
 					AdsorbAds.ShowSuccessAd(null, null);
+					m_successAvailable = false;
 					break;
 			}
 		}
@@ -563,9 +572,22 @@ public class AdsManager : Singleton<AdsManager>
 
 	void Adsorb_ShowReward(callbackVideo callback, string achievement, string reward)
 	{
+		AdsorbEvents.adsorbOnSuccessRewardedAdReady += adsorbOnSuccessRewardedAdReady;
+		AdsorbEvents.adsorbOnSuccessRewardedAdUnavailable += adsorbOnSuccessRewardedAdUnavailable;
+		AdsorbEvents.adsorbOnSuccessRewardedAdDismissed += adsorbOnSuccessRewardedAdDismissed;
+		AdsorbEvents.adsorbOnSuccessRewardedAdFailed += adsorbOnSuccessRewardedAdFailed;
+		AdsorbEvents.adsorbOnSuccessRewardGranted += adsorbOnSuccessRewardGranted;
 		AdsorbAds.LoadSuccessAd(achievement, reward, false);
 	}
 	#endregion
+
+	/// <summary>
+	/// As the neutral ad, the reward ad is shown as soon as it is ready.
+	/// </summary>
+	private void adsorbOnSuccessRewardedAdReady(string filterName)
+	{
+		AdsorbAds.ShowSuccessAd(null, filterName);
+	}
 
 	private void adsorbOnSuccessRewardedAdUnavailable(string filterName)
 	{

@@ -10,8 +10,9 @@ public class BtnMenuDecoFB : MonoBehaviour {
 	}
 	
 	void OnClick () {
-		// This button toggles DEBUG_MODE, which, among other things, lets barriers open their
-		// popups without their conditions.
-		Singleton<PlayerDataController>.Instance.DEBUG_MODE = !Singleton<PlayerDataController>.Instance.DEBUG_MODE;
+		// In a development build this button toggles DEBUG_MODE, which, among other things, lets barriers
+		// open their popups without their conditions.
+		if (Debug.isDebugBuild)
+			Singleton<PlayerDataController>.Instance.DEBUG_MODE = !Singleton<PlayerDataController>.Instance.DEBUG_MODE;
 	}
 }

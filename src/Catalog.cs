@@ -7,5 +7,5 @@ using UnityEngine;
 /// </summary>
 [Serializable]
 public class Catalog {
-	public List<CatalogPackData> packList;
+	public List<CatalogPackData> packList = new List<CatalogPackData>();
 }

@@ -100,7 +100,8 @@ public class CollectionPopup : MonoBehaviour
 		// Each page holds three collections, so 7 collections give 2 + 1 = 3 pages.
 		collectionPageCount = collections.Count / 3 + (collections.Count % 3 > 0 ? 1 : 0); // + 1 if the division keeps rest
 		
-		for(int i = 0; i < collections.Count; i++)
+		// Blocks built at an earlier enable are kept; only the missing ones are made.
+		for(int i = m_listBlock.Count; i < collections.Count; i++)
 		{
 			// instantiate the collection prefab in the list
 			GameObject goCollection = NGUITools.AddChild(listGameObject, oneCollectionPrefab);

@@ -74,6 +74,9 @@ public class DailyBonus : MonoBehaviour
 	
 	public void OnClickHarvest( GameObject go = null )
 	{
+		// Claimed under a day ago, e.g. by a first tap while the popup closes: nothing more to give.
+		if( (DateTime.Now - m_date).TotalDays < 1 )
+			return;
 		if( m_counter >= 5 )
 			m_counter = 0;
 		
@@ -106,7 +109,6 @@ public class DailyBonus : MonoBehaviour
 		Singleton<PlayerDataController>.Instance.SetDailyBonusData( m_counter, m_date.ToString("yyyy-MM-dd HH:mm:ss") );
 		
 		PopupManager.ClosePopup();
-		m_counter++;
 	}
 	
 	public void OnClickClose( GameObject go = null )
@@ -126,6 +128,12 @@ public class DailyBonus : MonoBehaviour
 	{
 		// Counts down to 24 h after the last claim; whole days in the span are not shown.
 		TimeSpan ts = m_date.AddDays(1) - DateTime.Now;
+		// Once the 24 h are over, the popup turns to the claim.
+		if( ts.Ticks <= 0 ) {
+			needUpdateTimeLeft = false;
+			Populate();
+			return;
+		}
 		string time = string.Format( "{0}h {1:00} min {2:00}s", ts.Hours, ts.Minutes, ts.Seconds );
 		labelTimeLeft.text = time;
 	}

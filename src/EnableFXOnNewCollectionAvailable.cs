@@ -6,10 +6,10 @@ public class EnableFXOnNewCollectionAvailable : MonoBehaviour
     private GameObject newCollectionFx;
 
     /// <summary>
-    /// Shows the effect as soon as the view starts, then follows every collection update, so the
+    /// Shows the effect as soon as the view is enabled, then follows every collection update, so the
     /// state holds before the first event arrives.
     /// </summary>
-    private void Start()
+    private void OnEnable()
     {
         SetFxStatus();
         Singleton<GlobalEventListener>.Instance.AddEventListener<GameObject>(Constants.UPDATE_COLLECTION, SetFxStatus);

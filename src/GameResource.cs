@@ -38,7 +38,7 @@ public class GameResource : IComparable
 
 	public override int GetHashCode ()
 	{
-		return base.GetHashCode ();
+		return (type + ":" + value).GetHashCode ();
 	}
 	
 	/// <summary>

@@ -107,7 +107,8 @@ public class PopupPromo : MonoBehaviour
 		
 		if (m_data.type=="promo")
 		{
-			oldPrice.text = m_data.oldPrices.Find(element => element.currency.Equals(currency)).value + " " + currency;
+			PriceData oldPriceData = m_data.oldPrices.Find(element => element.currency.Equals(currency));
+			oldPrice.text = oldPriceData != null ? oldPriceData.value + " " + currency : string.Empty;
 			newPrice.text = productPrice;
 		}
 		else
@@ -180,7 +181,9 @@ public class PopupPromo : MonoBehaviour
 		
 		TimeSpan diff = m_endTime.Subtract(System.DateTime.Now);
 		
-		// After the end time the span is negative and each field shows with a minus sign.
+		// After the end time the countdown stays at zero.
+		if (diff.Ticks < 0)
+			diff = TimeSpan.Zero;
 		timeRemaining.text = string.Format("{0} d {1:00} h {2:00} min {3:00} s", diff.Days, diff.Hours, diff.Minutes, diff.Seconds);
 	}
 

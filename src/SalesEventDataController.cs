@@ -290,6 +290,7 @@ public class SalesEventDataController : Singleton<SalesEventDataController> {
 						bool pushPackIsForMe = Singleton<PlayerDataController>.Instance.GetLastTimePromoShown(saleData.name, "any") == DateTime.MinValue;
 
 						pushPackIsForMe = pushPackIsForMe && !TestAlreadySold(saleData);
+						pushPackIsForMe = pushPackIsForMe && TestDate(saleData);
 						pushPackIsForMe = pushPackIsForMe && Singleton<PlayerDataController>.Instance.CheckCondition(saleData.conditions);
 
 						if (pushPackIsForMe) {

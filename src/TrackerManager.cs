@@ -73,7 +73,7 @@ public class TrackerManager : Singleton<TrackerManager>
         }
         if (enableTrackingZentevio)
         {
-            Singleton<TrackerManager>.Instance.CreateTrackerRequest("PURCHASE", purchasedProduct, purchasedCurrency + "_" + amount, string.Empty, string.Empty);
+            Singleton<TrackerManager>.Instance.CreateTrackerRequest("PURCHASE", purchasedProduct, purchasedCurrency + "_" + amount.ToString(System.Globalization.CultureInfo.InvariantCulture), string.Empty, string.Empty);
         }
         if (enableTrackingFacebook)
         {

@@ -74,6 +74,9 @@ public class JobTests {
 		Assert.False(Pdc.Player.enableSoundEffects);
 		Assert.True(Singleton<SoundHandler>.Instance.musicSource.mute);
 		Assert.Equal("btn_musique_02_off", Harness.Find("btn_music").GetComponent<UISprite>().spriteName);
+		// The Facebook option button leaves the debug mode off in a release build.
+		Assert.True(Scenes.Click("btn_fb_deco"));
+		Assert.False(Pdc.DEBUG_MODE);
 
 		Assert.True(Scenes.Click("btn_help_fb"));
 		Assert.Equal("Facebook", Harness.Text("popup_help/title"));

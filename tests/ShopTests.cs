@@ -100,9 +100,15 @@ public class ShopTests {
 		Assert.Equal(4, Currency);
 
 		// A purchase the store reports paid grants its pack and shows it; then the level can be bought.
+		// (On a device whose locale writes a decimal comma: its amount is tracked with a dot.)
 		Billing.MarkPaidForTest("pack_hc_2");
 		Tap("lose/btn_buy_level");
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+		int logged = DebugExt.seesionLog.Length;
 		Tap("emeraldPack/pack_2", 1f);
+		CultureInfo.CurrentCulture = culture;
+		Assert.Contains("&d3=USD_1.99", DebugExt.seesionLog.Substring(logged));
 		Assert.Equal(29, Currency);
 		Assert.Equal(1, Pdc.Player.transactionData.count);
 		Assert.Equal("Bag of emeralds", Harness.Text("popup_payment_feedback/title"));
@@ -134,8 +140,14 @@ public class ShopTests {
 		Tap("popup_promo/btn_close");
 		Assert.False(Shown("popup_promo"));
 
-		// Another visit of the map (the last chapter): the sales event, once.
+		// Other visits of the map (the last chapter, then the first): the sales event only between its dates, once.
+		SalesEventData sale = Singleton<SalesEventDataController>.Instance.GetPromoById("SALE_1");
+		sale.dateEnd = DateTime.Now.AddMinutes(-1);
 		Tap("btn_chapter", 1f);
+		Assert.False(Shown("popup_sales_event"));
+		sale.dateEnd = DateTime.Now.AddDays(1);
+		Assert.True(Scenes.Click("btn_chapter", 1));
+		EngineHost.Wait(1f);
 		Assert.Equal(new[] { "Chest of emeralds", "Buy for 4.99" }, Texts("popup_sales_event", "title", "btn_buy/label"));
 		Tap("popup_sales_event/btn_close");
 		Tap("btn_chapter", 1f);
@@ -147,6 +159,12 @@ public class ShopTests {
 		Assert.False(Shown("popup_promo"));
 		Tap("fx_promo");
 		Assert.Equal("Emerald offer", Harness.Text("popup_promo/title"));
+		// A store in euros, a currency with no old price: the new price shows, the old one stays blank.
+		Tap("popup_promo/btn_close");
+		NPBinding.Billing.GetStoreProduct("pack_hc_promo_1").CurrencyCode = "EUR";
+		Tap("fx_promo");
+		NPBinding.Billing.GetStoreProduct("pack_hc_promo_1").CurrencyCode = "USD";
+		Assert.Equal(new[] { "", "1.99" }, Texts("popup_promo", "old_price", "price"));
 		Tap("btn_chapter", 1f);
 		Assert.False(Shown("popup_sales_event"));
 	}
@@ -247,6 +265,10 @@ public class ShopTests {
 		Harness.StartGame();
 		LevelDesc far = Reach("chap3_ho1");
 		OpenMap();
+		// A reward ad is shown once loaded, and its caller hears back.
+		string state = null;
+		Singleton<AdsManager>.Instance.ShowReward(delegate(string s, string e, GameResource r) { state = s; }, "", "");
+		Assert.Equal(AdsManager.STATE_SUCCESS, state);
 		int currency = Currency;
 		Tap("btn_free_emerald");
 		Tap("popup_free_emerald/btn_video");
@@ -254,8 +276,7 @@ public class ShopTests {
 		Assert.Equal("x2", Harness.Text("popup_rewards_ads/reward/qty"));
 		Tap("popup_rewards_ads/btn_close");
 
-		// At a loss past story level 8 the helper ad (loaded at this first intro 120 s into the game) gives the time
-		// booster: the level goes on.
+		// At a loss past story level 8 the helper ad (loaded at the start) gives the time booster: the level goes on.
 		EngineHost.Wait(120f);
 		PlayFromMap(far);
 		EngineHost.Wait(185f);
@@ -272,22 +293,24 @@ public class ShopTests {
 		WaitFor("popup_rewards_ads");
 		Assert.Equal("x5", Harness.Text("popup_rewards_ads/reward/qty"));
 		Assert.Equal(currency + 4 + 5, Currency);
+		Assert.False(Singleton<AdsManager>.Instance.IsSuccessAvailable);
 		Tap("popup_rewards_ads/btn_close");
 		Tap("win/btn_share", 1f);
 
-		// The energy popup's video: none is loaded after the last show; an intro 120 s later loads one, worth an energy.
+		// The energy popup's video: the helper ad spent at the loss, the last intro (120 s later) loaded another, worth an
+		// energy; spent, the next comes with an intro 120 s later.
 		int energy = Pdc.GetCount("energy", "energy");
 		Tap("btn_energy");
 		Tap("livesPack/btn_video");
-		Assert.Equal(energy, Pdc.GetCount("energy", "energy"));
-		Assert.False(Shown("livesPack"));
+		Assert.Equal(energy + 1, Pdc.GetCount("energy", "energy"));
+		Tap("popup_rewards_ads/btn_close");
 		EngineHost.Wait(120f);
 		PlayFromMap(far);
 		QuitLevel();
 		Tap("lose/btn_quit", 1f);
 		Tap("btn_energy");
 		Tap("livesPack/btn_video");
-		Assert.Equal(energy, Pdc.GetCount("energy", "energy"));
+		Assert.Equal(energy + 1, Pdc.GetCount("energy", "energy"));
 		Assert.Equal("x1", Harness.Text("popup_rewards_ads/reward/qty"));
 		Tap("popup_rewards_ads/btn_close");
 
@@ -321,7 +344,16 @@ public class ShopTests {
 		Tap("win/btn_share", 1f);
 
 		Assert.True(Shown("btn_collection/fx_new_collection"));
+		// Disabled and enabled again, the button still follows the collections and the popup builds no block twice.
+		GameObject button = Harness.Find("btn_collection");
+		button.SetActive(false);
+		button.SetActive(true);
 		Tap("btn_collection");
+		GameObject popup = Harness.Find("popup_collection");
+		popup.SetActive(false);
+		popup.SetActive(true);
+		EngineHost.Wait(0.5f);
+		Assert.Single(EngineHost.AllObjects, go => go.name == "collection_0000");
 		for (int i = 1; i <= 3; i++) Assert.Equal("collec1_obj" + i + "_on", SpriteOf("collection_0000/collec1_obj" + i));
 		Assert.Equal("+5", Harness.Text("collection_0000/reward_count"));
 		int currency = Currency;
@@ -371,8 +403,11 @@ public class ShopTests {
 		Assert.Equal("vignette_daily_bonus_03", SpriteOf("popup_daily_bonus/day_2"));
 		Assert.Equal("Collect", Harness.Text("btn_collect/label"));
 		int currency = Currency;
+		// A second tap while the popup closes claims nothing more.
+		Assert.True(Scenes.Click("btn_collect"));
 		Tap("btn_collect");
 		Assert.Equal(currency + 5, Currency);
+		Assert.Equal(2, Pdc.Player.dailyBonus[0].counter);
 		Assert.False(Shown("popup_daily_bonus"));
 
 		// Started again the same day: no popup; its button waits for tomorrow.

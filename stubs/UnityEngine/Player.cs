@@ -88,7 +88,9 @@ namespace UnityEngine {
 		public static bool GetKeyDown(KeyCode key) { return false; }
 	}
 
+	// A release build: isDebugBuild is false.
 	public static class Debug {
+		public static bool isDebugBuild { get { return false; } }
 		public static void Log(object message) { Console.Error.WriteLine(message); }
 		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
