@@ -129,6 +129,8 @@ public class MapChapterSetter : Singleton<MapChapterSetter>
         if (sequenceAfterLoad != null) {
             sequenceAfterLoad.Destroy();
             sequenceAfterLoad = null;
+            CancelInvoke("SequenceAfterLoadNext");
+            GlobalEventListener.Instance.RemoveEventListener<int>(Constants.UPDATE_MAILCOUNT, this.CallbackMailCount);
         }
 
         // Returning here keeps the objects already built for this chapter, and no pop-up sequence
@@ -438,8 +440,8 @@ public class MapChapterSetter : Singleton<MapChapterSetter>
     }
 
 	private Transform GetLevelPosition (int storyID) {
-		// Story ids below 2 have no previous level to come from.
-		if (storyID < 2) {
+		// Story ids below 1 name no level (level 1 has no previous level to come from).
+		if (storyID < 1) {
 			return null;
 		}
 		
@@ -480,8 +482,9 @@ public class MapChapterSetter : Singleton<MapChapterSetter>
         List<SequenceManager.fct> functionList = null ; // List of action to do
 		
         functionList = new List<SequenceManager.fct>();
-        // The wallet reward check runs first in every branch.
+        // The wallet reward check runs first in every branch, then the voyager is shown and moved.
         functionList.Add(CheckWallet);
+        functionList.Add(MoveVoyager);
 
 		if (firstLaunch) {
             // On first launch every unlocked entity is marked, so BoostEarned does not announce
@@ -904,6 +907,8 @@ public class MapChapterSetter : Singleton<MapChapterSetter>
         if (sequenceAfterLoad != null) {
             sequenceAfterLoad.Destroy();
             sequenceAfterLoad = null;
+            CancelInvoke("SequenceAfterLoadNext");
+            GlobalEventListener.Instance.RemoveEventListener<int>(Constants.UPDATE_MAILCOUNT, this.CallbackMailCount);
         }
         pdc.notifLife = false;
     }

@@ -50,12 +50,14 @@ public class PopupIntroLevel : MonoBehaviour
 
 	/// <summary>
 	/// Stops the pending removal and destroys any booster effect still shown when the popup goes
-	/// away.
+	/// away, and drops the booster quantity listener however the popup was closed.
 	/// </summary>
 	void OnDestroy()
 	{
 		CancelInvoke("RemoveFxOnBooster");
 		RemoveFxOnBooster();
+		if (Singleton<GlobalEventListener>.Instance != null)
+			Singleton<GlobalEventListener>.Instance.RemoveEventListener<GameResource>(Constants.UPDATE_BOOSTER_QUANTITY, OnUpdateBoosterQty);
 	}
 	
 	public void Populate() 
@@ -69,8 +71,8 @@ public class PopupIntroLevel : MonoBehaviour
 		UIEventListener.Get(btn_play).onClick = OnClickPlay;
 		UIEventListener.Get(btn_quit).onClick = OnClickQuit;
 
-		// Quit and Play remove this listener; closing the popup any other way leaves it
-		// registered.
+		// Quit and Play remove this listener; closing the popup any other way leaves it to
+		// OnDestroy.
 		Singleton<GlobalEventListener>.Instance.AddEventListener<GameResource>(Constants.UPDATE_BOOSTER_QUANTITY, OnUpdateBoosterQty);
 	}
 
@@ -97,10 +99,11 @@ public class PopupIntroLevel : MonoBehaviour
 
 	IEnumerator LaunchLevel()
 	{
-		// Quit is disabled during the effect so the popup cannot close while the launch is
-		// pending.
+		// Quit and Play are disabled during the effect so the popup cannot close, nor the launch
+		// be paid and started again, while the launch is pending.
 		GameObject go = NGUITools.AddChild(btn_play, playLevelFx);
 		btn_quit.GetComponent<Collider>().enabled = false;
+		btn_play.GetComponent<Collider>().enabled = false;
 		yield return new WaitForSeconds(playLevelFxDuration);
 
 		PopupManager.CloseAllPopups();

@@ -66,13 +66,13 @@ public class SelectChapter : MonoBehaviour
 			digit100.enabled = true;
 			
 			string str = "" + chapterNum;
-			// With three digits the ones sprite sits on the left and the hundreds on the right,
+			// With three digits the hundreds sprite sits on the left and the ones on the right,
 			// each half a digit's width from the centre.
-			digit1.transform.localPosition = Vector3.left * digit1.width * 0.5f;
+			digit1.transform.localPosition = Vector3.right * digit1.width * 0.5f;
 			digit1.spriteName = "roulette_chapter_" + str[2];
 			digit10.transform.localPosition = Vector3.zero;
 			digit10.spriteName = "roulette_chapter_" + str[1];
-			digit100.transform.localPosition = Vector3.right * digit1.width * 0.5f;
+			digit100.transform.localPosition = Vector3.left * digit1.width * 0.5f;
 			digit100.spriteName = "roulette_chapter_" + str[0];
 		}
 	}

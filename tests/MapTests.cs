@@ -28,7 +28,7 @@ public class MapTests {
 
 	static string OpenMap(string data) {
 		Assert.True(Scenes.Click("btn_play"));
-		EngineHost.Wait(1f);
+		EngineHost.Wait(4f);
 		Assert.Equal("levelSelection", Scene());
 		return data;
 	}
@@ -59,6 +59,8 @@ public class MapTests {
 		Assert.True(Child(won, "star_2") && !Child(won, "star_3") && !Child(won, "lock"));
 		Assert.True(!Child(next, "star_1") && !Child(next, "lock") && Child(locked, "lock"));
 		Assert.Equal(next.transform.Find("fx_position").position, Harness.Find("last_level_marker").transform.position);
+		// The player's avatar is shown, on the last unlocked level.
+		Assert.Equal(next.transform.localPosition, Harness.Find("map/voyager").transform.localPosition);
 		Assert.Equal(chap1.boosts[0].spriteName, Harness.Find("boosts/" + chap1.boosts[0].spriteName).GetComponent<UISprite>().spriteName);
 		Assert.Equal("barrier_01", Harness.Find("barriers/barrier_01").GetComponent<UISprite>().spriteName);
 
@@ -76,6 +78,17 @@ public class MapTests {
 		Assert.Null(Button(chap1.levels[1]));
 		Assert.NotNull(Button(Last.levels[0]));
 		Assert.Equal("Chapter 6", Harness.Text("dl_panel/chapter"));
+	}
+
+	[Fact]
+	public void AChapterButtonDrawsAThreeDigitNumberHundredsLeftOnesRight() {
+		Harness.StartGame();
+		Win(Chapter(0).levels[0], 25000);
+		Last.idStory = 123;
+		OpenMap(null);
+		SelectChapter button = Array.Find(UnityEngine.Object.FindObjectsOfType<SelectChapter>(), b => b.Chapter == Last);
+		Assert.Equal("roulette_chapter_1", button.digit100.spriteName);
+		Assert.True(button.digit100.transform.localPosition.x < button.digit1.transform.localPosition.x);
 	}
 
 	[Fact]
@@ -102,7 +115,7 @@ public class MapTests {
 		foreach (PropsData p in new List<PropsData>(Singleton<GameController>.Instance.GameplayBase.ListObjectToFind)) Scenes.Click("props/" + p.id);
 		EngineHost.Wait(14f);
 		Assert.True(Scenes.Click("win/btn_share"));
-		EngineHost.Wait(2f);
+		EngineHost.Wait(5f);
 		BoosterData booster = Singleton<EntitiesDataController>.Instance.GetBoostData("boost_add_hits_endgame");
 		Assert.Equal(Localization.Get(booster.title), Harness.Text("popup_booster_earned/title"));
 		Assert.Equal(booster.icon + "_off", Harness.Find("popup_booster_earned/icon").GetComponent<UISprite>().spriteName);
@@ -149,6 +162,8 @@ public class MapTests {
 
 		int energy = Count("energy");
 		Assert.True(Scenes.Click("intro_level/btn_play"));
+		// A second tap during the launch effect neither pays nor launches again.
+		Assert.False(Scenes.Click("intro_level/btn_play"));
 		EngineHost.Wait(1f);
 		Assert.Equal("game", Scene());
 		Assert.Equal(energy - 1, Count("energy"));

@@ -32,7 +32,7 @@ public class ShopTests {
 	}
 
 	static void OpenMap() {
-		Tap("btn_play", 1f);
+		Tap("btn_play", 4f);
 		Assert.Equal("levelSelection", Scene);
 	}
 

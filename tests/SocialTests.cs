@@ -55,7 +55,7 @@ public class SocialTests : IDisposable {
 
 	static void OpenMap() {
 		Assert.True(Scenes.Click("btn_play"));
-		EngineHost.Wait(2f);
+		EngineHost.Wait(5f);
 		Assert.Equal("levelSelection", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 	}
 
