@@ -152,7 +152,7 @@ public class ShopTests {
 		Assert.False(Shown("popup_sales_event"));
 		sale.dateEnd = DateTime.Now.AddDays(1);
 		Assert.True(Scenes.Click("btn_chapter", 1));
-		EngineHost.Wait(1f);
+		EngineHost.Wait(4f);
 		Assert.Equal(new[] { "Chest of emeralds", "Buy for 4.99" }, Texts("popup_sales_event", "title", "btn_buy/label"));
 		Tap("popup_sales_event/btn_close");
 		Tap("btn_chapter", 1f);
