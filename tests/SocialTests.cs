@@ -273,9 +273,8 @@ public class SocialTests : IDisposable {
 			+ "\",\"back\":true,\"date\":\"2026-01-01 10:00:00\"}";
 	}
 
-	[Fact]
-	public void J26_TheLevelIntroRanksFriendsThePlayerAndTheRivalOnlineAndThePlayerAgainstTheRivalOffline() {
-		Server("", "chap1_ho1:20000:2");
+	// A new player wins level 1, signs in and opens its intro from the map, past the gift popup and the map tutorial.
+	static string SignInAndOpenTheFirstIntro() {
 		string data = Harness.StartGame();
 		Win(0, 25000);
 		SignIn();
@@ -285,6 +284,13 @@ public class SocialTests : IDisposable {
 		FollowTheMapTutorial();
 		Assert.True(Scenes.Click("level_1"));
 		EngineHost.Wait(1f);
+		return data;
+	}
+
+	[Fact]
+	public void J26_TheLevelIntroRanksFriendsThePlayerAndTheRivalOnlineAndThePlayerAgainstTheRivalOffline() {
+		Server("", "chap1_ho1:20000:2");
+		string data = SignInAndOpenTheFirstIntro();
 		Assert.Equal("Sam 25,000 Alice 20,000 Eden 12,000 Carol 0", Ranking());
 		Assert.True(Harness.Find("row_1/selection").activeSelf);
 
@@ -300,15 +306,7 @@ public class SocialTests : IDisposable {
 		string lone = Path.Combine(services, "lone_user.json");
 		File.WriteAllText(lone, "{\"id\":\"100000000000109\",\"first_name\":\"Lou\",\"name\":\"Lou Lone\",\"friends\":[]}");
 		Environment.SetEnvironmentVariable("FB_TEST_USER_FILE", lone);
-		Harness.StartGame();
-		Win(0, 25000);
-		SignIn();
-		OpenMap();
-		Assert.True(Scenes.Click("popup_send_gift/btn_close"));
-		EngineHost.Wait(1f);
-		FollowTheMapTutorial();
-		Assert.True(Scenes.Click("level_1"));
-		EngineHost.Wait(1f);
+		SignInAndOpenTheFirstIntro();
 		Assert.Equal("Lou 25,000 Eden 12,000", Ranking());
 	}
 
