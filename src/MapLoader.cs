@@ -77,14 +77,14 @@ public class MapLoader : Singleton<MapLoader> {
 		chapter.backgroundUrl = bg; 
 		chapter.icon = JsonUtil.GetString(jsonChapter, "icon");
 
-		Dictionary<string , object> jsonBoosts;
+		Dictionary<string , object> jsonSection;
 		
 		// This one variable is reused in turn for the boosts, barriers, images and levels sections
 		// of the chapter.
-		jsonBoosts = JsonUtil.GetDictionary(jsonChapter, "boosts");
-		if (jsonBoosts != null) {
+		jsonSection = JsonUtil.GetDictionary(jsonChapter, "boosts");
+		if (jsonSection != null) {
 
-			List<object> jsonBoostList = JsonUtil.GetList(jsonBoosts, "boost");
+			List<object> jsonBoostList = JsonUtil.GetList(jsonSection, "boost");
 			chapter.boosts = new List<BoostData>(jsonBoostList.Count);
 			
 			for (int i = 0; i < jsonBoostList.Count; i++) {
@@ -110,9 +110,9 @@ public class MapLoader : Singleton<MapLoader> {
 		Barrier barrier = new Barrier();
 		chapter.barrier = barrier;
 		
-		jsonBoosts = JsonUtil.GetDictionary(jsonChapter, "barriers");
-		if (jsonBoosts != null) {
-			Dictionary<string , object> jsonBarrier = JsonUtil.GetDictionary(jsonBoosts, "barrier");
+		jsonSection = JsonUtil.GetDictionary(jsonChapter, "barriers");
+		if (jsonSection != null) {
+			Dictionary<string , object> jsonBarrier = JsonUtil.GetDictionary(jsonSection, "barrier");
 			barrier.spriteName = JsonUtil.GetString(jsonBarrier, "icon");
 			barrier.x = JsonUtil.GetInt(jsonBarrier, "x");
 			barrier.y = JsonUtil.GetInt(jsonBarrier, "y");
@@ -153,9 +153,9 @@ public class MapLoader : Singleton<MapLoader> {
 		
 		
 		
-		jsonBoosts = JsonUtil.GetDictionary(jsonChapter, "images");
-		if (jsonBoosts != null) {
-			List<object> jsonImageList = JsonUtil.GetList(jsonBoosts, "image");
+		jsonSection = JsonUtil.GetDictionary(jsonChapter, "images");
+		if (jsonSection != null) {
+			List<object> jsonImageList = JsonUtil.GetList(jsonSection, "image");
 
 			chapter.images = new List<ImageData>(jsonImageList.Count);
 			for (int i = 0; i < jsonImageList.Count; i++) {
@@ -170,9 +170,9 @@ public class MapLoader : Singleton<MapLoader> {
 			}
 		}
 		
-		jsonBoosts = JsonUtil.GetDictionary(jsonChapter, "levels");
-		if (jsonBoosts != null) {
-			List<object> jsonLevelList = JsonUtil.GetList(jsonBoosts, "level");
+		jsonSection = JsonUtil.GetDictionary(jsonChapter, "levels");
+		if (jsonSection != null) {
+			List<object> jsonLevelList = JsonUtil.GetList(jsonSection, "level");
 			
 			chapter.levels = new List<LevelDesc>(jsonLevelList.Count);
 			for (int i = 0; i < jsonLevelList.Count; i++) {
