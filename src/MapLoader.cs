@@ -207,11 +207,11 @@ public class MapLoader : Singleton<MapLoader> {
 					level.path = level.path.Replace('/', '.');
 				}
 		
-				Dictionary<string , object> jsonLevelItemList = JsonUtil.GetDictionary(jsonLevel, "position");
-				level.position = new Vector2(JsonUtil.GetInt(jsonLevelItemList, "x"), JsonUtil.GetInt(jsonLevelItemList, "y"));
+				Dictionary<string , object> jsonPosition = JsonUtil.GetDictionary(jsonLevel, "position");
+				level.position = new Vector2(JsonUtil.GetInt(jsonPosition, "x"), JsonUtil.GetInt(jsonPosition, "y"));
 
-				Dictionary<string , object> jsonLevelItem = JsonUtil.GetDictionary(jsonLevel, "conditions");
-				Dictionary<string , object> jsonCondition = JsonUtil.GetDictionary(jsonLevelItem, "condition");
+				Dictionary<string , object> jsonLevelConditions = JsonUtil.GetDictionary(jsonLevel, "conditions");
+				Dictionary<string , object> jsonCondition = JsonUtil.GetDictionary(jsonLevelConditions, "condition");
 				GameCondition condition = new GameCondition();
 				// A level always gets exactly one unlock condition, with no operator, unlike the
 				// barrier conditions.
