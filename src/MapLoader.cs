@@ -385,7 +385,7 @@ public class MapLoader : Singleton<MapLoader> {
 	/// The target list is reused if it exists and cleared, or created if not, so the result holds
 	/// only this level's boost ids.
 	/// </summary>
-	static void GetBoostList (ref List<string> levelBoosts, Dictionary<string , object> jsonInGame) 
+	static void GetBoostList (ref List<string> levelBoosts, Dictionary<string , object> jsonBoosts) 
 	{
 		if (levelBoosts == null)
 		{
@@ -395,14 +395,14 @@ public class MapLoader : Singleton<MapLoader> {
 			levelBoosts.Clear();
 		}
 		
-		if (JsonUtil.IsList(jsonInGame, "boost")) {
-			List<object> boostInGameList = JsonUtil.GetList(jsonInGame, "boost");
-			for (int j = 0; j < boostInGameList.Count; j++) {
-				levelBoosts.Add(JsonUtil.GetString(boostInGameList[j] as Dictionary<string , object>, "id"));
+		if (JsonUtil.IsList(jsonBoosts, "boost")) {
+			List<object> jsonBoostList = JsonUtil.GetList(jsonBoosts, "boost");
+			for (int j = 0; j < jsonBoostList.Count; j++) {
+				levelBoosts.Add(JsonUtil.GetString(jsonBoostList[j] as Dictionary<string , object>, "id"));
 			}
 		}
 		else {
-			levelBoosts.Add(JsonUtil.GetString(JsonUtil.GetDictionary(jsonInGame, "boost"), "id"));
+			levelBoosts.Add(JsonUtil.GetString(JsonUtil.GetDictionary(jsonBoosts, "boost"), "id"));
 		}
 	}
 }
