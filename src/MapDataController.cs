@@ -64,7 +64,7 @@ public class MapDataController : Singleton<MapDataController>
             // shown instead. That lookup can return null, and then the first chapter is used.
             if(pdc.GetCount("chapter",currentChapter.id) < 1){
                 // le joueur na pas le dernier chapitre, on le lance avec le precedent
-                currentChapter = GetChapterById(currentChapter.idStory - 1);
+                currentChapter = GetChapterByIdStory(currentChapter.idStory - 1);
             }
         }
         else
@@ -83,8 +83,8 @@ public class MapDataController : Singleton<MapDataController>
         return currentChapter;
     }
 
-    private ChapterData GetChapterById(int p) {
-        return map.chapters.Find( e => e.idStory == p);
+    private ChapterData GetChapterByIdStory(int idStory) {
+        return map.chapters.Find( e => e.idStory == idStory);
     }
 
     /// <summary>
