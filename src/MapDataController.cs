@@ -260,8 +260,8 @@ public class MapDataController : Singleton<MapDataController>
         return bossIcon;
     }
 
-    internal int GetNextIdStory(string p) {
-        int idStory = GetIdStory(p);
+    internal int GetNextIdStory(string levelId) {
+        int idStory = GetIdStory(levelId);
 
         // Adds 1 but never goes past the last story id. An unknown level (-1) gives 0.
         if ((idStory + 1) <= lastIdStory) {
@@ -275,7 +275,7 @@ public class MapDataController : Singleton<MapDataController>
         return map.chapters.Count;
     }
 
-    internal bool CheckFirstLevelOfChapter(string p) {
+    internal bool CheckFirstLevelOfChapter(string levelId) {
         foreach (ChapterData chapter in map.chapters) {
             // The first chapter (story id 1) is skipped, so its opening level never counts as a
             // chapter start.
@@ -283,7 +283,7 @@ public class MapDataController : Singleton<MapDataController>
 
             if (chapter.levels.Count == 0) continue;
 
-            if (chapter.levels[0].id == p) {
+            if (chapter.levels[0].id == levelId) {
                 return true;
             }
         }
