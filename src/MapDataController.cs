@@ -121,9 +121,7 @@ public class MapDataController : Singleton<MapDataController>
             return null;
         }
 
-        ChapterData desc = map.chapters.Find( element => element.idStory.Equals( storyId ) );
-
-        return desc;
+        return map.chapters.Find( element => element.idStory.Equals( storyId ) );
     }
 
     /// <summary>
@@ -244,8 +242,7 @@ public class MapDataController : Singleton<MapDataController>
         string bossLocked = data.icon;
         // Strips the "_unlocked" suffix by length, so the icon name must end with it. Shorter
         // names throw.
-        string bossIcon = bossLocked.Substring(0, bossLocked.Length - "_unlocked".Length);
-        return bossIcon;
+        return bossLocked.Substring(0, bossLocked.Length - "_unlocked".Length);
     }
 
     internal string GetBossChapter(string idChapter) {
@@ -256,8 +253,7 @@ public class MapDataController : Singleton<MapDataController>
             return string.Empty;
 
         string bossLocked = data.icon;
-        string bossIcon = bossLocked.Substring(0, bossLocked.Length - "_unlocked".Length);
-        return bossIcon;
+        return bossLocked.Substring(0, bossLocked.Length - "_unlocked".Length);
     }
 
     internal int GetNextIdStory(string levelId) {
