@@ -226,7 +226,7 @@ public class MapChapterSetter : Singleton<MapChapterSetter>
 				continue;
 			}
 
-            GameObject mapBoost = Instantiate(boostPrefab) as GameObject;
+            GameObject mapBoost = Instantiate(boostPrefab);
             string boostSpriteName = boosts[i].spriteName;
 
             mapBoost.transform.parent = boostParent;
@@ -248,7 +248,7 @@ public class MapChapterSetter : Singleton<MapChapterSetter>
 			Destroy(barrierParent.GetChild(i).gameObject);
 		}
 
-        GameObject mapBarrier = Instantiate(barrierPrefab) as GameObject;
+        GameObject mapBarrier = Instantiate(barrierPrefab);
         string barrierSpriteName = GetMobileBarrierSpritename(barrier);
 
         mapBarrier.transform.parent = barrierParent;
@@ -298,8 +298,8 @@ public class MapChapterSetter : Singleton<MapChapterSetter>
 
         voyager.position = lastPlayerPosition.position;
         voyagerTweener.duration = voyagerMoveDuration;
-        voyagerTweener.from = (Vector3)lastPlayerPosition.localPosition;
-        voyagerTweener.to = (Vector3)playerPosition.localPosition;
+        voyagerTweener.from = lastPlayerPosition.localPosition;
+        voyagerTweener.to = playerPosition.localPosition;
         voyagerTweener.PlayForward();
         return true;
     }
@@ -340,7 +340,7 @@ public class MapChapterSetter : Singleton<MapChapterSetter>
 		for (int i = 0; i < images.Count; i++) {
 			
 			UISprite uisprite = null;
-			GameObject mapImg = Instantiate(chapterImagePrefab) as GameObject;
+			GameObject mapImg = Instantiate(chapterImagePrefab);
 			
 			mapImg.transform.parent = chapterImageParent;
 			mapImg.transform.localScale = Vector3.one;
