@@ -864,9 +864,8 @@ public class MapChapterSetter : Singleton<MapChapterSetter>
     }
 
     internal GameObject CircleMapBtn(string name, GameObject prefabCircle) {
-        GameObject gameObject = m_btnsMap.Find(e => e.name == name);
-        GameObject newCircle = NGUITools.AddChild(gameObject, prefabCircle);
-        return newCircle;
+        GameObject mapButton = m_btnsMap.Find(e => e.name == name);
+        return NGUITools.AddChild(mapButton, prefabCircle);
     }
 
     internal void AbleLevel(string name, bool bAble) {
