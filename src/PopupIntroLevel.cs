@@ -187,7 +187,7 @@ public class PopupIntroLevel : MonoBehaviour
 			}
 			else
 			{
-				d = m_ld.achievements[i] as CData;
+				d = m_ld.achievements[i];
 				txtObjective = string.Empty;
 				switch(d.type)
 				{
