@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Jobs J9, J15-J18: levels played in the game scene the host lays out, from the menu's Play (a new player goes into
+// Levels played in the game scene the host lays out, from the menu's Play (a new player goes into
 // chap1_ho1), with taps. The rules of the map's other levels are played by giving chap1_ho1 their data first.
 public class GameTests {
 	static PlayerDataController Pdc { get { return Singleton<PlayerDataController>.Instance; } }
@@ -92,7 +92,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J18_TheFirstLevelsDialogComesBeforeTheIntroItsLinesAdvancingOnTaps() {
+	public void TheFirstLevelsDialogComesBeforeTheIntroItsLinesAdvancingOnTaps() {
 		Play();
 		Assert.Equal(GameController.eStateGame.dialog, Gc.State);
 		Assert.Equal("Eden", Harness.Text("popup_dial/name"));
@@ -110,7 +110,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J17_TheFirstLevelsReminderAndInGameTutorialAdvanceOnTheTapsTheyWaitFor() {
+	public void TheFirstLevelsReminderAndInGameTutorialAdvanceOnTheTapsTheyWaitFor() {
 		// The in-game popup placed at x 0: it moves there all the same.
 		Play(change: ld => ((TutorialData.PopupData)Singleton<TutorialDataController>.Instance.GetTutorialData("tuto_ingame_1")
 			.phases[0].steps[1]).position = new Vector2(0, 250));
@@ -142,7 +142,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J9_ObjectsTappedInTurnScoreChainCombosAndLeaveTheirGelluleWrongTapsAndPinchesToo() {
+	public void ObjectsTappedInTurnScoreChainCombosAndLeaveTheirGelluleWrongTapsAndPinchesToo() {
 		PlayFirstLevel();
 		Assert.Equal("1 / 6", Harness.Text("objects_found"));
 		// The level is drawn from its files: the key's sprite at its atlas size, its top-left corner where the level
@@ -194,7 +194,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J15_AllObjectsFoundWinStarsAndRewardsSavedAndTheNextLevelUnlocked() {
+	public void AllObjectsFoundWinStarsAndRewardsSavedAndTheNextLevelUnlocked() {
 		string data = PlayFirstLevel();
 		FindAll();
 		Assert.Equal(GameController.eStateGame.endMessage, Gc.State);
@@ -234,7 +234,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J15_J16_TimeRunningOutEndsTheLevelTheExtroSellsTimeForCurrencyThenTheLoseGivesATip() {
+	public void TimeRunningOutEndsTheLevelTheExtroSellsTimeForCurrencyThenTheLoseGivesATip() {
 		PlayFirstLevel();
 		EngineHost.Wait(181f);
 		Assert.Equal("lose", Gc.GameplayBase.ExitType);
@@ -271,7 +271,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J15_QuittingMidLevelAsksFirstAndTheIdleWarningEndsTheLevel() {
+	public void QuittingMidLevelAsksFirstAndTheIdleWarningEndsTheLevel() {
 		LevelDesc level = PlayFromMap(Gameplay.LEVEL_START_WARNING);
 		Assert.Equal("ho", level.gameplay);
 		Assert.True(Scenes.Click("guiHaut/btn_quit"));
@@ -305,7 +305,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J15_HitsAreTapsTheirBonusGivesSomeBackAndUnderTheLimitTheyAndSpeedAddToTheScore() {
+	public void HitsAreTapsTheirBonusGivesSomeBackAndUnderTheLimitTheyAndSpeedAddToTheScore() {
 		Play(null, true, ld => ld.achievements = new List<CData> { new CData("points", "10000"), new CData("hits", "8") });
 		Assert.Equal("8", Objective(1));
 		Scenes.Click("props/" + Plain());
@@ -340,7 +340,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J15_J16_ABlitzLevelEndsWhenItsTimeIsUpWithTheEasyComboKeepingItsChainAlive() {
+	public void ABlitzLevelEndsWhenItsTimeIsUpWithTheEasyComboKeepingItsChainAlive() {
 		Play("chap1_ho2", true, ld => {
 			Pdc.AddResource(new GameResource("level", "chap1_ho1", 1));
 			Pdc.AddResource(new GameResource("booster", "boost_easy_combo", 1));
@@ -368,7 +368,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J16_HintBombAndHourglassAreUsedAndCountedThenNoneLeftAsksToBuyOne() {
+	public void HintBombAndHourglassAreUsedAndCountedThenNoneLeftAsksToBuyOne() {
 		Play("chap1_ho3", true, ld => {
 			Pdc.AddResource(new GameResource("level", "chap1_ho1", 1));
 			Pdc.AddResource(new GameResource("booster", "boost_add_time_ingame", 1));
@@ -402,7 +402,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J16_WithTheEffectsOffTheHintIsSpentWithoutItsGlass() {
+	public void WithTheEffectsOffTheHintIsSpentWithoutItsGlass() {
 		Play(tried: true, change: ld => Pdc.SHOW_FX = false);
 		Assert.True(Scenes.Click("boost_hint/booster(Clone)"));
 		Assert.Equal("2", Harness.Text("boost_hint/booster(Clone)/qty"));
@@ -410,21 +410,21 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J16_ABombLevelPutsAsManyBombsAsItsPercentsAsk() {
+	public void ABombLevelPutsAsManyBombsAsItsPercentsAsk() {
 		// 100% of the six gellules: a bomb on each, of 5 hits (the level's default).
 		Play(tried: true, change: ld => { ld.gameplay = "ho_bombe"; ld.bombePercentMin = 100; ld.bombePercentMax = 100; });
 		Assert.Equal(6, Gc.GelluleManager.m_gellulesHO.FindAll(g => g.m_bombeLabel.text == "5").Count);
 	}
 
 	[Fact]
-	public void J16_TheInGameBuyPopupNamesTheBoosterByItsText() {
+	public void TheInGameBuyPopupNamesTheBoosterByItsText() {
 		Play("chap1_ho3", true, ld => Pdc.AddResource(new GameResource("level", "chap1_ho1", 1)));
 		Assert.True(Scenes.Click("boost_time/booster(Clone)"));
 		Assert.Equal("Hourglass", Harness.Text("add_booster/title"));
 	}
 
 	[Fact]
-	public void J16_PastStoryLevel8TheFourthLossOfALevelInOneStartOffersABoosterBeforeTheLosePopup() {
+	public void PastStoryLevel8TheFourthLossOfALevelInOneStartOffersABoosterBeforeTheLosePopup() {
 		PlayFromMap(9);
 		for (int fail = 1; fail <= 4; fail++) {
 			if (fail > 1) {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Jobs J10-J14: the map's vrac, multi, diff, picture and puzzle levels, each reached as a player reaches it (the
+// The map's vrac, multi, diff, picture and puzzle levels, each reached as a player reaches it (the
 // levels before it won in the game's save, Play on the menu, chapter 2 opened at the barrier and downloaded, the
 // level's button, Play in its intro), then played with taps; and the rules of each gameplay.
 public class GameplayTests {
@@ -62,7 +62,7 @@ public class GameplayTests {
 	}
 
 	[Fact]
-	public void J10_AVracLevelAsksForItsObjectsOneAtATimeInTheCentralGellule() {
+	public void AVracLevelAsksForItsObjectsOneAtATimeInTheCentralGellule() {
 		LevelDesc level = Play("chap1_vrac1");
 		List<PropsData> asked = new List<PropsData>(Asked);
 		Assert.Equal(5, asked.Count);
@@ -114,7 +114,7 @@ public class GameplayTests {
 	}
 
 	[Fact]
-	public void J11_AMultiLevelOffersAllItsTargetsAtOnceCountedUnderOneName() {
+	public void AMultiLevelOffersAllItsTargetsAtOnceCountedUnderOneName() {
 		LevelDesc level = Play("chap1_mutli1");
 		Assert.Equal("0 / 5 Coin", Center());
 		Assert.True(Scenes.Click("props/p04"));
@@ -131,7 +131,7 @@ public class GameplayTests {
 	}
 
 	[Fact]
-	public void J12_ADiffLevelShowsEachDifferenceOnOneCopyAndATapOnEitherCopyFindsIt() {
+	public void ADiffLevelShowsEachDifferenceOnOneCopyAndATapOnEitherCopyFindsIt() {
 		LevelDesc level = Play("chap1_diff1");
 		DiffGameplay diff = (DiffGameplay)Gc.Gameplay;
 		Assert.Equal("Differences found: 0 / 5", Center());
@@ -179,7 +179,7 @@ public class GameplayTests {
 	}
 
 	[Fact]
-	public void J13_APictureLevelCutsRandomCellsOfItsPictureShowsThemInTheGellulesAndFindsThemOnTaps() {
+	public void APictureLevelCutsRandomCellsOfItsPictureShowsThemInTheGellulesAndFindsThemOnTaps() {
 		LevelDesc level = Play("chap2_picture1");
 		PicturePiece[] pieces = Sm.propsParent.GetComponentsInChildren<PicturePiece>();
 		Assert.Equal(5, pieces.Length);
@@ -220,7 +220,7 @@ public class GameplayTests {
 	}
 
 	[Fact]
-	public void J14_APuzzleMixesSomePiecesAfterADelayAndEachOneSwappedHomeIsPlaced() {
+	public void APuzzleMixesSomePiecesAfterADelayAndEachOneSwappedHomeIsPlaced() {
 		LevelDesc level = Play("chap2_puzzle1");
 		Assert.Equal(GameController.eStateGame.init, Gc.State);
 		Assert.Equal(30, Pieces().Count);

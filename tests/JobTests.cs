@@ -5,7 +5,7 @@ using UnityEngine;
 using VoxelBusters.NativePlugins;
 using Xunit;
 
-// Jobs J1-J5 and J30, each started as the host starts the game and acted through taps.
+// The start, data sync, menu, texts, save and reminders, each started as the host starts the game and acted through taps.
 public class JobTests {
 	static PlayerDataController Pdc { get { return Singleton<PlayerDataController>.Instance; } }
 
@@ -19,7 +19,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J1_FirstStartMakesANewPlayerWithTheDefaultsAndTheNextStartLoadsIt() {
+	public void FirstStartMakesANewPlayerWithTheDefaultsAndTheNextStartLoadsIt() {
 		string data = Harness.StartGame();
 		Assert.Equal("menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		Assert.Equal(6, Singleton<MapDataController>.Instance.map.chapters.Count);
@@ -37,7 +37,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J2_TheDataSyncDownloadsChangedFilesAndMergesTheConfiguration() {
+	public void TheDataSyncDownloadsChangedFilesAndMergesTheConfiguration() {
 		// The content server's folder empty at the start: the sync waits, and asks again once the files are there.
 		string content = Harness.NewFolder();
 		string data = Harness.StartGame(null, content);
@@ -55,7 +55,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J2_AnAppOlderThanTheConfigurationsMinimumOpensTheUpdatePopup() {
+	public void AnAppOlderThanTheConfigurationsMinimumOpensTheUpdatePopup() {
 		Harness.StartGame(null, Content("{\"data\":{\"energyMaximum\":5,\"energyRefillDelay\":1800,\"minMajorVersion\":1,\"minMinorVersion\":1}}"));
 		Assert.Equal("Update", Harness.Text("popup_update_need/title"));
 		Assert.Equal("A new version of the game is available", Harness.Text("popup_update_need/desc"));
@@ -64,7 +64,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J3_TheMenuOptionsToggleMusicAndSoundThenHelpLikeAndQuit() {
+	public void TheMenuOptionsToggleMusicAndSoundThenHelpLikeAndQuit() {
 		string data = Harness.StartGame();
 		Assert.False(Scenes.Click("btn_music"));
 		Assert.True(Scenes.Click("btn_option"));
@@ -93,7 +93,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J3_PlayOpensTheFirstLevelForANewPlayerAndTheMapOtherwise() {
+	public void PlayOpensTheFirstLevelForANewPlayerAndTheMapOtherwise() {
 		Harness.StartGame();
 		Assert.True(Scenes.Click("btn_play"));
 		EngineHost.Wait(0.5f);
@@ -108,7 +108,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J4_TextsComeFromTheSystemLanguagesFileAndEnglishWhenItHasNone() {
+	public void TextsComeFromTheSystemLanguagesFileAndEnglishWhenItHasNone() {
 		Harness.StartGame(null, null, "French", true);
 		Assert.Equal("Se connecter", Harness.Text("btn_connect/label"));
 		Harness.StartGame(null, null, "German", true);
@@ -118,7 +118,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J5_ProgressAndSettingsAreSavedAndReloaded() {
+	public void ProgressAndSettingsAreSavedAndReloaded() {
 		string data = Harness.StartGame();
 		Scenes.Click("btn_option");
 		Scenes.Click("btn_sound");
@@ -133,7 +133,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J5_ResetPlayerStartsOverFromTheDefaults() {
+	public void ResetPlayerStartsOverFromTheDefaults() {
 		Harness.StartGame();
 		Pdc.Spend(new GameResource("energy", "energy", 2));
 		Pdc.SaveScore(Singleton<MapDataController>.Instance.GetLevelDesc("chap1_ho1"), true, 15000);
@@ -145,7 +145,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J5_RemovingTheDownloadedDataDeletesItAndTheShippedFilesServeAgain() {
+	public void RemovingTheDownloadedDataDeletesItAndTheShippedFilesServeAgain() {
 		string data = Harness.StartGame();
 		EngineHost.Quit();
 		Harness.StartGame(data, null, "English", true);
@@ -161,7 +161,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void J30_EachMenuVisitReplacesTheRemindersADayAndAWeekAheadTheWeeklyOneRepeating() {
+	public void EachMenuVisitReplacesTheRemindersADayAndAWeekAheadTheWeeklyOneRepeating() {
 		Harness.StartGame();
 		DateTime before = DateTime.Now;
 		// Reset player loads the menu again: a second visit.

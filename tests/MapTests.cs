@@ -4,7 +4,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Jobs J6, J7, J8, J19 and J20 (the level map and the way into a level), each started as the host starts the game
+// The level map and the way into a level, each started as the host starts the game
 // and acted through taps, and the rules they rest on. Chapter 1's level count is read from the map.
 public class MapTests {
 	static PlayerDataController Pdc { get { return Singleton<PlayerDataController>.Instance; } }
@@ -49,7 +49,7 @@ public class MapTests {
 	static ChapterData Last { get { return Chapter(Singleton<MapDataController>.Instance.GetNumberChapter() - 1); } }
 
 	[Fact]
-	public void J6_TheMapShowsTheChaptersLevelsWithStarsMarkerBoostAndBarrierAndTheListSwitchesChapters() {
+	public void TheMapShowsTheChaptersLevelsWithStarsMarkerBoostAndBarrierAndTheListSwitchesChapters() {
 		StartOnMap();
 		ChapterData chap1 = Chapter(0);
 		Assert.Same(chap1, Map.CurrentChapter);
@@ -92,7 +92,7 @@ public class MapTests {
 	}
 
 	[Fact]
-	public void J17_J16_TheMapTutorialLeavesOnlyTheNextLevelToTapThenTheMapGoesOnAndThatLevelWonAnnouncesItsBooster() {
+	public void TheMapTutorialLeavesOnlyTheNextLevelToTapThenTheMapGoesOnAndThatLevelWonAnnouncesItsBooster() {
 		StartOnMap();
 		LevelDesc won = Chapter(0).levels[0], next = Chapter(0).levels[1];
 		Assert.Equal("Tap the next level to play it", Harness.Text("tutorial_panel/eden_left/text"));
@@ -123,7 +123,7 @@ public class MapTests {
 	}
 
 	[Fact]
-	public void J7_ALevelOpensItsIntroWhereBoostersAreBoughtAndPlaySpendsEnergyAndOpensTheGame() {
+	public void ALevelOpensItsIntroWhereBoostersAreBoughtAndPlaySpendsEnergyAndOpensTheGame() {
 		StartOnMap();
 		LevelDesc level = Chapter(0).levels[1];
 		string clicked = null;
@@ -171,7 +171,7 @@ public class MapTests {
 	}
 
 	[Fact]
-	public void J8_EnergyRunsOutThenRefillsWithTimeAndIsBoughtWithCurrencyUnlessTooPoor() {
+	public void EnergyRunsOutThenRefillsWithTimeAndIsBoughtWithCurrencyUnlessTooPoor() {
 		string data = StartOnMap();
 		int max = Pdc.playerConfiguration.energyMaximum;
 		Assert.Equal(max, Count("energy"));
@@ -266,7 +266,7 @@ public class MapTests {
 	}
 
 	[Fact]
-	public void J19_TheBarrierWithEnoughStarsOpensChapter2() {
+	public void TheBarrierWithEnoughStarsOpensChapter2() {
 		string data = Harness.StartGame();
 		List<LevelDesc> levels = Chapter(0).levels;
 		foreach (LevelDesc level in levels) if (level != levels[levels.Count - 1]) Win(level, level.scoreSteps[2]);
@@ -319,7 +319,7 @@ public class MapTests {
 	}
 
 	[Fact]
-	public void J19_TheFirstWinOfAChaptersLastLevelShowsTheChapterCompleteThenItsBarrierAndASecondWinNeither() {
+	public void TheFirstWinOfAChaptersLastLevelShowsTheChapterCompleteThenItsBarrierAndASecondWinNeither() {
 		string data = Harness.StartGame();
 		List<LevelDesc> levels = Chapter(0).levels;
 		LevelDesc last = levels[levels.Count - 1];
@@ -385,7 +385,7 @@ public class MapTests {
 	}
 
 	[Fact]
-	public void J20_Chapter2IsDownloadedFromTheContentServerWithProgressThenMarkedDownloaded() {
+	public void Chapter2IsDownloadedFromTheContentServerWithProgressThenMarkedDownloaded() {
 		string data = StartOnMap();
 		Assert.True(Scenes.Click("btn_chapter", 2));
 		EngineHost.Wait(1f);
@@ -416,7 +416,7 @@ public class MapTests {
 	}
 
 	[Fact]
-	public void J20_ADownloadThatCannotReachTheServerShowsTheErrorAndLeavesTheChapterToDownload() {
+	public void ADownloadThatCannotReachTheServerShowsTheErrorAndLeavesTheChapterToDownload() {
 		// Offline, the screen says so at once.
 		Harness.StartGame(null, null, "English", true);
 		Win(Chapter(0).levels[0], 25000);

@@ -8,7 +8,7 @@ using UnityEngine.SocialPlatforms;
 using VoxelBusters.NativePlugins;
 using Xunit;
 
-// Jobs J21, J22, J27, J28, J29 and J32 (shop, ads, promotions, collections, daily bonus, achievements, debug tools),
+// Shop, ads, promotions, collections, daily bonus, achievements and debug tools,
 // each started as the host starts the game and acted through taps, and the rules they rest on. A player's progress
 // before a test comes through the game's own save (its wins and fails), as the game records them.
 public class ShopTests {
@@ -81,7 +81,7 @@ public class ShopTests {
 	}
 
 	[Fact]
-	public void J21_ALostLevelAndTheMapOpenTheShopOfFivePacksWhereAnUnpaidPurchaseGrantsNothing() {
+	public void ALostLevelAndTheMapOpenTheShopOfFivePacksWhereAnUnpaidPurchaseGrantsNothing() {
 		Harness.StartGame();
 		for (int i = 0; i < CinematicLose.NB_FAIL_SHOW_BUY_LEVEL; i++) Pdc.SaveScore(Level("chap1_ho1"), false, 0);
 		Pdc.Spend(new GameResource("currency", "hardcurrency", 6));
@@ -132,7 +132,7 @@ public class ShopTests {
 	}
 
 	[Fact]
-	public void J21_TheMapShowsThePromoOnceThenOnlyFromItsFxAndASalesEventOnALaterVisit() {
+	public void TheMapShowsThePromoOnceThenOnlyFromItsFxAndASalesEventOnALaterVisit() {
 		string data = PromoPlayer();
 		// Shown on a device whose time separator is a dot: the date it was shown still reads back at the next start.
 		CultureInfo culture = CultureInfo.CurrentCulture;
@@ -176,7 +176,7 @@ public class ShopTests {
 
 	// The images these popups load ship and are listed: each loads, and the log names none as missing.
 	[Fact]
-	public void J21_J27_ThePromoSalesEventAndCollectionPopupsLoadTheirShippedImages() {
+	public void ThePromoSalesEventAndCollectionPopupsLoadTheirShippedImages() {
 		string log = Logged(delegate {
 			PromoPlayer();
 			OpenMap();
@@ -235,7 +235,7 @@ public class ShopTests {
 	}
 
 	[Fact]
-	public void J21_AtTheBarrierOfChapter5WithTooFewStarsTheNextChapterIsOfferedAtHalfPriceAtRandom() {
+	public void AtTheBarrierOfChapter5WithTooFewStarsTheNextChapterIsOfferedAtHalfPriceAtRandom() {
 		Harness.StartGame();
 		Reach("chap5_ho3", 1);
 		Win("chap5_ho3", 1);
@@ -265,7 +265,7 @@ public class ShopTests {
 	}
 
 	[Fact]
-	public void J22_TheFreeVideoTheHelperAdsTheSuccessAdAndTheInterstitialWhereTheGameOffersThem() {
+	public void TheFreeVideoTheHelperAdsTheSuccessAdAndTheInterstitialWhereTheGameOffersThem() {
 		// Chapters 1 and 2 won, chapter 3 open: its first level is story level 9.
 		Harness.StartGame();
 		LevelDesc far = Reach("chap3_ho1");
@@ -336,7 +336,7 @@ public class ShopTests {
 	static string SpriteOf(string path) { return Harness.Find(path).GetComponent<UISprite>().spriteName; }
 
 	[Fact]
-	public void J27_AWinAwardsTheCollectionsObjectsThenItsRewardIsClaimedOnce() {
+	public void AWinAwardsTheCollectionsObjectsThenItsRewardIsClaimedOnce() {
 		Harness.StartGame();
 		Tap("btn_play", 1f);
 		Tap("popup_dial/btn_skip", 1f);
@@ -398,7 +398,7 @@ public class ShopTests {
 	}
 
 	[Fact]
-	public void J28_ADayAfterTheLastClaimTheMapOffersTheDailyBonusWhoseHarvestGivesThatDaysReward() {
+	public void ADayAfterTheLastClaimTheMapOffersTheDailyBonusWhoseHarvestGivesThatDaysReward() {
 		string data = Harness.StartGame();
 		Win("chap1_ho1", 2);
 		LastClaim(1, 1.01);
@@ -450,7 +450,7 @@ public class ShopTests {
 	}
 
 	[Fact]
-	public void J29_WinsPassingTheLevelAndStarMilestonesReportTheirAchievementOnceAndEachEventReachesGameAnalytics() {
+	public void WinsPassingTheLevelAndStarMilestonesReportTheirAchievementOnceAndEachEventReachesGameAnalytics() {
 		string data = Harness.StartGame();
 		foreach (string id in new[] { "chap1_ho1", "chap1_vrac1", "chap1_mutli1" }) Win(id, 3);
 		Assert.Empty(Achievements());
@@ -481,7 +481,7 @@ public class ShopTests {
 	}
 
 	[Fact]
-	public void J32_TheDebugPopupsToggleFlagsRefillRunTheSalesChecksSwitchThePlatformAndForceAnEnd() {
+	public void TheDebugPopupsToggleFlagsRefillRunTheSalesChecksSwitchThePlatformAndForceAnEnd() {
 		string data = PromoPlayer();
 		Tap("btn_debug");
 		Tap("modeDebug", 0f);

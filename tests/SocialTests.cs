@@ -5,7 +5,7 @@ using Facebook.Unity;
 using UnityEngine;
 using Xunit;
 
-// Jobs J23-J26 and J31 (Facebook, the game server and friends), each started as the host starts the game and acted
+// Facebook, the game server and friends, each started as the host starts the game and acted
 // through taps, and the rules they rest on. Sam is the Facebook stand-in's test user; Alice (friend_user.json) is his
 // friend on another device: both stand-ins keep their state in this test's own SERVICES_DATA_PATH folder.
 public class SocialTests : IDisposable {
@@ -80,7 +80,7 @@ public class SocialTests : IDisposable {
 	}
 
 	[Fact]
-	public void J23_ConnectSyncsWithTheServerWhoseBetterScoreWinsThenLogOutAndBackInAndOfflineShowsTheError() {
+	public void ConnectSyncsWithTheServerWhoseBetterScoreWinsThenLogOutAndBackInAndOfflineShowsTheError() {
 		Server("chap1_ho1:30000:3", "");
 		Harness.StartGame();
 		Win(0, 15000);
@@ -170,7 +170,7 @@ public class SocialTests : IDisposable {
 	}
 
 	[Fact]
-	public void J24_SamInvitesSendsAGiftAndAsksForHelpAtTheBarrierAndForEnergy() {
+	public void SamInvitesSendsAGiftAndAsksForHelpAtTheBarrierAndForEnergy() {
 		Server(BARRIER, "");
 		Harness.StartGame();
 		SignIn();
@@ -213,7 +213,7 @@ public class SocialTests : IDisposable {
 	}
 
 	[Fact]
-	public void J25_AlicesMailboxListsHelpBeforeGiftsAcceptGrantsAndSavesIgnoreRemovesAndSamGetsTheHelpAndTheGiftSentBack() {
+	public void AlicesMailboxListsHelpBeforeGiftsAcceptGrantsAndSavesIgnoreRemovesAndSamGetsTheHelpAndTheGiftSentBack() {
 		Server(BARRIER, "chap1_ho1:20000:2", Request("700000000000001", "GIFT") + "," + Request("700000000000002", "GIFT") + ","
 			+ Request("700000000000003", "FRIEND_CHAP1"));
 		File.WriteAllText(Path.Combine(services, "facebook.json"), "{\"ids\":3,\"requests\":{\"700000000000001\":[\"" + ALICE
@@ -288,7 +288,7 @@ public class SocialTests : IDisposable {
 	}
 
 	[Fact]
-	public void J26_TheLevelIntroRanksFriendsThePlayerAndTheRivalOnlineAndThePlayerAgainstTheRivalOffline() {
+	public void TheLevelIntroRanksFriendsThePlayerAndTheRivalOnlineAndThePlayerAgainstTheRivalOffline() {
 		Server("", "chap1_ho1:20000:2");
 		string data = SignInAndOpenTheFirstIntro();
 		Assert.Equal("Sam 25,000 Alice 20,000 Eden 12,000 Carol 0", Ranking());
@@ -326,7 +326,7 @@ public class SocialTests : IDisposable {
 	}
 
 	[Fact]
-	public void J31_AWinAndAChapterUnlockArePostedToOpenGraphNamingTheLevelAndTheChapter() {
+	public void AWinAndAChapterUnlockArePostedToOpenGraphNamingTheLevelAndTheChapter() {
 		Server(BARRIER, "");
 		File.WriteAllText(Path.Combine(services, "facebook.json"), "{\"grants\":{\"" + SAM + "\":[\"publish_actions\"]}}");
 		Harness.StartGame();
