@@ -189,11 +189,11 @@ public class Leaderboard : MonoBehaviour
 		m_values.AddRange(_values);
 
 		// One row is kept for the player when they have a saved score, so friends are cut to five.
-		int countTree = (saveScore > 0)?5:6;
+		int maxFriends = (saveScore > 0)?5:6;
 		// remove friends
-		if(m_values.Count > countTree)
+		if(m_values.Count > maxFriends)
 		{
-			m_values.RemoveRange(countTree, m_values.Count - countTree);
+			m_values.RemoveRange(maxFriends, m_values.Count - maxFriends);
 		}
 
 		// fake count

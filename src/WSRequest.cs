@@ -35,7 +35,7 @@ public class WSRequest {
 
 
 		// Create correct final list
-		int ccc = 0;
+		int requestCount = 0;
 		foreach(RequestData rd in tplist)
 		{						
 			string req = rd.request;
@@ -50,7 +50,7 @@ public class WSRequest {
 				ws_data[req] = new List<RequestData>();
 			}
 			ws_data[req].Add(rd);
-			ccc ++;
+			requestCount ++;
 		}
 		
 		return ws_data;
