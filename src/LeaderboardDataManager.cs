@@ -105,7 +105,7 @@ public class LeaderboardDataManager: Singleton<LeaderboardDataManager> {
 		{
 			foreach (var score in displayedscore)
 			{
-				FriendData f = (FriendData)JsonUtil.GetFriendData(score as Dictionary<string, object>);
+				FriendData f = JsonUtil.GetFriendData(score as Dictionary<string, object>);
 				
 				// "value" is read as the score, e.g. "15000000" becomes 15000000.
 				int sc = JsonUtil.GetInt(score as Dictionary<string, object>, "value");
@@ -128,8 +128,7 @@ public class LeaderboardDataManager: Singleton<LeaderboardDataManager> {
 	/// </summary>
 	public static string LBFake(string levelIds){
 
-		string fakeResponse = "{\"data\":{\"count\":\"2\",\"level\":\"" + levelIds + "\",\"ranking\":[{\"id\":\"50\",\"uid\":\"1000000001\",\"rank\":\"1\",\"pos\":\"1\",\"value\":\"15000000\",\"name\":\"Alice Sample\",\"last_name\":\"Sample\",\"first_name\":\"Alice\",\"pic_square\":\"https://graph.facebook.com/1000000001/picture?type=square&return_ssl_resources=1\",\"pic_large\":\"https://graph.facebook.com/1000000001/picture?type=large&return_ssl_resources=1\"},{\"id\":\"39\",\"uid\":\"1000000002\",\"rank\":\"2\",\"pos\":\"2\",\"value\":\"2394583\",\"name\":\"Carol Tester\",\"last_name\":\"Tester\",\"first_name\":\"Carol\",\"pic_square\":\"https://graph.facebook.com/1000000002/picture?type=square&return_ssl_resources=1\",\"pic_large\":\"https://graph.facebook.com/1000000002/picture?type=large&return_ssl_resources=1\"}]},\"seed\":6640}";
-		return fakeResponse;
+		return "{\"data\":{\"count\":\"2\",\"level\":\"" + levelIds + "\",\"ranking\":[{\"id\":\"50\",\"uid\":\"1000000001\",\"rank\":\"1\",\"pos\":\"1\",\"value\":\"15000000\",\"name\":\"Alice Sample\",\"last_name\":\"Sample\",\"first_name\":\"Alice\",\"pic_square\":\"https://graph.facebook.com/1000000001/picture?type=square&return_ssl_resources=1\",\"pic_large\":\"https://graph.facebook.com/1000000001/picture?type=large&return_ssl_resources=1\"},{\"id\":\"39\",\"uid\":\"1000000002\",\"rank\":\"2\",\"pos\":\"2\",\"value\":\"2394583\",\"name\":\"Carol Tester\",\"last_name\":\"Tester\",\"first_name\":\"Carol\",\"pic_square\":\"https://graph.facebook.com/1000000002/picture?type=square&return_ssl_resources=1\",\"pic_large\":\"https://graph.facebook.com/1000000002/picture?type=large&return_ssl_resources=1\"}]},\"seed\":6640}";
 	}
 
 
