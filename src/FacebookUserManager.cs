@@ -18,12 +18,12 @@ public class FacebookUserManager : Singleton<FacebookUserManager> {
 
 	protected FacebookUserManager(){}
 
-	// from: an extra read permission to ask for, or empty.
-	public void ClickOnLogToFacebook(string from)
+	// extraPermission: an extra read permission to ask for, or empty.
+	public void ClickOnLogToFacebook(string extraPermission)
 	{
 		List<string> permissions = new List<string>(READ_PERMISSIONS);
-		if (!string.IsNullOrEmpty(from) && !permissions.Contains(from))
-			permissions.Add(from);
+		if (!string.IsNullOrEmpty(extraPermission) && !permissions.Contains(extraPermission))
+			permissions.Add(extraPermission);
 
 		m_logging = true;
 		// An explicit login synchronises again, even if this session already did.
