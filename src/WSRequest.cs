@@ -35,7 +35,7 @@ public class WSRequest {
 
 
 		// Create correct final list
-		int ccc = 0;
+		int requestCount = 0;
 		foreach(RequestData rd in tplist)
 		{						
 			string req = rd.request;
@@ -50,7 +50,7 @@ public class WSRequest {
 				ws_data[req] = new List<RequestData>();
 			}
 			ws_data[req].Add(rd);
-			ccc ++;
+			requestCount ++;
 		}
 		
 		return ws_data;
@@ -122,8 +122,7 @@ public class WSRequest {
 	/// </summary>
 	public static string RequestsFake() {
 		
-		string req = "{\"data\":[{\"token\":\"1453319994910567\",\"type\":\"HELP\",\"request\":\"FRIEND_CHAP14\",\"from\":{\"name\":\"Jane Doe\",\"id\":\"1000000001\",\"picture\":\"https://graph.facebook.com/1000000001/picture?type=square\"},\"back\":1,\"creation_date\":\"2014-05-14 10:06:22\",\"expired\":false,\"rewards\":[{\"type\":\"friend\",\"values\":\"chap14\",\"quantity\":1}]},{\"token\":\"1453319994910567\",\"type\":\"GIFT\",\"request\":\"GIFT\",\"from\":{\"name\":\"Jane Doe\",\"id\":\"1000000001\",\"picture\":\"https://graph.facebook.com/1000000001/picture?type=square\"},\"back\":0,\"creation_date\":\"2014-05-14 10:06:22\",\"expired\":false,\"rewards\":[{\"type\":\"energy\",\"values\":\"energy\",\"quantity\":5},{\"type\":\"currency\",\"values\":\"hardcurrency\",\"quantity\":1}]},{\"token\":\"319602318193338\",\"type\":\"GIFT\",\"request\":\"GIFT\",\"from\":{\"name\":\"John Roe\",\"id\":\"1000000002\",\"picture\":\"https://graph.facebook.com/1000000002/picture?type=square\"},\"back\":0,\"creation_date\":\"2014-05-14 09:50:32\",\"expired\":false,\"rewards\":[{\"type\":\"energy\",\"values\":\"energy\",\"quantity\":1}]},{\"token\":\"1440950579486308\",\"type\":\"GIFT\",\"request\":\"GIFT\",\"from\":{\"name\":\"John Roe\",\"id\":\"1000000002\",\"picture\":\"https://graph.facebook.com/1000000002/picture?type=square\"},\"back\":1,\"creation_date\":\"2014-05-16 14:30:13\",\"expired\":false,\"rewards\":[{\"type\":\"energy\",\"values\":\"energy\",\"quantity\":1}]},{\"token\":\"1440950579486308\",\"type\":\"NEIGHBOUR\",\"request\":\"NEIGHBOUR\",\"from\":{\"name\":\"Jane Doe\",\"id\":\"1000000001\",\"picture\":\"https://graph.facebook.com/1000000001/picture?type=square\"},\"back\":0,\"creation_date\":\"2014-05-16 14:30:13\",\"expired\":false,\"rewards\":[{\"type\":\"energy\",\"values\":\"energy\",\"quantity\":1}]},{\"token\":\"1453319994910567\",\"type\":\"GIFT\",\"request\":\"GIFT\",\"from\":{\"name\":\"Jane Doe\",\"id\":\"1000000001\",\"picture\":\"https://graph.facebook.com/1000000001/picture?type=square\"},\"back\":1,\"creation_date\":\"2014-05-14 10:06:22\",\"expired\":false,\"rewards\":[{\"type\":\"energy\",\"values\":\"energy\",\"quantity\":1},{\"type\":\"currency\",\"values\":\"hardcurrency\",\"quantity\":1}]},{\"token\":\"319602318193338\",\"type\":\"GIFT\",\"request\":\"GIFT\",\"from\":{\"name\":\"John Roe\",\"id\":\"1000000002\",\"picture\":\"https://graph.facebook.com/1000000002/picture?type=square\"},\"back\":1,\"creation_date\":\"2014-05-14 09:50:32\",\"expired\":false,\"rewards\":[{\"type\":\"energy\",\"values\":\"energy\",\"quantity\":1}]},{\"token\":\"1440950579486308\",\"type\":\"GIFT\",\"request\":\"GIFT\",\"from\":{\"name\":\"John Roe\",\"id\":\"1000000002\",\"picture\":\"https://graph.facebook.com/1000000002/picture?type=square\"},\"back\":1,\"creation_date\":\"2014-05-16 14:30:13\",\"expired\":false,\"rewards\":[{\"type\":\"energy\",\"values\":\"energy\",\"quantity\":1}]},{\"token\":\"1440950579486308\",\"type\":\"NEIGHBOUR\",\"request\":\"NEIGHBOUR\",\"from\":{\"name\":\"Jane Doe\",\"id\":\"1000000001\",\"picture\":\"https://graph.facebook.com/1000000001/picture?type=square\"},\"back\":0,\"creation_date\":\"2014-05-16 14:30:13\",\"expired\":false,\"rewards\":[{\"type\":\"energy\",\"values\":\"energy\",\"quantity\":1}]}],\"seed\":2473}";
-		return req;
+		return "{\"data\":[{\"token\":\"1453319994910567\",\"type\":\"HELP\",\"request\":\"FRIEND_CHAP14\",\"from\":{\"name\":\"Jane Doe\",\"id\":\"1000000001\",\"picture\":\"https://graph.facebook.com/1000000001/picture?type=square\"},\"back\":1,\"creation_date\":\"2014-05-14 10:06:22\",\"expired\":false,\"rewards\":[{\"type\":\"friend\",\"values\":\"chap14\",\"quantity\":1}]},{\"token\":\"1453319994910567\",\"type\":\"GIFT\",\"request\":\"GIFT\",\"from\":{\"name\":\"Jane Doe\",\"id\":\"1000000001\",\"picture\":\"https://graph.facebook.com/1000000001/picture?type=square\"},\"back\":0,\"creation_date\":\"2014-05-14 10:06:22\",\"expired\":false,\"rewards\":[{\"type\":\"energy\",\"values\":\"energy\",\"quantity\":5},{\"type\":\"currency\",\"values\":\"hardcurrency\",\"quantity\":1}]},{\"token\":\"319602318193338\",\"type\":\"GIFT\",\"request\":\"GIFT\",\"from\":{\"name\":\"John Roe\",\"id\":\"1000000002\",\"picture\":\"https://graph.facebook.com/1000000002/picture?type=square\"},\"back\":0,\"creation_date\":\"2014-05-14 09:50:32\",\"expired\":false,\"rewards\":[{\"type\":\"energy\",\"values\":\"energy\",\"quantity\":1}]},{\"token\":\"1440950579486308\",\"type\":\"GIFT\",\"request\":\"GIFT\",\"from\":{\"name\":\"John Roe\",\"id\":\"1000000002\",\"picture\":\"https://graph.facebook.com/1000000002/picture?type=square\"},\"back\":1,\"creation_date\":\"2014-05-16 14:30:13\",\"expired\":false,\"rewards\":[{\"type\":\"energy\",\"values\":\"energy\",\"quantity\":1}]},{\"token\":\"1440950579486308\",\"type\":\"NEIGHBOUR\",\"request\":\"NEIGHBOUR\",\"from\":{\"name\":\"Jane Doe\",\"id\":\"1000000001\",\"picture\":\"https://graph.facebook.com/1000000001/picture?type=square\"},\"back\":0,\"creation_date\":\"2014-05-16 14:30:13\",\"expired\":false,\"rewards\":[{\"type\":\"energy\",\"values\":\"energy\",\"quantity\":1}]},{\"token\":\"1453319994910567\",\"type\":\"GIFT\",\"request\":\"GIFT\",\"from\":{\"name\":\"Jane Doe\",\"id\":\"1000000001\",\"picture\":\"https://graph.facebook.com/1000000001/picture?type=square\"},\"back\":1,\"creation_date\":\"2014-05-14 10:06:22\",\"expired\":false,\"rewards\":[{\"type\":\"energy\",\"values\":\"energy\",\"quantity\":1},{\"type\":\"currency\",\"values\":\"hardcurrency\",\"quantity\":1}]},{\"token\":\"319602318193338\",\"type\":\"GIFT\",\"request\":\"GIFT\",\"from\":{\"name\":\"John Roe\",\"id\":\"1000000002\",\"picture\":\"https://graph.facebook.com/1000000002/picture?type=square\"},\"back\":1,\"creation_date\":\"2014-05-14 09:50:32\",\"expired\":false,\"rewards\":[{\"type\":\"energy\",\"values\":\"energy\",\"quantity\":1}]},{\"token\":\"1440950579486308\",\"type\":\"GIFT\",\"request\":\"GIFT\",\"from\":{\"name\":\"John Roe\",\"id\":\"1000000002\",\"picture\":\"https://graph.facebook.com/1000000002/picture?type=square\"},\"back\":1,\"creation_date\":\"2014-05-16 14:30:13\",\"expired\":false,\"rewards\":[{\"type\":\"energy\",\"values\":\"energy\",\"quantity\":1}]},{\"token\":\"1440950579486308\",\"type\":\"NEIGHBOUR\",\"request\":\"NEIGHBOUR\",\"from\":{\"name\":\"Jane Doe\",\"id\":\"1000000001\",\"picture\":\"https://graph.facebook.com/1000000001/picture?type=square\"},\"back\":0,\"creation_date\":\"2014-05-16 14:30:13\",\"expired\":false,\"rewards\":[{\"type\":\"energy\",\"values\":\"energy\",\"quantity\":1}]}],\"seed\":2473}";
 	}
 
 	/// <summary>
@@ -131,8 +130,7 @@ public class WSRequest {
 	/// </summary>
 	public  static string RecipientsFake(){
 		
-		string req = "{\"data\":[{\"id\":\"2\",\"uid\":\"1000000003\",\"last_name\":\"Smith\",\"first_name\":\"Anne\",\"name\":\"Anne Smith\",\"pic_square\":\"https://graph.facebook.com/1000000003/picture?type=square&return_ssl_resources=1\",\"pic_large\":\"https://graph.facebook.com/1000000003/picture?type=large&return_ssl_resources=1\",\"type\":\"friend\"},{\"id\":\"1481293\",\"uid\":\"1000000004\",\"last_name\":\"Jones\",\"first_name\":\"Carla\",\"name\":\"Carla Jones\",\"pic_square\":\"https://graph.facebook.com/1000000004/picture?type=square&return_ssl_resources=1\",\"pic_large\":\"https://graph.facebook.com/1000000004/picture?type=large&return_ssl_resources=1\",\"type\":\"neighbour\"},{\"id\":\"71\",\"uid\":\"1000000005\",\"last_name\":\"Brown\",\"first_name\":\"Paul\",\"name\":\"Paul Brown\",\"pic_square\":\"https://graph.facebook.com/1000000005/picture?type=square&return_ssl_resources=1\",\"pic_large\":\"https://graph.facebook.com/1000000005/picture?type=large&return_ssl_resources=1\",\"type\":\"friend\"}],\"seed\":6833}";
-		return req;
+		return "{\"data\":[{\"id\":\"2\",\"uid\":\"1000000003\",\"last_name\":\"Smith\",\"first_name\":\"Anne\",\"name\":\"Anne Smith\",\"pic_square\":\"https://graph.facebook.com/1000000003/picture?type=square&return_ssl_resources=1\",\"pic_large\":\"https://graph.facebook.com/1000000003/picture?type=large&return_ssl_resources=1\",\"type\":\"friend\"},{\"id\":\"1481293\",\"uid\":\"1000000004\",\"last_name\":\"Jones\",\"first_name\":\"Carla\",\"name\":\"Carla Jones\",\"pic_square\":\"https://graph.facebook.com/1000000004/picture?type=square&return_ssl_resources=1\",\"pic_large\":\"https://graph.facebook.com/1000000004/picture?type=large&return_ssl_resources=1\",\"type\":\"neighbour\"},{\"id\":\"71\",\"uid\":\"1000000005\",\"last_name\":\"Brown\",\"first_name\":\"Paul\",\"name\":\"Paul Brown\",\"pic_square\":\"https://graph.facebook.com/1000000005/picture?type=square&return_ssl_resources=1\",\"pic_large\":\"https://graph.facebook.com/1000000005/picture?type=large&return_ssl_resources=1\",\"type\":\"friend\"}],\"seed\":6833}";
 	}
 	
 	/// <summary>
@@ -146,9 +144,7 @@ public class WSRequest {
 			return 0;
 		}
 		Dictionary<string, object> jsonResult = (Dictionary<string, object>)Json.Deserialize(jsonResponse);
-		int count = (int)JsonUtil.GetLong(jsonResult, "data");
-		
-		return count;
+		return (int)JsonUtil.GetLong(jsonResult, "data");
 	}
 
 	
