@@ -81,7 +81,7 @@ public static class JsonUtil {
 	}
 
 	// Default DateTime when the value is missing or not in DATE_FORMAT.
-	public static DateTime GetDateTime2(Dictionary<string, object> dict, string key) {
+	public static DateTime GetDateTime(Dictionary<string, object> dict, string key) {
 		DateTime date;
 		string value = GetString(dict, key);
 		if (value != null && DateTime.TryParseExact(value.Trim(), DATE_FORMAT, CultureInfo.InvariantCulture, DateTimeStyles.None, out date)) {

@@ -54,8 +54,8 @@ public class SalesEventLoader : Singleton<SalesEventLoader> {
 						sales.idPack = JsonUtil.GetString (salesEvent, "id_pack");
 						sales.type = JsonUtil.GetString (salesEvent, "type");
 
-						sales.dateBegin = JsonUtil.GetDateTime2 (salesEvent, "date_begin");
-						sales.dateEnd = JsonUtil.GetDateTime2 (salesEvent, "date_end");
+						sales.dateBegin = JsonUtil.GetDateTime (salesEvent, "date_begin");
+						sales.dateEnd = JsonUtil.GetDateTime (salesEvent, "date_end");
 						sales.duration = JsonUtil.GetFloat (salesEvent, "duration");
 						sales.carence = JsonUtil.GetFloat (salesEvent, "carence");
 						sales.discount = JsonUtil.GetInt (salesEvent, "discount");
