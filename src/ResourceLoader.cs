@@ -181,7 +181,7 @@ public class ResourceLoader : MonoBehaviour
 		}
 		
 		string resourceId;
-		string GRAPH_PATH_2;
+		string graphPath;
 		
 		for (int i = 0; i < chapter.levels.Count; i++)
 		{			
@@ -211,11 +211,11 @@ public class ResourceLoader : MonoBehaviour
 				resourceId = "resource.master.resource.level_new.graph." + chapter.levels [i].preview;
 				resourceId = resourceId.Replace ('.', '/');
 		
-				GRAPH_PATH_2 = resourceId + "/";
+				graphPath = resourceId + "/";
 				string _atlas;
 
-				DownloadResource (GRAPH_PATH_2, "0_bg", "png");
-				DownloadResource (GRAPH_PATH_2, "preview", "png");
+				DownloadResource (graphPath, "0_bg", "png");
+				DownloadResource (graphPath, "preview", "png");
 				
 				_atlas = "atlas";
 				if (SetAtlases.currentResolution == SetAtlases.Resolution.SD)
@@ -223,9 +223,9 @@ public class ResourceLoader : MonoBehaviour
 					_atlas = "atlas_sd";
 				}
 		
-				DownloadResource (GRAPH_PATH_2, _atlas, "png");
-				DownloadResource (GRAPH_PATH_2, _atlas, "txt");
-				DownloadResource (GRAPH_PATH_2, "level_data", "json");
+				DownloadResource (graphPath, _atlas, "png");
+				DownloadResource (graphPath, _atlas, "txt");
+				DownloadResource (graphPath, "level_data", "json");
 			}
 		}
 	}
