@@ -168,8 +168,8 @@ public class ResourceDataController
 		DebugExt.Log("Callback Resource file downloaded");
 		
 		// telechargement de la config du serveur
-		string _pathResource2 = mainConfigResourceId.Replace(".", "/") + "." + mainConfigResourceExtension;
-		downloader.Download(Application.persistentDataPath, _pathResource2);
+		string configPath = mainConfigResourceId.Replace(".", "/") + "." + mainConfigResourceExtension;
+		downloader.Download(Application.persistentDataPath, configPath);
 
 		Debug.Log("MISSING *********************");
 		for (int i = 0; i < serverResources.resourceList.Count; i++)
