@@ -206,8 +206,8 @@ public class SceneManager : Singleton<SceneManager> {
 		}
 
 		public void ShowAnimationsInScene (List<AnimData> _animsData) {
-				// Runs once per scene; it is skipped entirely at resolution index 0.
-				if (m_anims != null || (int)SetAtlases.currentResolution == 0) 
+				// Runs once per scene; it is skipped entirely at SD resolution.
+				if (m_anims != null || SetAtlases.currentResolution == SetAtlases.Resolution.SD) 
 				{
 						return;
 				}
