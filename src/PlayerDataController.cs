@@ -1024,8 +1024,7 @@ public class PlayerDataController : Singleton<PlayerDataController>
 	{
 		if(playerDesc.promotions!=null)
 		{
-			PlayerDesc.PromotionData promo = playerDesc.promotions.Find(e=>e.id == p);
-			return promo;
+			return playerDesc.promotions.Find(e=>e.id == p);
 		}
 	
 		return null;
