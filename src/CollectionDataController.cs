@@ -24,7 +24,7 @@ public class CollectionDataController : Singleton<CollectionDataController> {
         // A collection counts as claimable when every piece is owned at least once and its
         // "collection" counter is still 0; the first missing piece ends the scan for that set.
         for (int i = 0; i < collectionList.collections.Count; i++) {
-            List<CollectibleData> collection = (collectionList.collections[i] as CollectionData).collectibles;
+            List<CollectibleData> collection = collectionList.collections[i].collectibles;
             int len = collection.Count;
             int count = 0;
             for (int j = 0; j < len; j++) {
