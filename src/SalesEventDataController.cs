@@ -211,8 +211,7 @@ public class SalesEventDataController : Singleton<SalesEventDataController> {
 						return false;
 				}
 				DateTime now = DateTime.Now;
-				bool later = (now - lastTimeShown).TotalSeconds < saleData.duration;
-				return later;
+				return (now - lastTimeShown).TotalSeconds < saleData.duration;
 		}
 
 		private bool CheckPromoConditions (SalesEventData saleData) {

@@ -176,8 +176,7 @@ public class TrackerManager : Singleton<TrackerManager>
     private static long GetGMTInS()
     {
         TimeSpan t = DateTime.Now.ToUniversalTime() - new System.DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-        long timestampInS = (long)t.TotalSeconds;
-        return timestampInS;
+        return (long)t.TotalSeconds;
     }
 
     #region LOG 
