@@ -139,10 +139,10 @@ public class SalesEventDataController : Singleton<SalesEventDataController> {
 				return m_currentPromo;
 		}
 
-		private bool CheckCarrence (SalesEventData saleDate) {
+		private bool CheckCarrence (SalesEventData saleData) {
 				// Carence applies only to timed promos with a nonzero carence. It is the number of
 				// seconds that must pass after any earlier started promo has ended.
-				if (saleDate.carence == 0f || saleDate.duration == 0f) {
+				if (saleData.carence == 0f || saleData.duration == 0f) {
 						return true;
 				}
 		
@@ -188,7 +188,7 @@ public class SalesEventDataController : Singleton<SalesEventDataController> {
 				
 								// One earlier promo still inside the wait blocks this one; names
 								// not found in promoList are ignored.
-								if (carrence < saleDate.carence) {
+								if (carrence < saleData.carence) {
 										carrenceOK = false;
 										break;
 								}
