@@ -111,7 +111,7 @@ public class SalesEventDataController : Singleton<SalesEventDataController> {
 						// At the begin check, a promo is queued only if never shown or last shown
 						// more than MIN_TIME_SHOW_PROMO ago; otherwise every available promo is
 						// queued.
-						if (!_begin || TestAlreadyShown(saleData)) {
+						if (!_begin || TestNotShownRecently(saleData)) {
 								m_promoQueue.Add (saleData);
 						}
 				}
@@ -257,7 +257,7 @@ public class SalesEventDataController : Singleton<SalesEventDataController> {
 				return now > saleData.dateBegin && now < saleData.dateEnd;
 		}
 
-		private bool TestAlreadyShown (SalesEventData saleData) {
+		private bool TestNotShownRecently (SalesEventData saleData) {
 				DateTime lastTimeShown = Singleton<PlayerDataController>.Instance.GetLastTimePromoShown (saleData.name, "any");
 				// Never shown counts as shown long enough ago.
 				if (lastTimeShown == DateTime.MinValue) {
