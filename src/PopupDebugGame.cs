@@ -89,10 +89,10 @@ public class PopupDebugGame : MonoBehaviour
 			break;
 		}
 	}
-	void UpdateStarValue(int index, bool _b)
+	void UpdateStarValue(int index, bool _lit)
 	{
 		// An empty sprite name shows the star as unlit.
-		Stars[index].spriteName = _b ? "etoile_03" : string.Empty;
+		Stars[index].spriteName = _lit ? "etoile_03" : string.Empty;
 	}
 
 	void EndGameWin(GameObject o)
