@@ -162,7 +162,7 @@ public class RewardFeedPopup : MonoBehaviour {
 		}
 	}
 
-	private void ShowTextMoreFriends(int p) {
+	private void ShowTextMoreFriends(int count) {
 
 	}
 
