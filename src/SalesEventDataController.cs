@@ -111,7 +111,7 @@ public class SalesEventDataController : Singleton<SalesEventDataController> {
 						// At the begin check, a promo is queued only if never shown or last shown
 						// more than MIN_TIME_SHOW_PROMO ago; otherwise every available promo is
 						// queued.
-						if (!_begin || TestAlreadyShown(saleData)) {
+						if (!_begin || TestNotShownRecently(saleData)) {
 								m_promoQueue.Add (saleData);
 						}
 				}
@@ -139,10 +139,10 @@ public class SalesEventDataController : Singleton<SalesEventDataController> {
 				return m_currentPromo;
 		}
 
-		private bool CheckCarrence (SalesEventData saleDate) {
+		private bool CheckCarrence (SalesEventData saleData) {
 				// Carence applies only to timed promos with a nonzero carence. It is the number of
 				// seconds that must pass after any earlier started promo has ended.
-				if (saleDate.carence == 0f || saleDate.duration == 0f) {
+				if (saleData.carence == 0f || saleData.duration == 0f) {
 						return true;
 				}
 		
@@ -188,7 +188,7 @@ public class SalesEventDataController : Singleton<SalesEventDataController> {
 				
 								// One earlier promo still inside the wait blocks this one; names
 								// not found in promoList are ignored.
-								if (carrence < saleDate.carence) {
+								if (carrence < saleData.carence) {
 										carrenceOK = false;
 										break;
 								}
@@ -211,8 +211,7 @@ public class SalesEventDataController : Singleton<SalesEventDataController> {
 						return false;
 				}
 				DateTime now = DateTime.Now;
-				bool later = (now - lastTimeShown).TotalSeconds < saleData.duration;
-				return later;
+				return (now - lastTimeShown).TotalSeconds < saleData.duration;
 		}
 
 		private bool CheckPromoConditions (SalesEventData saleData) {
@@ -258,7 +257,7 @@ public class SalesEventDataController : Singleton<SalesEventDataController> {
 				return now > saleData.dateBegin && now < saleData.dateEnd;
 		}
 
-		private bool TestAlreadyShown (SalesEventData saleData) {
+		private bool TestNotShownRecently (SalesEventData saleData) {
 				DateTime lastTimeShown = Singleton<PlayerDataController>.Instance.GetLastTimePromoShown (saleData.name, "any");
 				// Never shown counts as shown long enough ago.
 				if (lastTimeShown == DateTime.MinValue) {
