@@ -92,7 +92,7 @@ public class GameController : Singleton<GameController>
 		m_gameplayBase.Init();
 		
 		// Init Sound
-		bool hasFoundMusic = true;
+		bool playDefaultMusic = true;
 		// The first tag containing "music" picks the track; with no such tag the default track
 		// (null) is played.
 		if(levelDesc.tags!=null)
@@ -102,13 +102,13 @@ public class GameController : Singleton<GameController>
 				if(tag.IndexOf("music")!=-1)
 				{
 					Singleton<SoundHandler>.Instance.PlayLevelMusic(tag);
-					hasFoundMusic = false;
+					playDefaultMusic = false;
 					break;
 				}
 			}
 		}
 
-		if(hasFoundMusic)
+		if(playDefaultMusic)
 		{
 			Singleton<SoundHandler>.Instance.PlayLevelMusic(null);
 		}
