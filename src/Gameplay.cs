@@ -142,8 +142,8 @@ public abstract class Gameplay : MonoBehaviour {
 
         // The first check uses false and decides whether bonuses are granted; the second uses true
         // and sets the final result.
-        bool hasFail = m_gameplayBase.CheckHasWon(false);
-        if (hasFail)
+        bool hasWon = m_gameplayBase.CheckHasWon(false);
+        if (hasWon)
         {
             // Bonuses are computed before the second check so they can count toward the final
             // outcome.
@@ -153,9 +153,9 @@ public abstract class Gameplay : MonoBehaviour {
 			Singleton<GameController>.Instance.guiBas.objectiveManager.EndGame();
 		}
         // The name is reused here: true means the level was won, so ExitType becomes "win".
-        hasFail = m_gameplayBase.CheckHasWon(true);
-        m_gameplayBase.Score.HasWon = hasFail;
-        m_gameplayBase.ExitType = hasFail ? "win" : "lose";
+        hasWon = m_gameplayBase.CheckHasWon(true);
+        m_gameplayBase.Score.HasWon = hasWon;
+        m_gameplayBase.ExitType = hasWon ? "win" : "lose";
 		// stop combo
 		m_gc.guiHaut.gaugeCombo.FreezeCombo();
 		NextStep();
