@@ -57,9 +57,9 @@ public class ReminderObjective : MonoBehaviour {
 			break;
 		case "points":
 			// The goal value must be a plain integer or int.Parse throws.
-			int stars = int.Parse(achiev.value);
+			int targetScore = int.Parse(achiev.value);
 			// "{0:N0}" adds group separators, e.g. 12500 shows as "12,500" in an English culture.
-			string scoreStr = string.Format("{0:N0}",stars);
+			string scoreStr = string.Format("{0:N0}",targetScore);
 			
 			if (GameplayBase.IsBlitz(Singleton<GameController>.Instance.levelDesc.gameplay)){
 				desc = TextUtil.GetLocalization("POPUP_INTRO_REMIND_SCORE_BLITZ", 
@@ -75,7 +75,7 @@ public class ReminderObjective : MonoBehaviour {
 			picName = "ACHIEV_SCORE";
             int finalScore = Singleton<GameController>.Instance.Score.ScoreFinal;
             // The player's score is appended only after play and only when the goal was missed.
-            if (!bIntro && finalScore < stars){
+            if (!bIntro && finalScore < targetScore){
                 string scoreFinalStr = string.Format("{0:N0}", finalScore);
                 desc = desc + TextUtil.GetLocalization("MOBILE_YOUR_SCORE", new string[,] { { "[PLAYER_SCORE]", scoreFinalStr } });
             }
