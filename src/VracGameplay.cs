@@ -45,7 +45,7 @@ public class VracGameplay : Gameplay
 				m_gameplayBase.RandomList.Add(p);
 		}
 
-		int randAnim = 0;
+		int randIndex = 0;
 		// if necessaary : change the position of the props
 		if (!m_levelDesc.vracStaticPos)
 		{
@@ -61,8 +61,8 @@ public class VracGameplay : Gameplay
 			foreach (PropsData p in m_gameplayBase.RandomList)
 			{
 				// Get rand pos
-				randAnim = UnityEngine.Random.Range(0, listPos.Count);
-				Vector2 newPos = listPos[randAnim];
+				randIndex = UnityEngine.Random.Range(0, listPos.Count);
+				Vector2 newPos = listPos[randIndex];
 
 				Vector2 offsetFoundPos = p.foundLayer.position - p.hiddenLayer.position;
 
@@ -74,7 +74,7 @@ public class VracGameplay : Gameplay
 				p.foundLayer.position.y = newPos.y + offsetFoundPos.y;
 
 				// remove the pos
-				listPos.RemoveAt(randAnim);
+				listPos.RemoveAt(randIndex);
 			}
 		}
 
