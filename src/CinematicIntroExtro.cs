@@ -422,11 +422,11 @@ public class CinematicIntroExtro : MonoBehaviour
 		List<string> boosters = m_ld.boostsEndGame;
 		// Found objects plus misses count as processed; fewer than objectToFound means the level
 		// ended early.
-		int objectStatic = gc.GameplayBase.Score.nbObjectsFound + gc.GameplayBase.Score.currentMiss;
+		int objectsProcessed = gc.GameplayBase.Score.nbObjectsFound + gc.GameplayBase.Score.currentMiss;
 		int objectToFound = m_ld.objectToFound;
 		CData achiev;
 
-		if (objectStatic < objectToFound && !GameplayBase.IsBlitz(m_ld.gameplay))
+		if (objectsProcessed < objectToFound && !GameplayBase.IsBlitz(m_ld.gameplay))
 		{
 			achiev = m_ld.GetAchievement("time");
 			if (achiev != null && !GameController.Instance.guiBas.objectiveManager.GetCompletion("time") && boosters.IndexOf("boost_add_time_endgame") != -1)
@@ -451,7 +451,7 @@ public class CinematicIntroExtro : MonoBehaviour
 			}
 		}
 		
-		if (GameplayBase.IsBlitz(m_ld.gameplay) && objectStatic < objectToFound && boosters.IndexOf("boost_add_time_endgame") != -1)
+		if (GameplayBase.IsBlitz(m_ld.gameplay) && objectsProcessed < objectToFound && boosters.IndexOf("boost_add_time_endgame") != -1)
 		{
 			BoosterData boostData = EntitiesDataController.Instance.GetBoostData("boost_add_time_endgame");
 			return boostData;
