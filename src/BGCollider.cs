@@ -84,7 +84,7 @@ public class BGCollider : MonoBehaviour {
     /// <summary>
     /// Any combo update clears the bad-click counters; the argument is ignored.
     /// </summary>
-    public void ResetBreakCombo( int pipo )
+    public void ResetBreakCombo( int combo )
 	{
 		m_countComboBreaker = 0;
         m_countChillMsg = 0;
