@@ -82,10 +82,10 @@ public class PictureGameplay : Gameplay  {
         for (int i = 0; i < (m_numberPiecesX * m_numberPiecesY); i++) {
             // Cell i maps to column i % X and row i / X. The integer division already rounds down,
             // so FloorToInt does not change the value.
-            int temp1 = i % m_numberPiecesX;
+            int column = i % m_numberPiecesX;
             float temp = i / m_numberPiecesX;
-            int temp2 = Mathf.FloorToInt(temp);
-            tmpRandom = new Vector2(temp1, temp2);
+            int row = Mathf.FloorToInt(temp);
+            tmpRandom = new Vector2(column, row);
             m_listRandom.Add(tmpRandom);
         }
 
