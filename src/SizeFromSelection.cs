@@ -22,11 +22,11 @@ public class SizeFromSelection : MonoBehaviour {
 	void OnCenter (GameObject centered) {
 		if(centered == previousCentered) return; // already centered
 		SelectChapter selectcomponent = centered.GetComponent<SelectChapter>();
-		ChapterData tmp = selectcomponent.Chapter;
+		ChapterData chapter = selectcomponent.Chapter;
 	    selectcomponent.Tween(selectcomponent);
 		// A chapter slot without data still tweens but does not change the map chapter.
-		if(tmp!=null)
-		Singleton<MapChapterSetter>.Instance.SetChapter(tmp);
+		if(chapter!=null)
+		Singleton<MapChapterSetter>.Instance.SetChapter(chapter);
 		
 		previousCentered = centered;
 	}
