@@ -18,15 +18,15 @@ public class TutorialPopup : MonoBehaviour {
         }
 
         if (txtPopup != null) {
-            string tmp = Localization.Get(txtId);
+            string text = Localization.Get(txtId);
 
             string name = Singleton<PlayerDataController>.Instance.Player.first_name;
             if (string.IsNullOrEmpty(name)) {
                 name = Localization.Get("MOBILE_DEFAULT_NAME");
             }
 
-            tmp = tmp.Replace("[FIRST_NAME_PLAYER]", name);
-            txtPopup.text = tmp;
+            text = text.Replace("[FIRST_NAME_PLAYER]", name);
+            txtPopup.text = text;
         }
 
         // The position is applied unless both coordinates are zero, so (0, 0) keeps the prefab's
