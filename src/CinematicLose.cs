@@ -108,12 +108,12 @@ public class CinematicLose : MonoBehaviour {
 			}
 		}
 		labelHint.text = string.Empty;
-		string key2 = string.Empty;
+		string objective = string.Empty;
 		if (objectivesList.Count > 0)
 		{
-			key2 = objectivesList[Random.Range(0,objectivesList.Count)];
+			objective = objectivesList[Random.Range(0,objectivesList.Count)];
 		}
-		TipsData tip = Singleton<TipsLoader>.Instance.GetTip(m_gc.levelDesc.gameplay, key2);
+		TipsData tip = Singleton<TipsLoader>.Instance.GetTip(m_gc.levelDesc.gameplay, objective);
 		if (tip == null)
 		{
 			DebugExt.LogError("tip null");
