@@ -112,7 +112,7 @@ public class BoostManager : Singleton<BoostManager> {
     /// to m_boosts. The instantiated prefab is left unparented in that case.
     /// </summary>
     private void CreateBooster(string type, int i) {
-        GameObject obj = GameObject.Instantiate(prefabBooster) as GameObject;
+        GameObject obj = GameObject.Instantiate(prefabBooster);
         Boost boost = null;
 
         switch (type) {

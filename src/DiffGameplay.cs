@@ -113,7 +113,7 @@ public class DiffGameplay : Gameplay
 			// Props with negative apparition are not placed in the diff scene.
 			if( propsData.apparition < 0 ) continue;
 			
-			GameObject go = Object.Instantiate(Singleton<SceneManager>.Instance.propsPrefab) as GameObject;
+			GameObject go = Object.Instantiate(Singleton<SceneManager>.Instance.propsPrefab);
 
 			FindObject FindObject = go.GetComponent<FindObject>();
 			FindObject.item = propsData;

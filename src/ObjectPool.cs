@@ -23,7 +23,7 @@ public class ObjectPool : Singleton<ObjectPool> {
 		foreach (PoolDesc desc in pools) {
 			GetList(desc.name);
 			for (int i = 0; i < desc.count; i++) {
-				GameObject go = Instantiate(desc.prefab) as GameObject;
+				GameObject go = Instantiate(desc.prefab);
 				go.name = desc.name;
 				Pool(go, desc.name);
 			}
@@ -64,7 +64,7 @@ public class ObjectPool : Singleton<ObjectPool> {
 			if (desc == null || desc.prefab == null) {
 				return null;
 			}
-			obj = Instantiate(desc.prefab) as GameObject;
+			obj = Instantiate(desc.prefab);
 			obj.SetActive(false);
 			obj.name = name;
 		}

@@ -86,7 +86,7 @@ public class ObjectiveManager : Singleton<ObjectiveManager>
             return null;
         }
 
-        GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+        GameObject obj = GameObject.Instantiate(prefab);
         Objective objective = obj.GetComponent<Objective>();
 
         // Goals from the third onward, or those whose container is unset, are scaled and

@@ -98,7 +98,7 @@ public class PictureGameplay : Gameplay  {
         Transform parent = Singleton<SceneManager>.Instance.propsParent;
 
         for (int i = 0; i < m_listRandom.Count; i++) {
-            GameObject picObj = (GameObject)Instantiate(Singleton<SceneManager>.Instance.picturePrefab);
+            GameObject picObj = Instantiate(Singleton<SceneManager>.Instance.picturePrefab);
 
             picObj.transform.parent = parent;
             PicturePiece pic = picObj.GetComponent<PicturePiece>();
