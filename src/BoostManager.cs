@@ -332,7 +332,7 @@ public class BoostSablier : Boost
             Singleton<FXManager>.Instance.ShowFXByName("fx_boost_super_sablier", tf.localPosition.x, tf.localPosition.y + 768f, false);
         }
         ObjectiveTime obj = Singleton<ObjectiveManager>.Instance.GetObjective("time") as ObjectiveTime;
-        float time = (float)Singleton<PlayerDataController>.Instance.playerConfiguration.timeSablier;
+        float time = Singleton<PlayerDataController>.Instance.playerConfiguration.timeSablier;
         // AddTime returns the time actually applied, and that value is what the objective
         // animates, not the requested amount. If no "time" or "blitz" objective exists, obj is
         // null at the next line.
