@@ -117,8 +117,7 @@ public class BGCollider : MonoBehaviour {
         float cursorX = (touchPos.x - (x / 2)) * echellePhysiqueLargeur + 1024f;
         float cursorY = -simulatedHauteurPlanActuel + touchPos.y * echellePhysiqueHauteur;
 
-        Vector2 pCursor = new Vector2(cursorX, cursorY);
-        return pCursor;
+        return new Vector2(cursorX, cursorY);
     }
 
 	///

@@ -263,8 +263,7 @@ public class BoostManager : Singleton<BoostManager> {
     {
         int pos = GetSpritePosition(name);
         // The circle is parented to the booster's slot container, not to the booster itself.
-        GameObject circle = NGUITools.AddChild(containers[pos], prefabCircle);
-        return circle;
+        return NGUITools.AddChild(containers[pos], prefabCircle);
     }
 
     /// <summary>

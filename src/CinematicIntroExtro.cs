@@ -431,8 +431,7 @@ public class CinematicIntroExtro : MonoBehaviour
 			achiev = m_ld.GetAchievement("time");
 			if (achiev != null && !GameController.Instance.guiBas.objectiveManager.GetCompletion("time") && boosters.IndexOf("boost_add_time_endgame") != -1)
 			{
-				BoosterData boostData = EntitiesDataController.Instance.GetBoostData("boost_add_time_endgame");
-				return boostData;
+				return EntitiesDataController.Instance.GetBoostData("boost_add_time_endgame");
 			}
 
 			achiev = m_ld.GetAchievement("hits");
@@ -440,21 +439,18 @@ public class CinematicIntroExtro : MonoBehaviour
 			{
 				if (boosters.IndexOf("boost_add_hits_endgame") != -1)
 				{
-					BoosterData boostData = EntitiesDataController.Instance.GetBoostData("boost_add_hits_endgame");
-					return boostData;
+					return EntitiesDataController.Instance.GetBoostData("boost_add_hits_endgame");
 				}
 				if (boosters.IndexOf("boost_add_hits_endgame2") != -1)
 				{
-					BoosterData boostData = EntitiesDataController.Instance.GetBoostData("boost_add_hits_endgame2");
-					return boostData;
+					return EntitiesDataController.Instance.GetBoostData("boost_add_hits_endgame2");
 				}
 			}
 		}
 		
 		if (GameplayBase.IsBlitz(m_ld.gameplay) && objectsProcessed < objectToFound && boosters.IndexOf("boost_add_time_endgame") != -1)
 		{
-			BoosterData boostData = EntitiesDataController.Instance.GetBoostData("boost_add_time_endgame");
-			return boostData;
+			return EntitiesDataController.Instance.GetBoostData("boost_add_time_endgame");
 		}
 
 		achiev = m_ld.GetAchievement("combos");
@@ -470,8 +466,7 @@ public class CinematicIntroExtro : MonoBehaviour
 			}
 			if (otherAch && boosters.IndexOf("boost_add_combo_endgame") != -1)
 			{
-				BoosterData boostData = EntitiesDataController.Instance.GetBoostData("boost_add_combo_endgame");
-				return boostData;
+				return EntitiesDataController.Instance.GetBoostData("boost_add_combo_endgame");
 			}
 		}
 

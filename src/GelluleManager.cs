@@ -397,8 +397,7 @@ public class GelluleManager : MonoBehaviour {
 			{
 				DebugExt.Log("add fx on gellule " + _name);
 
-				GameObject fx = NGUITools.AddChild(g.gameObject, prefabFX);
-				return fx;
+				return NGUITools.AddChild(g.gameObject, prefabFX);
 			}
 		}
 
