@@ -131,7 +131,7 @@ public class HOBonus : MonoBehaviour
 	{
 		// Clicks count only while the bonus is in state 2; clicking any other object cancels it
 		// and starts another.
-		if(m_currentBonus != null && m_currentBonus.State == 2)
+		if(m_currentBonus != null && m_currentBonus.State == ObjectiveBonus.STATE_SHOWN)
 		{
 			if(m_currentBonus.Props == _props)
 			{
@@ -167,10 +167,10 @@ public class HOBonus : MonoBehaviour
 			// slot.
 			switch(m_currentBonus.State)
 			{
-				case 0:
+				case ObjectiveBonus.STATE_OFF:
 					StopBonus();
 					break;
-				case 2:
+				case ObjectiveBonus.STATE_SHOWN:
 					LaunchBonus();
 					break;
 			}
