@@ -7,7 +7,7 @@ public class ComboBonus
     /// Rows are tiers bronze, silver, gold: tier, combo count needed, bonus score, e.g. row 1 means
     /// silver needs 3 and scores 85000.
     /// </summary>
-    public static int[,] ARR_BONUS_COMBO = new[,] { { 1, 2, 50000 }, { 2, 3, 85000 }, { 3, 4, 100000 } };
+    public static int[,] ARR_BONUS_COMBO = new[,] { { TYPE_BRONZE, NB_COMBO_BRONZE, SCORE_BRONZE }, { TYPE_SILVER, NB_COMBO_SILVER, SCORE_SILVER }, { TYPE_GOLD, NB_COMBO_GOLD, SCORE_GOLD } };
 
     public const int TYPE_NORMAL = 0;
     public const int TYPE_BRONZE = 1;
@@ -94,7 +94,7 @@ public class ComboBonus
 
     public void PreviousBonus()
     {
-        if (Current > 0)
+        if (Current > TYPE_NORMAL)
         {
             Current--;
         }
@@ -111,7 +111,7 @@ public class ComboBonus
         }
         if (!justColor)
         {
-            Current = 0;
+            Current = TYPE_NORMAL;
             LastNumCombo = 0;
             m_bonusCombo = 0;
         }
