@@ -84,7 +84,7 @@ public class BGCollider : MonoBehaviour {
     /// <summary>
     /// Any combo update clears the bad-click counters; the argument is ignored.
     /// </summary>
-    public void ResetBreakCombo( int pipo )
+    public void ResetBreakCombo( int combo )
 	{
 		m_countComboBreaker = 0;
         m_countChillMsg = 0;
@@ -117,8 +117,7 @@ public class BGCollider : MonoBehaviour {
         float cursorX = (touchPos.x - (x / 2)) * echellePhysiqueLargeur + 1024f;
         float cursorY = -simulatedHauteurPlanActuel + touchPos.y * echellePhysiqueHauteur;
 
-        Vector2 pCursor = new Vector2(cursorX, cursorY);
-        return pCursor;
+        return new Vector2(cursorX, cursorY);
     }
 
 	///

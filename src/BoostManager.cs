@@ -112,7 +112,7 @@ public class BoostManager : Singleton<BoostManager> {
     /// to m_boosts. The instantiated prefab is left unparented in that case.
     /// </summary>
     private void CreateBooster(string type, int i) {
-        GameObject obj = GameObject.Instantiate(prefabBooster) as GameObject;
+        GameObject obj = GameObject.Instantiate(prefabBooster);
         Boost boost = null;
 
         switch (type) {
@@ -263,8 +263,7 @@ public class BoostManager : Singleton<BoostManager> {
     {
         int pos = GetSpritePosition(name);
         // The circle is parented to the booster's slot container, not to the booster itself.
-        GameObject circle = NGUITools.AddChild(containers[pos], prefabCircle);
-        return circle;
+        return NGUITools.AddChild(containers[pos], prefabCircle);
     }
 
     /// <summary>
@@ -332,7 +331,7 @@ public class BoostSablier : Boost
             Singleton<FXManager>.Instance.ShowFXByName("fx_boost_super_sablier", tf.localPosition.x, tf.localPosition.y + 768f, false);
         }
         ObjectiveTime obj = Singleton<ObjectiveManager>.Instance.GetObjective("time") as ObjectiveTime;
-        float time = (float)Singleton<PlayerDataController>.Instance.playerConfiguration.timeSablier;
+        float time = Singleton<PlayerDataController>.Instance.playerConfiguration.timeSablier;
         // AddTime returns the time actually applied, and that value is what the objective
         // animates, not the requested amount. If no "time" or "blitz" objective exists, obj is
         // null at the next line.
