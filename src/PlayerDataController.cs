@@ -1020,11 +1020,11 @@ public class PlayerDataController : Singleton<PlayerDataController>
 	#endregion
 
 	#region Promotion management
-	internal PlayerDesc.PromotionData GetPromotionData(string p)
+	internal PlayerDesc.PromotionData GetPromotionData(string id)
 	{
 		if(playerDesc.promotions!=null)
 		{
-			return playerDesc.promotions.Find(e=>e.id == p);
+			return playerDesc.promotions.Find(e=>e.id == id);
 		}
 	
 		return null;
