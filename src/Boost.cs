@@ -32,9 +32,9 @@ public abstract class Boost : MonoBehaviour
 		gameObject.GetComponent<Collider>().enabled = true;
 	}
 
-	protected void Check(bool p)
+	protected void Check(bool isChecked)
 	{
-		m_view.Check(p);
+		m_view.Check(isChecked);
 	}
 
 	public abstract void DoAction(object o);

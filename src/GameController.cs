@@ -745,12 +745,12 @@ public class GameController : Singleton<GameController>
 	#region bonus
 	///CIRCLE bonus
 
-	internal GameObject CircleGameBtn(string p, GameObject prefabCircle, Vector2 offset)
+	internal GameObject CircleGameBtn(string target, GameObject prefabCircle, Vector2 offset)
 	{
 
 		GameObject b = null;
 
-		switch(p)
+		switch(target)
 		{
 			case "combo":
 				b = guiHaut.gaugeCombo.gameObject;

@@ -367,9 +367,9 @@ public class GelluleManager : MonoBehaviour {
 		}
 	}
 
-	internal void SetMainGelluleTxt(string p)
+	internal void SetMainGelluleTxt(string text)
 	{
-		m_gelluleCentrale.SetText(p);
+		m_gelluleCentrale.SetText(text);
 	}
 
 	internal void ShowFXLightning(PropsData p)

@@ -266,9 +266,9 @@ public class ObjectiveManager : Singleton<ObjectiveManager>
         return null;
     }
 
-    internal Transform GetObjectiveContainer(string p)
+    internal Transform GetObjectiveContainer(string type)
     {
-        int index = GetIndexObjective(p);
+        int index = GetIndexObjective(type);
         if (index == 1)
         {
             return contObjective1;
@@ -282,11 +282,11 @@ public class ObjectiveManager : Singleton<ObjectiveManager>
         return null;
     }
 
-    internal Objective GetObjective(string p)
+    internal Objective GetObjective(string type)
     {
-        Objective obj = m_objectives.Find(e => e.Type == p);
+        Objective obj = m_objectives.Find(e => e.Type == type);
         // Falls back to a goal typed "blitz" when no "time" goal exists.
-        if (obj == null && p == "time")
+        if (obj == null && type == "time")
         {
             obj = m_objectives.Find(e => e.Type == "blitz");        
         }

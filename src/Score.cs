@@ -181,9 +181,9 @@ public class Score
         return Mathf.FloorToInt((currentCombo - 1) * scoreData.combo_bonus);
 	}
 
-	public void AddScoreComboBonus(int p)
+	public void AddScoreComboBonus(int bonus)
 	{
-		scoreComboBonus += p; 
+		scoreComboBonus += bonus; 
 	}
 
     internal void AddHits(int value)

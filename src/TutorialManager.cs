@@ -304,7 +304,7 @@ public class TutorialManager : Singleton<TutorialManager> {
     }
 
 
-    private void ShowHide(TutorialData.StepData _step, bool p) {
+    private void ShowHide(TutorialData.StepData _step, bool show) {
         TutorialData.TypeNameStepData _data = _step as TutorialData.TypeNameStepData;
 
         if (_data == null) {
@@ -315,7 +315,7 @@ public class TutorialManager : Singleton<TutorialManager> {
         }
 
 
-        Singleton<MapChapterSetter>.Instance.ShowHideImg(_data.name, p);
+        Singleton<MapChapterSetter>.Instance.ShowHideImg(_data.name, show);
         
         NextStep();
     }
@@ -470,7 +470,7 @@ public class TutorialManager : Singleton<TutorialManager> {
         NextStep();
     }
 
-    private void Able(TutorialData.StepData _step,bool p) {
+    private void Able(TutorialData.StepData _step,bool enable) {
         TutorialData.EnableData data = _step as TutorialData.EnableData;
 
         if (data == null) {
@@ -482,7 +482,7 @@ public class TutorialManager : Singleton<TutorialManager> {
 
 
         foreach (TutorialData.TypeNameData item in data.list) {
-            Able(item.type, item.name, p);
+            Able(item.type, item.name, enable);
         }
         NextStep();
     }
