@@ -30,20 +30,20 @@ public class LeaderboardDataManager: Singleton<LeaderboardDataManager> {
 		m_lastLB = null;
 		
 		//get data if we have for current level
-		LBInfo tmp = m_values.Find((LBInfo e) => {return e.idLevel == idLevel;});
-		if(tmp != null){
-			callback(tmp.values);
+		LBInfo info = m_values.Find((LBInfo e) => {return e.idLevel == idLevel;});
+		if(info != null){
+			callback(info.values);
 		}
 		else{
-			tmp = new LBInfo();
-			tmp.callback = callback;
-			tmp.idLevel = idLevel;
-			m_values.Add(tmp);
+			info = new LBInfo();
+			info.callback = callback;
+			info.idLevel = idLevel;
+			m_values.Add(info);
 			
 			// get data from server
 			GetLBData(idLevel);
 			// Only the newest request is remembered, so an error reaches just that caller.
-			m_lastLB = tmp;
+			m_lastLB = info;
 		}
 	}
 
@@ -57,18 +57,18 @@ public class LeaderboardDataManager: Singleton<LeaderboardDataManager> {
 	
 	// callback with data recover from server
 	public void CallbackGetRank(string res){
-		LBInfo tmp = ParseLBDataResponse(res);
+		LBInfo info = ParseLBDataResponse(res);
 		// An empty response is a failed fetch.
-		if(tmp == null){
+		if(info == null){
 			CallbackErrorGetRank(res);
 			return;
 		}
-		LBInfo lb = m_values.Find((LBInfo e) => {return e.idLevel == tmp.idLevel;});
+		LBInfo lb = m_values.Find((LBInfo e) => {return e.idLevel == info.idLevel;});
 		if(lb == null){
 			DebugExt.Log("impossible to get level from data");
 			return;
 		}
-		lb.values = tmp.values;
+		lb.values = info.values;
 		lb.callback(lb.values);
 	}
 
@@ -90,14 +90,14 @@ public class LeaderboardDataManager: Singleton<LeaderboardDataManager> {
 			return null;
 		}
 		
-		LBInfo tmp = new LBInfo();
+		LBInfo info = new LBInfo();
 		List<LeaderboardData> lbdata = new List<LeaderboardData>();
 		
 		var hash = (Dictionary<string, object>)Json.Deserialize(jsonResponse);
 		
 		// data
 		var data = JsonUtil.GetDictionary(hash, "data");
-		tmp.idLevel = JsonUtil.GetString(data,"level");
+		info.idLevel = JsonUtil.GetString(data,"level");
 		
 		var displayedscore = JsonUtil.GetList(data, "ranking");
 		
@@ -118,9 +118,9 @@ public class LeaderboardDataManager: Singleton<LeaderboardDataManager> {
 			}
 		}
 		
-		tmp.values = lbdata;
+		info.values = lbdata;
 		
-		return tmp;
+		return info;
 	}
 
 	/// <summary>

@@ -98,7 +98,7 @@ public class WSRequest {
 			return null;
 		}
 		Dictionary<string ,List<RequestData>> ws_data= new Dictionary<string, List<RequestData>>();
-		List<FriendData> tplist = new List<FriendData>();
+		List<FriendData> friends = new List<FriendData>();
 
 		
 		Dictionary<string, object> jsonResult = (Dictionary<string, object>)Json.Deserialize(jsonResponse);
@@ -108,12 +108,12 @@ public class WSRequest {
 			foreach( Dictionary<string, object> jr in rList)
 			{
 				// Fill in with data returned by the WS
-				tplist.Add(JsonUtil.GetFriendData(jr));
+				friends.Add(JsonUtil.GetFriendData(jr));
 			}
 			
 		}
 
-		return tplist;
+		return friends;
 	}
 
 	/// <summary>
